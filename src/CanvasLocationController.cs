@@ -1,0 +1,33 @@
+using BattlehubsProgressBar;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.EventSystems;
+
+/// <summary>
+/// Typing an address and finishing the edit opens a new window for that text.
+/// </summary>
+public class CanvasLocationController : MonoBehaviour
+{
+	public CanvasWindowManager windowManager;
+    public GameObject Torso;
+
+    public TMP_InputField addr;
+
+    // Start is called before the first frame update
+    void Start()
+    {
+        
+    }
+
+    public void OnEndEdit()
+    {
+        // Runs on every end edit, including an empty field or leaving focus.
+        windowManager.NewWindow(addr.text);
+    }
+
+    public void OnValueChanged()
+    {
+
+    }
+}

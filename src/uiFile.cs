@@ -1,0 +1,245 @@
+using System;
+using System.IO;
+using UnityEngine;
+using UnityEngine.UI;
+using Random = UnityEngine.Random;
+
+/// <summary>
+/// Panel for one local path: SetUrl picks its kind and instantiates the matching view as a child,
+/// and the caption child is kept drawn on top.
+/// </summary>
+public class uiFile : MonoBehaviour
+{
+    public uiMain main;
+    public string url; // public because determine its static variable eventually
+    public long uid;
+    public Common.Kind? kind;
+    public string name;
+
+    public GameObject caption;
+    public GameObject uiFolderPrefab;
+    public GameObject uiImagePrefab;
+    public GameObject uiTextPrefab;
+    public GameObject uiAudioPrefab;
+    public GameObject uiVideoPrefab;
+    public GameObject uiXmlPrefab;
+    public GameObject uiAppPrefab;
+    public GameObject uiUnknownPrefab;
+    public GameObject uiCamPrefab;
+    public GameObject uiVivoxPrefab;
+    public GameObject uiLoginPrefab;
+
+    public uiFolder _folder;
+    public uiImage _image;
+    public uiText _text;
+    public uiAudio _audio;
+    public uiVideo _video;
+    public uiXml _xml;
+    public uiApp _app;
+    public uiUnknown _unknown;
+    public uiCam _cam;
+    public uiVivox _vivox;
+    public uiLogin _login;
+    public WorldFlag flag;
+
+    public bool go = false;
+    public bool remove = false;
+    public bool crop = false;
+    public string test;
+
+    private void Awake()
+    {
+        // Lets a scene-assigned main win; otherwise needs an object tagged MAIN with a uiMain, or
+        // this throws.
+        if (main == null)
+        {
+            main = GameObject.FindGameObjectWithTag("MAIN").GetComponent<uiMain>();
+        }
+    }
+    
+    public void EditCaption(bool on)
+    {
+        caption.GetComponent<uiFileCaption>().EditCaption(on);
+    }
+
+    public void SetFlag(WorldFlag worldFlag)
+    {
+        flag = worldFlag;
+    }
+
+    public void SetUID(long ticks)
+    {
+        uid = ticks;
+    }
+
+    /// <summary>
+    /// Calling again adds another view child; only the audio view is destroyed first, so repeated
+    /// calls for other kinds leave earlier views in place.
+    /// </summary>
+    public void SetUrl(string path)
+    {
+        url = path;
+        name = Common.UrlToFilename(url);
+
+        // determine the kind
+        if (Directory.Exists(url))
+        {
+            kind = Common.Kind.Folder;
+        }
+        else
+        {
+            // Whatever kind FileTypeToKind returns for an unmatched type gets its view here; a
+            // kind with no branch below gets no view at all.
+            kind = Common.FileTypeToKind(Common.UrlToFileType(url));
+        }
+
+        // instantiate the necessary kind
+        if (kind == Common.Kind.Folder)
+        {
+            var gameObject = Instantiate(uiFolderPrefab, this.transform);
+            gameObject.name = "_folder";
+            _folder = gameObject.GetComponent<uiFolder>();
+        }
+        if (kind == Common.Kind.Image)
+        {
+            var gameObject = Instantiate(uiImagePrefab, this.transform);
+            gameObject.name = "_image";
+            _image = gameObject.GetComponent<uiImage>();
+        }
+        if (kind == Common.Kind.Text)
+        {
+            var gameObject = Instantiate(uiTextPrefab, this.transform);
+            gameObject.name = "_text";
+            _text = gameObject.GetComponent<uiText>();
+        }
+        if (kind == Common.Kind.Audio)
+        {
+            if (_audio != null) {
+                Destroy(_audio.gameObject);
+            }
+            var gameObject = Instantiate(uiAudioPrefab, this.transform);
+            gameObject.name = "_audio";
+            _audio = gameObject.GetComponent<uiAudio>();
+        }
+        if (kind == Common.Kind.Video)
+        {
+            var gameObject = Instantiate(uiVideoPrefab, this.transform);
+            gameObject.name = "_video";
+            _video = gameObject.GetComponent<uiVideo>();
+        }
+        if (kind == Common.Kind.Xml)
+        {
+            var gameObject = Instantiate(uiXmlPrefab, this.transform);
+            gameObject.name = "_xml";
+            _xml = gameObject.GetComponent<uiXml>();
+        }
+        if (kind == Common.Kind.App)
+        {
+            var gameObject = Instantiate(uiAppPrefab, this.transform);
+            gameObject.name = "_app";
+            _app = gameObject.GetComponent<uiApp>();
+        }
+        if (kind == Common.Kind.Unknown)
+        {
+            var gameObject = Instantiate(uiUnknownPrefab, this.transform);
+            gameObject.name = "_unknown";
+            _unknown = gameObject.GetComponent<uiUnknown>();
+        }
+        if (kind == Common.Kind.Cam)
+        {
+            var gameObject = Instantiate(uiCamPrefab, this.transform);
+            gameObject.name = "_cam";
+            _cam = gameObject.GetComponent<uiCam>();
+        }
+        if (kind == Common.Kind.Vivox)
+        {
+            var gameObject = Instantiate(uiVivoxPrefab, this.transform);
+            gameObject.name = "_vivox";
+            _vivox = gameObject.GetComponent<uiVivox>();
+        }
+        if (kind == Common.Kind.Login)
+        {
+            var gameObject = Instantiate(uiLoginPrefab, this.transform);
+            gameObject.name = "_login";
+            _login = gameObject.GetComponent<uiLogin>();
+        }
+
+        // move caption to last sibling to draw it above others
+        caption.transform.SetAsLastSibling();
+    }
+
+    /// <summary>
+    /// GetComponent looks only on this object, not on the view children SetUrl creates, so apart
+    /// from audio these checks find nothing there.
+    /// </summary>
+    public void RemoveAll()
+    {
+        if (_audio != null) {
+            Destroy(_audio.gameObject);
+        }
+        if (GetComponent<uiFolder>())
+        {
+            Destroy(GetComponent<uiFolder>().gameObject);
+        }
+        if (GetComponent<uiImage>())
+        {
+            Destroy(GetComponent<uiImage>().gameObject);
+        }
+        if (GetComponent<uiText>())
+        {
+            Destroy(GetComponent<uiText>().gameObject);
+        }
+        if (GetComponent<uiVideo>())
+        {
+            Destroy(GetComponent<uiVideo>().gameObject);
+        }
+        if (GetComponent<uiXml>())
+        {
+            Destroy(GetComponent<uiXml>().gameObject);
+        }
+        if (GetComponent<uiApp>())
+        {
+            Destroy(GetComponent<uiApp>().gameObject);
+        }
+        if (GetComponent<uiUnknown>())
+        {
+            Destroy(GetComponent<uiUnknown>().gameObject);
+        }
+        if (GetComponent<uiCam>())
+        {
+            Destroy(GetComponent<uiCam>().gameObject);
+        }
+        if (GetComponent<uiVivox>())
+        {
+            Destroy(GetComponent<uiVivox>().gameObject);
+        }
+        if (GetComponent<uiLogin>())
+        {
+            Destroy(GetComponent<uiLogin>().gameObject);
+        }
+    }
+
+    /// <summary>
+    /// Inspector toggles: each flag runs its action once on the next frame and then clears itself.
+    /// </summary>
+    private void Update()
+    {
+        if (crop)
+        {
+            crop = false;
+
+            // Takes the size of the last child, which after SetUrl is the caption, not the view.
+            GetComponent<RectTransform>().sizeDelta = transform.GetChild(transform.childCount - 1).GetComponent<RectTransform>().sizeDelta;
+        }
+        if (remove)
+        {
+            remove = false;
+            RemoveAll();
+        }
+        if (go)
+        {
+            SetUrl(test);
+            go = false;
+        }
+    }
+}

@@ -1,0 +1,24 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Registers itself as main's bottom panel in Awake, so the panel must be awake before anything
+/// reads main.bottom.
+/// </summary>
+public class uiPanelBottom : MonoBehaviour
+{
+    public uiMain main;
+    public Transform content;
+
+    void Awake()
+    {
+        if (main == null)
+        {
+            main = GameObject.FindGameObjectWithTag("MAIN").GetComponent<uiMain>();
+        }
+
+        main.bottom = GetComponent<uiPanelBottom>();
+        // Reads main.style, so style has to be set by the time this Awake runs.
+        GetComponent<Image>().color = main.style.bg;
+    }
+}

@@ -1,0 +1,219 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine.UI;
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+/// <summary>
+/// Drag handle that resizes the bottom panel's height or a side panel's width, with a minimum of
+/// the style height, and saves the size in PlayerPrefs.
+/// </summary>
+public class uiResize : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler
+{
+    public uiMain main;
+    bool resize = false;
+    public float startX;
+    public float startY;
+    public float startWidth;
+    public float startHeight;
+    public int sizeMin = 34;
+
+    public RectTransform panelYB;
+    public RectTransform panelXL;
+    public RectTransform panelXR;
+
+    public RectTransform bg;
+
+    void Awake()
+    {
+        if (main == null)
+        {
+            main = GameObject.FindGameObjectWithTag("MAIN").GetComponent<uiMain>();
+        }
+
+        // Registering here lets main re-layout every resizer when any panel changes.
+        main.RegisterResizer(GetComponent<uiResize>());
+    }
+
+    // Start is called before the first frame update
+    void Start()
+    {
+        // The inspector default is replaced by the style height.
+        sizeMin = main.style.height;
+
+        GetComponent<Image>().color = Color.clear;
+
+        // Defaults of 100 are written the first time, so the reads below always find a key.
+        if (!PlayerPrefs.HasKey("uiYBHeight"))
+        {
+            PlayerPrefs.SetInt("uiYBHeight", 100);
+        }
+
+        if (!PlayerPrefs.HasKey("uiXLWidth"))
+        {
+            PlayerPrefs.SetInt("uiXLWidth", 100);
+        }
+
+        if (!PlayerPrefs.HasKey("uiXRWidth"))
+        {
+            PlayerPrefs.SetInt("uiXRWidth", 100);
+        }
+
+        if (panelYB != null)
+        {
+            panelYB.sizeDelta = new Vector2(panelYB.sizeDelta.x, (float)(PlayerPrefs.GetInt("uiYBHeight")));
+        }
+
+        if (panelXL != null)
+        {
+            panelXL.sizeDelta = new Vector2((float)(PlayerPrefs.GetInt("uiXLWidth")), panelXL.sizeDelta.y);
+        }
+
+        if (panelXR != null)
+        {
+            panelXR.sizeDelta = new Vector2((float)(PlayerPrefs.GetInt("uiXRWidth")), panelXR.sizeDelta.y);
+        }
+
+        Refresh();
+
+    }
+
+
+    public void OnPointerDown(PointerEventData eventData)
+    {
+        resize = true;
+        startX = eventData.position.x;
+        startY = eventData.position.y;
+        if (panelYB != null)
+        {
+             startHeight = panelYB.sizeDelta.y;
+        }
+        if (panelXL != null)
+        {
+             startWidth = panelXL.sizeDelta.x;
+        }
+        // When both side panels are set, the right panel's width wins.
+        if (panelXR != null)
+        {
+             startWidth = panelXR.sizeDelta.x;
+        }
+
+        StartCoroutine(ResizePanel());
+    }
+
+    public void OnPointerUp(PointerEventData eventData)
+    {
+        resize = false;
+    }
+
+
+    public IEnumerator ResizePanel()
+    {
+        // Waits one frame before the first read.
+        yield return null;
+        while (resize)
+        {
+            //get the mouse position and add the dragging difference
+            yield return null;
+
+            if (panelYB != null)
+            {
+                // Dragging down increases f1, so the bottom panel shrinks. A start height of 100
+                // and a 30 pixel drag down give 70, never below sizeMin.
+                float f1 = startY - Input.mousePosition.y;
+                float f2 = startHeight - f1;
+                f2 = Mathf.Max(f2, sizeMin);
+                panelYB.sizeDelta = new Vector2(panelYB.sizeDelta.x, f2);
+                PlayerPrefs.SetInt("uiYBHeight", (int)(f2));
+            }
+            if (panelXL != null)
+            {
+                float f1 = (startX - Input.mousePosition.x);
+                float f2 = startWidth - f1;
+                f2 = Mathf.Max(f2, sizeMin);
+                panelXL.sizeDelta = new Vector2(f2, panelXL.sizeDelta.y);
+                PlayerPrefs.SetInt("uiXLWidth", (int)(f2));
+            }
+            if (panelXR != null)
+            {
+                // The sign is flipped for the right panel. Start width 100 with the pointer moved
+                // 20 right gives 80.
+                float f1 = (Input.mousePosition.x - startX);
+                float f2 = startWidth - f1;
+                f2 = Mathf.Max(f2, sizeMin);
+                panelXR.sizeDelta = new Vector2(f2, panelXR.sizeDelta.y);
+                PlayerPrefs.SetInt("uiXRWidth", (int)(f2));
+            }
+
+            Refresh();
+            // The other resizers re-lay out; this one is passed in, which suggests main skips it.
+            main.RefreshAllResizers(GetComponent<uiResize>());
+        }
+    }
+
+    /// <summary>
+    /// Fits side panels between the visible top bars (menus and go) and the bottom panel. For
+    /// example, menus 30 and go 40 give a top inset of 70.
+    /// </summary>
+    public void Refresh()
+    {
+        if (panelXL != null)
+        {
+            float yMax = 0.0f;
+            float yMin = 0.0f;
+
+            if (main.menus != null && main.menus.isActiveAndEnabled)
+            {
+                yMax += main.menus.GetComponent<RectTransform>().sizeDelta.y;
+            }
+
+            if (main.go != null && main.go.isActiveAndEnabled)
+            {
+                yMax += main.go.GetComponent<RectTransform>().sizeDelta.y;
+            }
+
+            if (main.bottom != null && main.bottom.isActiveAndEnabled)
+            {
+                yMin += main.bottom.GetComponent<RectTransform>().sizeDelta.y;
+            }
+
+            panelXL.GetComponent<RectTransform>().offsetMax = new Vector2(panelXL.GetComponent<RectTransform>().offsetMax.x, -yMax);
+            panelXL.GetComponent<RectTransform>().offsetMin = new Vector2(panelXL.GetComponent<RectTransform>().offsetMin.x, yMin);
+        }
+
+        if (panelXR != null)
+        {
+            float yMax = 0.0f;
+            float yMin = 0.0f;
+
+            if (main.menus != null && main.menus.isActiveAndEnabled)
+            {
+                yMax += main.menus.GetComponent<RectTransform>().sizeDelta.y;
+            }
+
+            if (main.go != null && main.go.isActiveAndEnabled)
+            {
+                yMax += main.go.GetComponent<RectTransform>().sizeDelta.y;
+            }
+
+            if (main.bottom != null && main.bottom.isActiveAndEnabled)
+            {
+                yMin += main.bottom.GetComponent<RectTransform>().sizeDelta.y;
+            }
+
+            panelXR.GetComponent<RectTransform>().offsetMax = new Vector2(panelXR.GetComponent<RectTransform>().offsetMax.x, -yMax);
+            panelXR.GetComponent<RectTransform>().offsetMin = new Vector2(panelXR.GetComponent<RectTransform>().offsetMin.x, yMin);
+        }
+    }
+
+    public void OnPointerEnter(PointerEventData eventData)
+    {
+        // Half-transparent white highlight while hovered.
+        GetComponent<Image>().color = new Color32(255, 255, 255, 128);
+    }
+
+    public void OnPointerExit(PointerEventData eventData)
+    {
+        GetComponent<Image>().color = Color.clear;
+    }
+}
