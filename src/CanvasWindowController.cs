@@ -5,7 +5,6 @@ using TMPro;
 using System;
 using System.IO;
 using System.Linq;
-using Common;
 
 public class CanvasWindowController : MonoBehaviour
 {
@@ -199,13 +198,13 @@ public class CanvasWindowController : MonoBehaviour
         Name.color = Color.green;
 
         FileInfo = new FileInfo(path);
-        Name.text = Common.Common.Truncate(path, 99);
+        Name.text = Common.Truncate(path, 99);
 
         // This overwrites the truncated path set just above, so the title shows only the file
         // name.
         Name.text = FileInfo.Name + "";
         DetailsFullName.text = FileInfo.FullName + "";
-        DetailsSize.text = Common.Common.BytesToSize(FileInfo.Length);
+        DetailsSize.text = Common.BytesToSize(FileInfo.Length);
         DetailsCreationTime.text = FileInfo.CreationTime + "";
         DetailsExtension.text = FileInfo.Extension + "";
         DetailsIsReadOnly.text = FileInfo.IsReadOnly + "";
@@ -223,7 +222,7 @@ public class CanvasWindowController : MonoBehaviour
         Name.color = Color.blue;
 
         DirectoryInfo = new DirectoryInfo(path);
-        Name.text = Common.Common.Truncate(path, 99);
+        Name.text = Common.Truncate(path, 99);
         Name.text = DirectoryInfo.Name;
         DetailsFullName.text = DirectoryInfo.FullName;
         DetailsDimensions.text = "";
@@ -254,7 +253,7 @@ public class CanvasWindowController : MonoBehaviour
 
         DetailsFullName.color = Color.red;
 
-        DetailsFullName.text = Common.Common.Truncate(path, 99);
+        DetailsFullName.text = Common.Truncate(path, 99);
         DetailsFullName.transform.parent.gameObject.SetActive(true);
         DetailsDimensions.transform.parent.gameObject.SetActive(false);
         DetailsIsReadOnly.transform.parent.gameObject.SetActive(false);

@@ -229,8 +229,8 @@ public class FollowTerrain : MonoBehaviour
         nav.progress = per;
         hud.YouAreHereRectTransform.anchoredPosition = new Vector2(per * Screen.width, 0f);
         int killme3 = (int)(per * Screen.width);
-        int killme4 = (killme3 * nav.timeline_range) / Screen.width;
-        int killme5 = nav.timeline_from + killme4;
+        int killme4 = (int)((killme3 * nav.timeline_range) / Screen.width);
+        int killme5 = (int)(nav.timeline_from + killme4);
 
     }
 
