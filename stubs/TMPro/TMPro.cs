@@ -18,12 +18,14 @@ namespace TMPro
         [SerializeField] protected float m_fontSizeMin = 18f;
         [SerializeField] protected float m_fontSizeMax = 72f;
         [SerializeField] protected FontStyles m_fontStyle = FontStyles.Normal;
+        [SerializeField] protected Color32 m_faceColor = new Color32(255, 255, 255, 255);
 
         public virtual string text { get { return m_text; } set { m_text = value ?? ""; } }
         public float fontSize { get { return m_fontSize; } set { m_fontSize = value; } }
         public float fontSizeMin { get { return m_fontSizeMin; } set { m_fontSizeMin = value; } }
         public float fontSizeMax { get { return m_fontSizeMax; } set { m_fontSizeMax = value; } }
         public FontStyles fontStyle { get { return m_fontStyle; } set { m_fontStyle = value; } }
+        public Color32 faceColor { get { return m_faceColor; } set { m_faceColor = value; } }
         public void SetText(string sourceText) { text = sourceText; }
     }
 
@@ -46,6 +48,7 @@ namespace TMPro
         [SerializeField] protected bool m_ReadOnly;
         [SerializeField] protected int m_CharacterLimit;
         [SerializeField] protected int m_CaretPosition;
+        [SerializeField] protected float m_GlobalPointSize = 14f;
         [SerializeField] protected bool m_IsFocused;
         [SerializeField] protected OnChangeEvent m_OnValueChanged = new OnChangeEvent();
         [SerializeField] protected SubmitEvent m_OnEndEdit = new SubmitEvent();
@@ -67,6 +70,17 @@ namespace TMPro
         public int characterLimit { get { return m_CharacterLimit; } set { m_CharacterLimit = value; } }
         public int caretPosition { get { return m_CaretPosition; } set { m_CaretPosition = Mathf.Clamp(value, 0, m_Text.Length); } }
         public bool isFocused { get { return m_IsFocused; } }
+        public float pointSize
+        {
+            get { return m_GlobalPointSize; }
+            set
+            {
+                m_GlobalPointSize = value;
+                if (m_TextComponent != null) m_TextComponent.fontSize = value;
+                TMP_Text p = m_Placeholder as TMP_Text;
+                if (p != null) p.fontSize = value;
+            }
+        }
 
         public string text { get { return m_Text; } set { SetText(value, true); } }
         public void SetTextWithoutNotify(string input) { SetText(input, false); }

@@ -35,7 +35,7 @@ namespace UnityEngine
                 default: velocity += f; break;
             }
         }
-        public void AddForce(float x, float y, float z) => AddForce(new Vector3(x, y, z));
+        public void AddForce(float x, float y, float z, ForceMode mode = ForceMode.Force) => AddForce(new Vector3(x, y, z), mode);
         public void AddRelativeForce(Vector3 f, ForceMode mode = ForceMode.Force) => AddForce(transform.TransformDirection(f), mode);
         public void AddForceAtPosition(Vector3 f, Vector3 p, ForceMode mode = ForceMode.Force)
         {

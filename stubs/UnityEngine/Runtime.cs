@@ -138,6 +138,16 @@ namespace UnityEngine
         public static AsyncOperation UnloadUnusedAssets() { var op = new AsyncOperation(); op.Complete(); return op; }
     }
 
+    public class TextAsset : Object
+    {
+        readonly byte[] m_Bytes;
+        public TextAsset() : this("") { }
+        public TextAsset(string text) { m_Bytes = System.Text.Encoding.UTF8.GetBytes(text ?? ""); }
+        public TextAsset(byte[] bytes) { m_Bytes = bytes; }
+        public string text => System.Text.Encoding.UTF8.GetString(m_Bytes);
+        public byte[] bytes => m_Bytes;
+    }
+
     public static class Cursor
     {
         public static bool visible { get; set; } = true;

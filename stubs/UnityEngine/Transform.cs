@@ -231,6 +231,7 @@ namespace UnityEngine
             ScreenPointToLocalPointInRectangle(rect, screenPoint, cam, out Vector2 p);
             return rect.rect.Contains(p);
         }
+        public static Rect PixelAdjustRect(RectTransform rect, Canvas canvas) { Rect r = rect.rect; Vector3 s = rect.lossyScale; return new Rect(r.x * s.x, r.y * s.y, r.width * s.x, r.height * s.y); }
         public static Vector2 WorldToScreenPoint(Camera cam, Vector3 worldPoint) => cam == null ? (Vector2)worldPoint : (Vector2)cam.WorldToScreenPoint(worldPoint);
     }
 }

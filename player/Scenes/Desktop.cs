@@ -1,0 +1,126 @@
+// Scene "Desktop": the desktop of file windows (DESIGN.md "Scenes").
+using System;
+using System.IO;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using static Player.Build;
+
+namespace Player
+{
+    public static partial class Scenes
+    {
+        static void Desktop()
+        {
+            var mainObject = new GameObject("Main") { tag = "MAIN" };
+            var main = mainObject.AddComponent<uiMain>();
+            var style = mainObject.AddComponent<uiStyle>();
+            style.path = Path.Combine(Player.DataDir, "uiStyle.xml");
+            main.style = style;
+            new GameObject("EventSystem").AddComponent<EventSystem>();
+
+            GameObject canvas = Canvas();
+            // The background: uiDesktop's windows are its children, and uiCarpet on the same object
+            // lets a press on the empty background drop the focus (uiDesktop.OnPointerDown).
+            GameObject desktopObject = UI("Desktop", canvas.transform, 0, 0, typeof(Image), typeof(uiDesktop), typeof(uiCarpet));
+            Stretch(desktopObject);
+            desktopObject.GetComponent<Image>().color = new Color(0, 0, 0, 0.2f);
+            GameObject filePrefab = FilePrefab();
+            desktopObject.GetComponent<uiDesktop>().uiFilePrefab = filePrefab;
+            desktopObject.GetComponent<uiCarpet>().uiFilePrefab = filePrefab;
+
+            GameObject console = At(UI("Console", canvas.transform, 600, 200, typeof(Image)), 0, -Screen.height / 2f + 100);
+            TMP_InputField log = Input("Log", console.transform, 600, 200);
+            log.readOnly = true;
+            console.AddComponent<uiConsole>().log = log;
+
+            // uiCarpet on the background answers Cmd+V with the same paste into the same windows,
+            // so uiClipboard stays in the scene disabled: one press makes one window.
+            new GameObject("Clipboard").AddComponent<uiClipboard>().enabled = false;
+        }
+
+        /// <summary>uiDesktop's window: a picture frame with its outline and drag handler, a caption, and one view prefab per kind.</summary>
+        static GameObject FilePrefab()
+        {
+            GameObject window = UI("uiFile", null, 300, 200, typeof(RawImage), typeof(Shadow), typeof(Outline), typeof(uiFileDragDropI), typeof(uiFile));
+            var drag = window.GetComponent<uiFileDragDropI>();
+            drag.outline = window.GetComponent<Outline>();
+            drag.shadow = window.GetComponent<Shadow>(); // the plain Shadow comes first, before the Outline
+            drag.shadow.enabled = false;
+            var file = window.GetComponent<uiFile>();
+
+            GameObject caption = UI("caption", window.transform, 300, 30, typeof(uiFileCaption));
+            ((RectTransform)caption.transform).anchorMin = new Vector2(0, 1);
+            ((RectTransform)caption.transform).anchorMax = new Vector2(1, 1);
+            ((RectTransform)caption.transform).sizeDelta = new Vector2(0, 30);
+            var fileCaption = caption.GetComponent<uiFileCaption>();
+            fileCaption._file = file;
+            fileCaption.caption = Text("Text", caption.transform, "", 300, 30);
+            TMP_InputField edit = Input("Edit", caption.transform, 300, 30);
+            edit.gameObject.SetActive(false);
+            On(edit.onEndEdit, fileCaption, "OnEndEdit");
+            On(edit.onSelect, fileCaption, "OnSelect");
+            On(edit.onDeselect, fileCaption, "OnDeselect");
+            On(edit.onValueChanged, fileCaption, "OnValueChanged");
+            fileCaption.captionEdit = edit;
+            file.caption = caption;
+
+            file.uiFolderPrefab = ViewPrefab(Common.Kind.Folder);
+            file.uiImagePrefab = ViewPrefab(Common.Kind.Image);
+            file.uiTextPrefab = TextView();
+            file.uiAudioPrefab = ViewPrefab(Common.Kind.Audio);
+            file.uiVideoPrefab = ViewPrefab(Common.Kind.Video);
+            file.uiXmlPrefab = ViewPrefab(Common.Kind.Xml);
+            file.uiAppPrefab = ViewPrefab(Common.Kind.App);
+            file.uiUnknownPrefab = ViewPrefab(Common.Kind.Unknown);
+            file.uiCamPrefab = ViewPrefab(Common.Kind.Cam);
+            file.uiVivoxPrefab = ViewPrefab(Common.Kind.Vivox);
+            file.uiLoginPrefab = LoginView();
+            return Prefab(window);
+        }
+
+        static GameObject TextView()
+        {
+            GameObject view = UI("uiText", null, 300, 170, typeof(Image), typeof(uiText));
+            Stretch(view);
+            var text = view.GetComponent<uiText>();
+            text.image = view.GetComponent<Image>();
+            text.tmpText = Text("Text", view.transform, "", 300, 170);
+            text.tmpInputField = Input("Edit", view.transform, 300, 170);
+            text.tmpInputField.gameObject.SetActive(false);
+            return Prefab(view);
+        }
+
+        static GameObject LoginView()
+        {
+            GameObject view = UI("uiLogin", null, 300, 170, typeof(Image));
+            Stretch(view);
+            var login = view.AddComponent<uiLogin>();
+            Set(login, "_role", Text("Role", view.transform));
+            Set(login, "hostedBy", Text("HostedBy", view.transform));
+            Set(login, "lob", Text("Lob", view.transform, "-"));
+            Set(login, "since", Text("Since", view.transform));
+            Set(login, "lobServer", Text("LobServer", view.transform));
+            Set(login, "joinCode", Input("JoinCode", view.transform));
+            Set(login, "joinCodeServer", Text("JoinCodeServer", view.transform));
+            Set(login, "alias", Input("Alias", view.transform));
+            Button host = Button("Host", view.transform, "Host");
+            On(host.onClick, login, "JoinAsHost");
+            Set(login, "hostButton", host.gameObject);
+            Button client = Button("Join", view.transform, "Join");
+            On(client.onClick, login, "JoinAsClient");
+            Set(login, "clientButton", client.gameObject);
+            Button exit = Button("Exit", view.transform, "Exit");
+            On(exit.onClick, login, "Shutdown");
+            Set(login, "exitButton", exit.gameObject);
+            return Prefab(view);
+        }
+
+        /// <summary>Sets a [SerializeField] private field, as the inspector does.</summary>
+        static void Set(Component c, string field, object value)
+        {
+            c.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).SetValue(c, value);
+        }
+    }
+}
