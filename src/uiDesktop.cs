@@ -239,6 +239,7 @@ public class uiDesktop : MonoBehaviour, IPointerDownHandler
 
 		// Ticks give a practically unique, XML-safe name; RecordDesktop depends on that.
 		window.name="_"+DateTime.Now.Ticks.ToString();
+		newWindowCnt++;
 				
 		if(main.DesktopMenu!=null)
 		{	

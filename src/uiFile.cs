@@ -169,53 +169,52 @@ public class uiFile : MonoBehaviour
     }
 
     /// <summary>
-    /// GetComponent looks only on this object, not on the view children SetUrl creates, so apart
-    /// from audio these checks find nothing there.
+    /// Destroys every view child that SetUrl created.
     /// </summary>
     public void RemoveAll()
     {
         if (_audio != null) {
             Destroy(_audio.gameObject);
         }
-        if (GetComponent<uiFolder>())
+        if (_folder != null)
         {
-            Destroy(GetComponent<uiFolder>().gameObject);
+            Destroy(_folder.gameObject);
         }
-        if (GetComponent<uiImage>())
+        if (_image != null)
         {
-            Destroy(GetComponent<uiImage>().gameObject);
+            Destroy(_image.gameObject);
         }
-        if (GetComponent<uiText>())
+        if (_text != null)
         {
-            Destroy(GetComponent<uiText>().gameObject);
+            Destroy(_text.gameObject);
         }
-        if (GetComponent<uiVideo>())
+        if (_video != null)
         {
-            Destroy(GetComponent<uiVideo>().gameObject);
+            Destroy(_video.gameObject);
         }
-        if (GetComponent<uiXml>())
+        if (_xml != null)
         {
-            Destroy(GetComponent<uiXml>().gameObject);
+            Destroy(_xml.gameObject);
         }
-        if (GetComponent<uiApp>())
+        if (_app != null)
         {
-            Destroy(GetComponent<uiApp>().gameObject);
+            Destroy(_app.gameObject);
         }
-        if (GetComponent<uiUnknown>())
+        if (_unknown != null)
         {
-            Destroy(GetComponent<uiUnknown>().gameObject);
+            Destroy(_unknown.gameObject);
         }
-        if (GetComponent<uiCam>())
+        if (_cam != null)
         {
-            Destroy(GetComponent<uiCam>().gameObject);
+            Destroy(_cam.gameObject);
         }
-        if (GetComponent<uiVivox>())
+        if (_vivox != null)
         {
-            Destroy(GetComponent<uiVivox>().gameObject);
+            Destroy(_vivox.gameObject);
         }
-        if (GetComponent<uiLogin>())
+        if (_login != null)
         {
-            Destroy(GetComponent<uiLogin>().gameObject);
+            Destroy(_login.gameObject);
         }
     }
 

@@ -37,6 +37,7 @@ public class uiFileCaption : MonoBehaviour
 
             // The url is rebuilt even if neither path existed and nothing moved on disk.
             _file.SetUrl(Common.UrlToParent(_file.url) + "/" + captionEdit.text);
+            SetCaption(Common.UrlToFilename(_file.url));
         }
 
         EditCaption(false);

@@ -46,7 +46,7 @@ namespace UnityEngine
             foreach (GameObject g in s_Roots.ToArray()) g.m_Destroyed = true;
             s_Roots.Clear(); s_Behaviours.Clear(); s_Coroutines.Clear(); s_Destroys.Clear(); s_Invokes.Clear();
             lock (s_Posted) s_Posted.Clear();
-            Time.Reset(); FrameCount = 0; s_FixedAccumulator = 0; Building = false;
+            Time.Reset(); FrameCount = 0; s_FixedAccumulator = 0; Building = false; Application.quitRequested = false;
         }
 
         public static IEnumerable<GameObject> AllSceneObjects()

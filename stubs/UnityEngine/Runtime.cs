@@ -74,7 +74,7 @@ namespace UnityEngine
         public static string productName => "Carpet";
         public static string companyName => "";
         public static string unityVersion => "stand-in";
-        public static bool quitRequested { get; private set; }
+        public static bool quitRequested { get; internal set; }
         public static event Action quitting;
         public static void Quit() { Quit(0); }
         public static void Quit(int code) { quitRequested = true; EngineLoop.Quit(); quitting?.Invoke(); }
