@@ -38,7 +38,19 @@ namespace Player
             // uiCarpet on the background answers Cmd+V with the same paste into the same windows,
             // so uiClipboard stays in the scene disabled: one press makes one window.
             new GameObject("Clipboard").AddComponent<uiClipboard>().enabled = false;
+
+            // The parts of the scene each issue's jobs add (one partial file each).
+            DesktopNet(main, canvas);
+            DesktopWorld(main, canvas);
+            DesktopCarpet(main, canvas);
+            DesktopMenus(main, canvas);
+            DesktopNav(main, canvas);
         }
+        static partial void DesktopNet(uiMain main, GameObject canvas);
+        static partial void DesktopWorld(uiMain main, GameObject canvas);
+        static partial void DesktopCarpet(uiMain main, GameObject canvas);
+        static partial void DesktopMenus(uiMain main, GameObject canvas);
+        static partial void DesktopNav(uiMain main, GameObject canvas);
 
         /// <summary>uiDesktop's window: a picture frame with its outline and drag handler, a caption, and one view prefab per kind.</summary>
         static GameObject FilePrefab()
