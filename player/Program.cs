@@ -8,7 +8,7 @@ namespace Player
     {
         public static int Main(string[] args)
         {
-            string scene = "Desktop", script = null, data = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".carpet");
+            string scene = "Desktop", script = null, peer = null, data = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".carpet");
             int width = 1920, height = 1080;
             for (int i = 0; i < args.Length; i++)
             {
@@ -16,6 +16,8 @@ namespace Player
                 {
                     case "--script": script = args[++i]; break;
                     case "--data": data = args[++i]; break;
+                    case "--lobby": Stubs.LobbyServer.Start(int.Parse(args[++i])); break;
+                    case "--peer": peer = args[++i]; break;
                     case "--screen":
                         string[] wh = args[++i].Split('x');
                         width = int.Parse(wh[0]); height = int.Parse(wh[1]);
@@ -25,6 +27,7 @@ namespace Player
             }
             var player = new Player(data, width, height);
             player.Load(scene);
+            if (peer != null) Stubs.LobbyServer.StartPeer(peer);
             TextReader input = script == null ? Console.In : new StringReader(File.ReadAllText(script));
             string line;
             while (!player.Quit && (line = input.ReadLine()) != null)

@@ -382,8 +382,9 @@ public class CanvasNavManager : MonoBehaviour
         long AnEonTicks = (long)((timeline_range /conversionFactor) / (10000 * 365 * 24 *3600f) );
 
         // Each pass narrows the lower bound and widens the upper bound of an acceptable unit
-        // count, starting at [11, 26] and ending at [0, 48] after 12 passes. Later checks in the
-        // same pass overwrite earlier ones, so the coarsest fitting unit wins.
+        // count, starting at [11, 26] and ending at [1, 48] after 12 passes: a unit the range holds
+        // no whole one of never fits. Later checks in the same pass overwrite earlier ones, so the
+        // coarsest fitting unit wins.
         int maxTicks = 12; //how many orders of magnitude we can spread our values across
         int toleranceTicks = 24; //defines how big of a unit quantum a slide is in terms of how many slides total orders of magnitude will be shown in hud_plot
         int findUnitsTry=0;
@@ -392,7 +393,7 @@ public class CanvasNavManager : MonoBehaviour
         while(units == "" && findUnitsTry < 12)
         {
             findUnitsTry ++;
-            maxTicks--;
+            maxTicks = Math.Max(1, maxTicks - 1);
             toleranceTicks+=2;
             if(ATicks>=maxTicks && ATicks<=toleranceTicks)
             {
@@ -696,6 +697,9 @@ public class CanvasNavManager : MonoBehaviour
                 // ShowSlide.
                 slide_order.Add(i);
                 waypoints.Add(waypoint);
+                // One Markers menu entry per placed slide; AddMarker takes Unix seconds, so a BC
+                // date is given by its magnitude.
+                markerMenu.AddMarker(i, slideFromTitle, (Math.Abs(slideFromTicks) - new DateTime(1970, 1, 1).Ticks) / 10000000d);
             }
         }
 
@@ -863,11 +867,12 @@ public class CanvasNavManager : MonoBehaviour
                     int a = 10; //this rounds odd nonzero years to a decade last digit of zero
                     // Adding a before formatting keeps the digit count stable; the trailing digits
                     // of the year become the number of years to shift, e.g. year 1987 gives
-                    // "1997", last digit 7, so a start moves back 7 years to 1980.
+                    // "1997", last digit 7, so a start moves back 7 years to 1980 and an end forward 3
+                    // years to 1990.
                     string decadeString = (a+(new DateTime(t).Year)).ToString();
                     int decadeLastDigit = int.Parse( decadeString.Substring((new DateTime(t).Year).ToString().Length-1) );
                     DateTime r = new DateTime(t);
-                    r = r.AddYears(-sign*decadeLastDigit*dir);
+                    r = r.AddYears(-sign*dir > 0 ? (a-decadeLastDigit)%a : -decadeLastDigit);
                     t=r.Ticks;
                 }
             }
@@ -882,10 +887,10 @@ public class CanvasNavManager : MonoBehaviour
                     int a = 100;
                     string centuryString = (a+(new DateTime(t).Year)).ToString();
                     // Same as the decade case with two trailing digits, e.g. year 1987 gives
-                    // "2087", "87", so a start moves back 87 years to 1900.
+                    // "2087", "87", so a start moves back 87 years to 1900 and an end forward 13 to 2000.
                     int centuryLastDigit = int.Parse( centuryString.Substring((new DateTime(t).Year).ToString().Length-2)); //takes 2 digit numbers
                     DateTime r = new DateTime(t);
-                    r = r.AddYears(-sign*centuryLastDigit*dir);
+                    r = r.AddYears(-sign*dir > 0 ? (a-centuryLastDigit)%a : -centuryLastDigit);
                     t=r.Ticks;
                 }
             }
@@ -900,10 +905,10 @@ public class CanvasNavManager : MonoBehaviour
                     int a = 1000;
                     string milleniumString = (a+(new DateTime(t).Year)).ToString();
                     // Three trailing digits, e.g. year 1987 gives "2987", "987", so a start moves
-                    // back 987 years to 1000.
+                    // back 987 years to 1000, and an end forward 13 years to 2000.
                     int milleniumLastDigit = int.Parse(milleniumString.Substring((new DateTime(t).Year).ToString().Length-3)); //takes 3 digit numbers
                     DateTime r = new DateTime(t);
-                    r = r.AddYears(-sign*milleniumLastDigit*dir);
+                    r = r.AddYears(-sign*dir > 0 ? (a-milleniumLastDigit)%a : -milleniumLastDigit);
                     t=r.Ticks;
                 }
             }
@@ -911,9 +916,11 @@ public class CanvasNavManager : MonoBehaviour
         }
         if(units == "eon")
         {
-            if(t > (new DateTime(1L)).AddYears(10000).Ticks)
+            // An eon is longer than half the DateTime range, so no bound is an eon away from both
+            // limits and an eon bound is left as it is (DateTime cannot hold year 10001 to test it).
+            if(t > 10000L * 365 * TimeSpan.TicksPerDay)
             {
-                if(t < (System.DateTime.MaxValue.AddYears(-10000)).Ticks)
+                if(t < System.DateTime.MaxValue.Ticks - 10000L * 365 * TimeSpan.TicksPerDay)
                 {
                     int a = 10000;
                     string eonString = (a+(new DateTime(t).Year)).ToString();

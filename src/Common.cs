@@ -43,7 +43,8 @@ public static class Common
         return i < 0 ? "" : name.Substring(i + 1).ToLowerInvariant();
     }
 
-    // Pseudo-urls name the views that have no file: player.login, player.app, player.cam, player.vivox.
+    // Pseudo-urls name the views that have no file: player.login, player.cam, player.vivox; an .app
+    // file is XML whose root is <app> (uiApp reads it, so it must be a file).
     public static Kind FileTypeToKind(string type)
     {
         switch ((type ?? "").ToLowerInvariant())

@@ -42,7 +42,7 @@ public class ElevationTest : MonoBehaviour
         if (refresh)
         {
             refresh = false;
-            Vector2 pos = OnlineMaps.instance.control.GetCoords();
+            Vector2 pos = OnlineMaps.instance.position;
             Debug.Log("h:" + pos.x);
             var r = OnlineMapsGoogleElevation.Find(pos);
             r.OnComplete += OnComplete;

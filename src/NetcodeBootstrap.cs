@@ -9,10 +9,12 @@ public class NetcodeBootstrap : MonoBehaviour
 
     public int             lob = 0;
     public bool            chk;
+    private uiMain         main;
 
     // Start is called before the first frame update
     void Start()
     {
+        main = GameObject.FindGameObjectWithTag("MAIN").GetComponent<uiMain>();
         AddNetworkManagerCallbacks();      
     }
 
@@ -79,12 +81,15 @@ public class NetcodeBootstrap : MonoBehaviour
 
     void Update()
     {
+        // The sign-in window (registered as main.login) shows this state: Exit once connected, the count.
+        if (main.login != null) main.login.SetClientConnected(clientConnected);
         // ConnectedClients is only valid on the server, so chk should be set only on a running
         // host.
         if (chk){
             lob = NetworkManager.Singleton.ConnectedClients.Count;
             // Requires a HostPing on this same GameObject.
             GetComponent<HostPing>().lob = lob;
+            if (main.login != null) main.login.SetLob(lob);
         }
         
     }

@@ -57,7 +57,7 @@ public class PlayerBasic : NetworkBehaviour
         Vector3 pos = new Vector3(h, 0, v);
         // Normalizing keeps diagonal speed equal to straight speed and makes run either 0 or 1.
         pos.Normalize();
-        transform.Translate(pos*movementSpeed*Time.deltaTime);
+        transform.Translate(pos*movementSpeed*Time.deltaTime, Space.World);
 
         if(pos != Vector3.zero) {
             Quaternion rotation = Quaternion.LookRotation(pos, Vector3.up);

@@ -449,6 +449,7 @@ public class SlideController : MonoBehaviour {
     /// </summary>
     public void ShowSlide() {
         progress = 0;
+        isFinished = false;
         caption.SetActive(true);
         bgRenderer.enabled = true;
         fgRenderer.enabled = true;

@@ -54,7 +54,7 @@ public class WorldFlag : MonoBehaviour, IDragHandler, IPointerClickHandler
             world.SetFocus(GetComponent<WorldFlag>());
             // Toggles the state: an unplanted flag becomes planted and blue, and a planted one
             // becomes white and draggable again.
-            SetFocus(!planted);
+            SetFocus(planted);
         }
     }
 

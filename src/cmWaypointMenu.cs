@@ -28,6 +28,7 @@ public class cmWaypointMenu : MonoBehaviour
 			{
 				nav.autoTour = true;
 			}
+			nav.WaypointsMenuTourCheck.color = nav.autoTour ? Color.white : Color.clear;
 		}
 		if ( myParent.Split( ":" )[1] == "Arial" )
 		{

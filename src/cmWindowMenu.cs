@@ -25,7 +25,7 @@ public class cmWindowMenu : MonoBehaviour
 			StreamWriter writer = new StreamWriter( path, false );
 			// The new timeline has one slide at the current UTC ticks, placed at longitude 0,
 			// latitude 0, zoom 1.
-			writer.WriteLine( "<?xml version=\"1.0\" standalone=\"yes\"?><timeline><prefs></prefs><slides><slide><who></who><what></what><when><ticks>" + System.DateTime.UtcNow.Ticks + "</ticks></when><where><longitude>0</longitude><latitude>0</latitude><zoom>1</zoom></where><how></how></slide></slides></timeline>" );
+			writer.WriteLine( "<?xml version=\"1.0\" standalone=\"yes\"?><timeline><prefs></prefs><slides><slide><who></who><what><title></title><body></body><bg></bg><fg></fg><fg2></fg2></what><when><ticks>" + System.DateTime.UtcNow.Ticks + "</ticks></when><where><longitude>0</longitude><latitude>0</latitude><zoom>1</zoom></where><how></how></slide></slides></timeline>" );
 			writer.Close();
 			// The navigator is pointed at the new file and loaded straight away.
 			nav.path.text = path;
@@ -69,6 +69,7 @@ public class cmWindowMenu : MonoBehaviour
 				// tick.
 				nav.onNxtClick();
 			}
+			nav.WaypointsMenuTourCheck.color = nav.autoTour ? Color.white : Color.clear;
 		}
 	}
 

@@ -353,12 +353,11 @@ public class uiCarpet : MonoBehaviour, IPointerDownHandler
                 }
                 else
                 {
-                    // This .txt goes under persistentDataPath/clipboard, while the image path and
-                    // the directory made in Start sit under home/clipboard.
-                    StreamWriter sw2 = new StreamWriter(Application.persistentDataPath + "/clipboard/clipboard_[" + cid + "].txt");
+                    // The .txt goes beside the pasted images, in the home/clipboard folder made in Start.
+                    StreamWriter sw2 = new StreamWriter(home + "/clipboard/clipboard_[" + cid + "].txt");
                     sw2.Write(output);
                     sw2.Close();
-                    file.SetUrl(Application.persistentDataPath + "/clipboard/clipboard_[" + cid + "].txt");
+                    file.SetUrl(home + "/clipboard/clipboard_[" + cid + "].txt");
                 }
             }else
             {

@@ -124,10 +124,10 @@ public class uiClipboard : MonoBehaviour
                 }
                 else
                 {
-                    StreamWriter sw2 = new StreamWriter(Application.persistentDataPath + "/clipboard/clipboard_[" + cid + "].txt");
+                    StreamWriter sw2 = new StreamWriter(home + "/clipboard/clipboard_[" + cid + "].txt");
                     sw2.Write(output);
                     sw2.Close();
-                    file.SetUrl(Application.persistentDataPath + "/clipboard/clipboard_[" + cid + "].txt");
+                    file.SetUrl(home + "/clipboard/clipboard_[" + cid + "].txt");
                 }
             }
             else

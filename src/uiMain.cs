@@ -33,25 +33,18 @@ public class uiMain : MonoBehaviour
 
     /// <summary>
     /// Called when the menu bar is hidden: closes the drop-down of the calling view and every
-    /// drop-down on the bar (child 0 is a menu's header, the others its items).
+    /// drop-down on the bar, and drops the menus' focus, so the bar comes back closed.
     /// </summary>
     public void HideMenus(uiMenuView view)
     {
-        if (view != null) CloseDropDown(view.transform);
+        uiMenu.menu_focus = false;
+        if (view != null && view.GetComponent<uiMenu>() != null) view.GetComponent<uiMenu>().HideMenu();
         if (menus != null)
         {
             foreach (uiMenu m in menus.GetComponentsInChildren<uiMenu>(true))
             {
-                CloseDropDown(m.transform);
+                m.HideMenu();
             }
-        }
-    }
-
-    private void CloseDropDown(Transform t)
-    {
-        for (int i = 1; i < t.childCount; i++)
-        {
-            t.GetChild(i).gameObject.SetActive(false);
         }
     }
 

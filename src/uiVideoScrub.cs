@@ -29,15 +29,17 @@ public class uiVideoScrub : MonoBehaviour, IBeginDragHandler, IDragHandler, IEnd
 
     public void OnBeginDrag(PointerEventData eventData)
     {
-        // Playback stops during the drag and restarts on release.
-        _video.vPlayer.Stop();
+        // Playback pauses during the drag (keeping its time) and restarts on release.
+        _video.vPlayer.Pause();
         startAt = Input.mousePosition;
     }
     public void OnDrag(PointerEventData eventData)
     {
         // Adds this frame's mouse movement to the current bar width and converts to a fraction of
-        // durationWidth; startAt is reset so each call uses only the new delta.
+        // durationWidth, and writes the new width back; startAt is reset so each call uses only the
+        // new delta.
         float per = (positionRect.sizeDelta.x + (Input.mousePosition.x - startAt.x)) / _video.durationWidth;
+        positionRect.sizeDelta = new Vector2(per * _video.durationWidth, positionRect.sizeDelta.y);
         startAt = Input.mousePosition;
         float timeTarget = per * (float)_video.vPlayer.length;
         timeTarget = Mathf.Max(0f, timeTarget);

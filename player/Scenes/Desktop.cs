@@ -62,7 +62,7 @@ namespace Player
             drag.shadow.enabled = false;
             var file = window.GetComponent<uiFile>();
 
-            GameObject caption = UI("caption", window.transform, 300, 30, typeof(uiFileCaption));
+            GameObject caption = UI("caption", window.transform, 300, 30, typeof(uiFileCaption), typeof(Outline)); // uiFolder.OnPointerDown sets each child's Outline
             ((RectTransform)caption.transform).anchorMin = new Vector2(0, 1);
             ((RectTransform)caption.transform).anchorMax = new Vector2(1, 1);
             ((RectTransform)caption.transform).sizeDelta = new Vector2(0, 30);

@@ -2,6 +2,7 @@
 using System;
 using TMPro;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using UnityEngine.Video;
 using static Player.Build;
@@ -13,7 +14,8 @@ namespace Player
         /// <summary>One view a kind: the view component on the root, which is the window's direct child.</summary>
         static GameObject ViewPrefab(Common.Kind kind)
         {
-            GameObject view = UI("ui" + kind, null, 300, 200);
+            // uiFolder.OnPointerDown sets the Outline of each of the window's children.
+            GameObject view = UI("ui" + kind, null, 300, 200, typeof(Outline));
             Transform t = view.transform;
             // Views that size their own rect (drag, resize, fit) keep centre anchors; the others fill the window.
             if (kind != Common.Kind.Folder && kind != Common.Kind.Image && kind != Common.Kind.Cam) Stretch(view);
@@ -22,7 +24,6 @@ namespace Player
                 case Common.Kind.Folder:
                     {
                         view.AddComponent<RawImage>().color = new Color(1, 1, 1, 0.1f);
-                        view.AddComponent<Outline>(); // OnPointerDown sets the outline of each of the window's children
                         var folder = view.AddComponent<uiFolder>();
                         folder.grid = UI("Grid", t, 0, 0, typeof(GridLayoutGroup)).GetComponent<GridLayoutGroup>();
                         Stretch(folder.grid.gameObject);
@@ -33,6 +34,14 @@ namespace Player
                         icon.GetComponent<uiFileIcon>().caption = Text("Caption", icon.transform, "", 100, 20);
                         Pin(icon.GetComponent<uiFileIcon>().caption.gameObject, 0.5f, 0);
                         folder.uiFileIconPrefab = Prefab(icon);
+                        // uiFolder's pointer handlers are reached through an EventTrigger, as wired in the inspector.
+                        var trigger = view.AddComponent<EventTrigger>();
+                        foreach (EventTriggerType type in new[] { EventTriggerType.PointerDown, EventTriggerType.PointerUp, EventTriggerType.PointerMove })
+                        {
+                            var entry = new EventTrigger.Entry { eventID = type };
+                            On(entry.callback, folder, "On" + type);
+                            trigger.triggers.Add(entry);
+                        }
                         break;
                     }
                 case Common.Kind.Image: view.AddComponent<RawImage>(); view.AddComponent<uiImage>(); break;
@@ -70,9 +79,9 @@ namespace Player
                         var scroll = view.AddComponent<ScrollRect>();
                         scroll.viewport = Stretch(UI("Viewport", t, 0, 0, typeof(Image)));
                         scroll.content = Stretch(UI("Content", scroll.viewport, 0, 0));
-                        Hold(xml, "content", scroll.content);
-                        Hold(xml, "uiTreeRowPrefab", TreeRowPrefab());
-                        Hold(xml, "uiTreeAttributePrefab", TreeAttributePrefab());
+                        xml.tree = scroll.content;
+                        xml.uiTreeRowPrefab = TreeRowPrefab();
+                        xml.uiTreeAttributePrefab = TreeAttributePrefab();
                         break;
                     }
                 case Common.Kind.App:
@@ -152,7 +161,7 @@ namespace Player
             return Prefab(go);
         }
 
-        /// <summary>uiXml's row of one attribute of top: rename (title, then its field), value field, delete.</summary>
+        /// <summary>uiXml's row of one attribute of top: rename (title, then its field), value field, count buttons, delete.</summary>
         static GameObject TreeAttributePrefab()
         {
             GameObject go = UI("uiTreeAttribute", null, 300, 30, typeof(Image), typeof(uiTreeAttribute));
@@ -170,19 +179,17 @@ namespace Player
             attr.valueInput = Input("ValueInput", go.transform, 100, 30);
             Pin(attr.valueInput.gameObject, 0, 0.5f, 105, 0);
             On(attr.valueInput.onEndEdit, attr, "OnEndEditAttributeValue");
-            attr.rowBtn = Text("Row", go.transform, "", 25, 30);
-            Pin(attr.rowBtn.gameObject, 0, 0.5f, 210, 0);
-            attr.childBtn = Text("Children", go.transform, "", 25, 30);
-            Pin(attr.childBtn.gameObject, 0, 0.5f, 235, 0);
-            attr.attributeBtn = Text("Attributes", go.transform, "", 25, 30);
-            Pin(attr.attributeBtn.gameObject, 0, 0.5f, 260, 0);
+            attr.rowBtn = RowButton(go, "Row", attr, 210, 25);
+            attr.childBtn = RowButton(go, "Children", attr, 235, 25);
+            attr.attributeBtn = RowButton(go, "Attributes", attr, 260, 25);
             Button delete = Button("Delete", go.transform, "x", 15, 30);
             Pin(delete.gameObject, 1, 0.5f);
             On(delete.onClick, attr, "OnClickAttributeDelete");
             return Prefab(go);
         }
 
-        static TMP_Text RowButton(GameObject row, string name, uiTreeRow target, float x, float width)
+        /// <summary>A row's button: its label is the row's text field, a click calls BtnsOnClick(the button).</summary>
+        static TMP_Text RowButton(GameObject row, string name, MonoBehaviour target, float x, float width)
         {
             Button b = Button(name, row.transform, "", width, 30);
             Pin(b.gameObject, 0, 0.5f, x, 0);
@@ -197,13 +204,6 @@ namespace Player
             rt.anchorMin = rt.anchorMax = rt.pivot = new Vector2(ax, ay);
             rt.anchoredPosition = new Vector2(x, y);
             return rt;
-        }
-
-        /// <summary>Sets a field the view's script may declare (uiXml's row prefabs and their parent).</summary>
-        static void Hold(Component c, string field, object value)
-        {
-            var f = c.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public);
-            if (f != null) f.SetValue(c, value);
         }
     }
 }

@@ -11,6 +11,10 @@ namespace Player
         {
             SceneManager.Scenes.Clear();
             SceneManager.Scenes.Add(new KeyValuePair<string, Action>("Desktop", Desktop));
+            SceneManager.Scenes.Add(new KeyValuePair<string, Action>("Timeline", Timeline));
+            SceneManager.Scenes.Add(new KeyValuePair<string, Action>("Sheets", Sheets));
+            SceneManager.Scenes.Add(new KeyValuePair<string, Action>("Arial", Arial));
+            SceneManager.Scenes.Add(new KeyValuePair<string, Action>("Pixels", Pixels));
         }
     }
 }

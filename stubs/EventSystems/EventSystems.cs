@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.Events;
 
 namespace UnityEngine.EventSystems
 {
@@ -190,5 +191,33 @@ namespace UnityEngine.EventSystems
             if (go != null) Execute(go, eventData, callbackFunction);
             return go;
         }
+    }
+
+    public enum EventTriggerType { PointerEnter, PointerExit, PointerDown, PointerUp, PointerClick, PointerMove, InitializePotentialDrag, BeginDrag, Drag, EndDrag, Drop, Scroll, Select, Deselect }
+
+    // Hands each event it receives to the entries wired for that type; it takes every kind, as it
+    // stands in the hierarchy whether or not an entry uses the kind.
+    public class EventTrigger : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, IPointerDownHandler, IPointerUpHandler, IPointerClickHandler, IPointerMoveHandler,
+        IInitializePotentialDragHandler, IBeginDragHandler, IDragHandler, IEndDragHandler, IDropHandler, IScrollHandler, ISelectHandler, IDeselectHandler
+    {
+        [Serializable] public class TriggerEvent : UnityEvent<BaseEventData> { }
+        [Serializable] public class Entry { public EventTriggerType eventID = EventTriggerType.PointerClick; public TriggerEvent callback = new TriggerEvent(); }
+        public List<Entry> triggers = new List<Entry>();
+
+        void Fire(EventTriggerType id, BaseEventData d) { foreach (Entry e in triggers.ToArray()) if (e.eventID == id) e.callback.Invoke(d); }
+        public virtual void OnPointerEnter(PointerEventData d) => Fire(EventTriggerType.PointerEnter, d);
+        public virtual void OnPointerExit(PointerEventData d) => Fire(EventTriggerType.PointerExit, d);
+        public virtual void OnPointerDown(PointerEventData d) => Fire(EventTriggerType.PointerDown, d);
+        public virtual void OnPointerUp(PointerEventData d) => Fire(EventTriggerType.PointerUp, d);
+        public virtual void OnPointerClick(PointerEventData d) => Fire(EventTriggerType.PointerClick, d);
+        public virtual void OnPointerMove(PointerEventData d) => Fire(EventTriggerType.PointerMove, d);
+        public virtual void OnInitializePotentialDrag(PointerEventData d) => Fire(EventTriggerType.InitializePotentialDrag, d);
+        public virtual void OnBeginDrag(PointerEventData d) => Fire(EventTriggerType.BeginDrag, d);
+        public virtual void OnDrag(PointerEventData d) => Fire(EventTriggerType.Drag, d);
+        public virtual void OnEndDrag(PointerEventData d) => Fire(EventTriggerType.EndDrag, d);
+        public virtual void OnDrop(PointerEventData d) => Fire(EventTriggerType.Drop, d);
+        public virtual void OnScroll(PointerEventData d) => Fire(EventTriggerType.Scroll, d);
+        public virtual void OnSelect(BaseEventData d) => Fire(EventTriggerType.Select, d);
+        public virtual void OnDeselect(BaseEventData d) => Fire(EventTriggerType.Deselect, d);
     }
 }

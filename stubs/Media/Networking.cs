@@ -71,7 +71,7 @@ namespace UnityEngine.Networking
                 bool mapped = HostMap.TryGetValue(u.Authority, out string to) || HostMap.TryGetValue(u.Host, out to);
                 if (mapped)
                 {
-                    if (to.Contains("://")) to = to.Substring(to.IndexOf("://") + 3);
+                    if (to.Contains("://")) { b.Scheme = to.Substring(0, to.IndexOf("://")); to = to.Substring(to.IndexOf("://") + 3); } // "http://..." serves an https URL over plain http
                     to = to.TrimEnd('/');
                     int colon = to.LastIndexOf(':');
                     if (colon > 0) { b.Host = to.Substring(0, colon); b.Port = int.Parse(to.Substring(colon + 1)); } else b.Host = to;

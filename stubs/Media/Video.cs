@@ -45,13 +45,13 @@ namespace UnityEngine.Video
         public void SetTargetAudioSource(ushort trackIndex, AudioSource source) { m_Audio = source; }
         public AudioSource GetTargetAudioSource(ushort trackIndex) => m_Audio;
 
-        // Reads the header (file or URL) off the main thread; prepareCompleted fires on the main thread.
+        // Reads the header (a URL off the main thread); prepareCompleted fires on the main thread.
         public void Prepare()
         {
             if (m_Prepared || m_Preparing) return;
             m_Preparing = true;
             string u = url;
-            Task.Run(() =>
+            Action read = () =>
             {
                 string err = null; double len = 0; uint w = 0, h = 0;
                 try
@@ -71,7 +71,9 @@ namespace UnityEngine.Video
                     if (m_Playing) { m_Since = Time.time; Hook(); }
                     prepareCompleted?.Invoke(this);
                 });
-            });
+            };
+            // A local file's header is read at once, so the outcome never depends on the machine's load.
+            if (UnityWebRequest.LocalPath(u) != null) read(); else Task.Run(read);
         }
 
         public void Play()

@@ -22,7 +22,10 @@ namespace Unity.Netcode
     public class NetworkManager : MonoBehaviour
     {
         public const ulong ServerClientId = 0;
-        public static NetworkManager Singleton { get; private set; }
+        // A manager whose object is gone (destroyed, or left behind by a fresh engine) is no singleton and listens no more.
+        static NetworkManager s_Singleton;
+        public static NetworkManager Singleton { get => Live(s_Singleton) ? s_Singleton : null; private set => s_Singleton = value; }
+        static bool Live(NetworkManager m) => m != null && m.gameObject != null;
 
         // Hosts listening in this process, by "address:port" of their transport.
         static readonly Dictionary<string, NetworkManager> hosts = new Dictionary<string, NetworkManager>();
@@ -75,7 +78,7 @@ namespace Unity.Netcode
         {
             if (IsListening) { Debug.LogWarning("Cannot start: NetworkManager is already running."); return false; }
             key = TransportKey();
-            if (hosts.TryGetValue(key, out NetworkManager other) && other != null && other.IsListening)
+            if (hosts.TryGetValue(key, out NetworkManager other) && Live(other) && other.IsListening)
             {
                 OnTransportFailure?.Invoke();
                 return false;
@@ -93,7 +96,7 @@ namespace Unity.Netcode
         public bool StartClient()
         {
             if (IsListening) { Debug.LogWarning("Cannot start client: NetworkManager is already running."); return false; }
-            if (!hosts.TryGetValue(TransportKey(), out NetworkManager h) || h == null || !h.IsListening)
+            if (!hosts.TryGetValue(TransportKey(), out NetworkManager h) || !Live(h) || !h.IsListening)
             {
                 OnTransportFailure?.Invoke();
                 return false;

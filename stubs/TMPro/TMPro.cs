@@ -32,7 +32,7 @@ namespace TMPro
     public class TextMeshProUGUI : TMP_Text { }
     public class TextMeshPro : TMP_Text { }
 
-    public class TMP_InputField : Selectable
+    public class TMP_InputField : Selectable, IPointerDownHandler
     {
         public enum ContentType { Standard, Autocorrected, IntegerNumber, DecimalNumber, Alphanumeric, Name, EmailAddress, Password, Pin, Custom }
         public enum LineType { SingleLine, MultiLineSubmit, MultiLineNewline }
@@ -110,6 +110,12 @@ namespace TMPro
             if (!m_IsFocused) return;
             m_IsFocused = false;
             m_OnEndEdit.Invoke(m_Text);
+        }
+
+        // A press on the field selects it, as in Unity, so the keys typed next go to it.
+        public virtual void OnPointerDown(PointerEventData eventData)
+        {
+            if (IsActive() && IsInteractable()) EventSystem.current.SetSelectedGameObject(gameObject, eventData);
         }
 
         public override void OnSelect(BaseEventData eventData)

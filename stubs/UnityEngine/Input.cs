@@ -26,7 +26,9 @@ namespace UnityEngine
     {
         static readonly HashSet<KeyCode> s_Held = new HashSet<KeyCode>(), s_Down = new HashSet<KeyCode>(), s_Up = new HashSet<KeyCode>();
         static readonly Dictionary<string, float> s_Axes = new Dictionary<string, float>();
-        public static Vector3 mousePosition { get; set; }
+        static Vector3 s_Mouse, s_MouseDelta;
+        /// <summary>Moving the mouse adds to this frame's "Mouse X"/"Mouse Y" (0.1 a pixel, the Input Manager's usual sensitivity).</summary>
+        public static Vector3 mousePosition { get { return s_Mouse; } set { s_MouseDelta += value - s_Mouse; s_Mouse = value; } }
         public static Vector2 mouseScrollDelta { get; set; }
         public static string inputString { get; set; } = "";
         public static bool anyKey => s_Held.Count > 0;
@@ -37,8 +39,8 @@ namespace UnityEngine
         public static void Release(KeyCode k) { if (s_Held.Remove(k)) s_Up.Add(k); }
         public static void SetAxis(string axis, float v) => s_Axes[axis] = v;
         /// <summary>Called by the player after each frame: the Down/Up edges last one frame.</summary>
-        public static void EndFrame() { s_Down.Clear(); s_Up.Clear(); }
-        public static void ResetAll() { s_Held.Clear(); s_Down.Clear(); s_Up.Clear(); s_Axes.Clear(); inputString = ""; mouseScrollDelta = Vector2.zero; }
+        public static void EndFrame() { s_Down.Clear(); s_Up.Clear(); s_MouseDelta = Vector3.zero; }
+        public static void ResetAll() { s_Held.Clear(); s_Down.Clear(); s_Up.Clear(); s_Axes.Clear(); inputString = ""; mouseScrollDelta = Vector2.zero; s_Mouse = s_MouseDelta = Vector3.zero; }
 
         public static bool GetKey(KeyCode k) => s_Held.Contains(k);
         public static bool GetKeyDown(KeyCode k) => s_Down.Contains(k);
@@ -56,7 +58,10 @@ namespace UnityEngine
         public static bool GetMouseButtonDown(int b) => GetKeyDown(KeyCode.Mouse0 + b);
         public static bool GetMouseButtonUp(int b) => GetKeyUp(KeyCode.Mouse0 + b);
         public static bool GetButton(string b) => GetAxisRaw(b) != 0;
-        public static bool GetButtonDown(string b) => GetAxisRaw(b) != 0;
+        // The default input's buttons: Fire1 = left Ctrl or mouse 0, Jump = space; Down/Up are one-frame edges.
+        static KeyCode[] ButtonKeys(string b) => b == "Fire1" ? new[] { KeyCode.LeftControl, KeyCode.Mouse0 } : b == "Jump" ? new[] { KeyCode.Space } : new KeyCode[0];
+        public static bool GetButtonDown(string b) => Array.Exists(ButtonKeys(b), GetKeyDown);
+        public static bool GetButtonUp(string b) => Array.Exists(ButtonKeys(b), GetKeyUp);
         public static float GetAxis(string axis) => GetAxisRaw(axis);
         public static float GetAxisRaw(string axis)
         {
@@ -65,7 +70,9 @@ namespace UnityEngine
             {
                 case "Horizontal": return (GetKey(KeyCode.RightArrow) || GetKey(KeyCode.D) ? 1 : 0) - (GetKey(KeyCode.LeftArrow) || GetKey(KeyCode.A) ? 1 : 0);
                 case "Vertical": return (GetKey(KeyCode.UpArrow) || GetKey(KeyCode.W) ? 1 : 0) - (GetKey(KeyCode.DownArrow) || GetKey(KeyCode.S) ? 1 : 0);
-                case "Jump": return GetKey(KeyCode.Space) ? 1 : 0;
+                case "Jump": case "Fire1": return Array.Exists(ButtonKeys(axis), GetKey) ? 1 : 0;
+                case "Mouse X": return s_MouseDelta.x * 0.1f;
+                case "Mouse Y": return s_MouseDelta.y * 0.1f;
                 default: return 0;
             }
         }

@@ -280,12 +280,19 @@ namespace UnityEngine
             hit = new RaycastHit(); Terrain t = terrain;
             if (t == null || !bounds.IntersectRay(ray, out float d)) return false;
             float step = Math.Max(0.05f, Math.Min(t.terrainData.heightmapScale.x, t.terrainData.heightmapScale.z) / 4);
-            float end = Math.Min(maxDistance, d + bounds.size.magnitude);
+            Bounds b = bounds; float end = Math.Min(maxDistance, d + b.size.magnitude);
             for (float s = d; s <= end; s += step)
             {
                 Vector3 p = ray.GetPoint(s);
-                if (p.y <= t.SampleHeight(p) + transform.position.y && bounds.Contains(p))
+                // Within the terrain's footprint (a step may pass below the bounds' floor).
+                if (p.y <= t.SampleHeight(p) + transform.position.y && p.x >= b.min.x && p.x <= b.max.x && p.z >= b.min.z && p.z <= b.max.z)
                 {
+                    // Halves the last step until the crossing of the surface is found.
+                    for (float lo = Math.Max(d, s - step), i = 0; i < 24 && s > d; i++)
+                    {
+                        float mid = (lo + s) / 2; Vector3 q = ray.GetPoint(mid);
+                        if (q.y <= t.SampleHeight(q) + transform.position.y) { s = mid; p = q; } else lo = mid;
+                    }
                     hit.distance = s; hit.point = new Vector3(p.x, t.SampleHeight(p) + transform.position.y, p.z); hit.collider = this; hit.normal = Vector3.up;
                     return true;
                 }
