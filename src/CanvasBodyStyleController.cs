@@ -124,26 +124,28 @@ public class CanvasBodyStyleController : MonoBehaviour
   		}
   		if (who.GetComponent<TMP_InputField>() == val6)
   		{
-  			// The colour string is parsed four times, once per channel; all four sliders get the
-  			// same parsed colour.
-  			slider6.value = Common.StringToColor(val6.text).r;
-  			slider7.value = Common.StringToColor(val6.text).g;
-  			slider8.value = Common.StringToColor(val6.text).b;
-  			slider9.value = Common.StringToColor(val6.text).a;
+  			// The colour string is parsed once, so all four sliders get the same parsed colour.
+  			Color typed = Common.StringToColor(val6.text); // read once: each slider rewrites the field
+  			slider6.value = typed.r;
+  			slider7.value = typed.g;
+  			slider8.value = typed.b;
+  			slider9.value = typed.a;
   		}
   		if (who.GetComponent<TMP_InputField>() == val7)
   		{
-  			slider10.value = Common.StringToColor(val7.text).r;
-  			slider11.value = Common.StringToColor(val7.text).g;
-  			slider12.value = Common.StringToColor(val7.text).b;
-  			slider13.value = Common.StringToColor(val7.text).a;
+  			Color typed = Common.StringToColor(val7.text); // read once: each slider rewrites the field
+  			slider10.value = typed.r;
+  			slider11.value = typed.g;
+  			slider12.value = typed.b;
+  			slider13.value = typed.a;
   		}
   		if (who.GetComponent<TMP_InputField>() == val8)
   		{
   			// Translate fills three sliders from one typed vector, in x, y, z order.
-  			slider14.value = Common.StringToVector3(val8.text).x;
-  			slider15.value = Common.StringToVector3(val8.text).y;
-  			slider16.value = Common.StringToVector3(val8.text).z;
+  			Vector3 typed = Common.StringToVector3(val8.text); // read once: each slider rewrites the field
+  			slider14.value = typed.x;
+  			slider15.value = typed.y;
+  			slider16.value = typed.z;
   		}
   		if (who.GetComponent<TMP_InputField>() == val9)
   		{

@@ -379,19 +379,19 @@ public class CanvasEditorManager : MonoBehaviour
 
     public void WhenCalHour(GameObject who )
     {
-            StockForm(BuildDate(), false);
+            StockForm(BuildDate(), CalBCInput.GetComponent<TMP_InputField>().text == "true");
             FormInputFieldEndEdit("when/ticks", WhenTicksInput.text , false);
     }
 
     public void WhenCalMinute(GameObject who)
     {
-            StockForm(BuildDate(), false);
+            StockForm(BuildDate(), CalBCInput.GetComponent<TMP_InputField>().text == "true");
             FormInputFieldEndEdit("when/ticks", WhenTicksInput.text , false);
     }
 
     public void WhenCalSecond(GameObject who)
     {
-            StockForm(BuildDate(), false);
+            StockForm(BuildDate(), CalBCInput.GetComponent<TMP_InputField>().text == "true");
             FormInputFieldEndEdit("when/ticks", WhenTicksInput.text, false);
     }
 
@@ -725,22 +725,22 @@ public class CanvasEditorManager : MonoBehaviour
         if (xmlAddress == "how/sky")
         {
 
-            // uid is 0-based and the style editors take the 1-based slide position.
-            skyAttributeEditor.OnOpenClick(uid + 1, xmlAddress, slideXml);
+            // page is the 1-based position among the shown waypoints, which the style editors index.
+            skyAttributeEditor.OnOpenClick(page, xmlAddress, slideXml);
 
         }
 
         if (xmlAddress == "what/body")
         {
             
-            captionAttributeEditor.OnOpenClick(uid + 1, xmlAddress, slideXml);
+            captionAttributeEditor.OnOpenClick(page, xmlAddress, slideXml);
         }
 
         if (xmlAddress == "what/fg" || xmlAddress == "what/fg2")
         {
             
             
-            fgAttributeEditor.OnOpenClick(uid + 1, xmlAddress, slideXml);
+            fgAttributeEditor.OnOpenClick(page, xmlAddress, slideXml);
 
             
             
@@ -749,7 +749,7 @@ public class CanvasEditorManager : MonoBehaviour
         if (xmlAddress == "what/bg")
         {
 
-            bgAttributeEditor.OnOpenClick(uid + 1, xmlAddress, slideXml);
+            bgAttributeEditor.OnOpenClick(page, xmlAddress, slideXml);
 
         }
 
@@ -757,7 +757,7 @@ public class CanvasEditorManager : MonoBehaviour
         if (xmlAddress == "what/title")
         {
 
-            titleAttributeEditor.OnOpenClick(uid + 1, xmlAddress, slideXml);
+            titleAttributeEditor.OnOpenClick(page, xmlAddress, slideXml);
   
         }
 
@@ -807,7 +807,7 @@ public class CanvasEditorManager : MonoBehaviour
 
         if (xmlDoc.SelectSingleNode("slide/how/custom") == null) xmlDoc.SelectSingleNode("slide/how").AppendChild(xmlDoc.CreateElement("custom"));
 
-        // The pane keeps the filled-in copy, so saving writes back the empty elements added here.
+        // The pane keeps the filled-in copy; saving writes back the elements added here, but for the empty place and date.
         XmlSlideInput.text = xmlDoc.InnerXml.ToString();
 
 
@@ -1032,12 +1032,12 @@ public class CanvasEditorManager : MonoBehaviour
 
         XmlDocument xmlDoc = new XmlDocument();
 
-        // The address "slide" reloads the whole form from the pane text, resetting page to 1.
+        // The address "slide" reloads the whole form from the pane text's slide element, on the same page.
         if (xmlAddress == "slide")
         {
             Debug.Log("RESTOCK SLIDE");
             xmlDoc.LoadXml(XmlSlideInput.text);
-            LoadSlide(uid, xmlDoc, 1);
+            LoadSlide(uid, xmlDoc.DocumentElement, page);
             return;
         }
 
@@ -1136,6 +1136,13 @@ public class CanvasEditorManager : MonoBehaviour
             slideDoc.SelectSingleNode("slide/who/created").InnerText = DateTime.UtcNow.Ticks.ToString();
         }
         slideDoc.SelectSingleNode("slide/who/modified").InnerText = DateTime.UtcNow.Ticks.ToString();
+
+        /* the empty place and date LoadSlide added stay out of the file: the timeline parses them as numbers */
+        foreach (string empty in new string[] { "where/latitude", "where/longitude", "where/zoom", "when/ticks" })
+        {
+            XmlNode n = slideDoc.SelectSingleNode("slide/" + empty);
+            if (n != null && n.InnerText.Trim() == "") n.ParentNode.RemoveChild(n);
+        }
 
         /* post slide data */
         Common.SaveXML(Common.UrlToUri(path.text), "timeline/slides/slide[" + (uid+1).ToString() + "]", slideDoc.SelectSingleNode("slide").InnerXml);

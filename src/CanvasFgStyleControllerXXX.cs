@@ -112,23 +112,26 @@ public class CanvasFgStyleControllerXXX : MonoBehaviour
 		
 		if(who.GetComponent<TMP_InputField>() == val1)
 		{
-			slider1.value = Common.StringToVector3(val1.text).x;
-			slider2.value = Common.StringToVector3(val1.text).y;
-			slider3.value = Common.StringToVector3(val1.text).z;
+			Vector3 typed = Common.StringToVector3(val1.text); // read once: each slider rewrites the field
+			slider1.value = typed.x;
+			slider2.value = typed.y;
+			slider3.value = typed.z;
 		}
 		
 		if(who.GetComponent<TMP_InputField>() == val2)
 		{
-			slider4.value = Common.StringToVector3(val2.text).x;
-			slider5.value = Common.StringToVector3(val2.text).y;
-			slider6.value = Common.StringToVector3(val2.text).z;
+			Vector3 typed = Common.StringToVector3(val2.text); // read once: each slider rewrites the field
+			slider4.value = typed.x;
+			slider5.value = typed.y;
+			slider6.value = typed.z;
 		}
 		
 		if(who.GetComponent<TMP_InputField>() == val3)
 		{
-			slider7.value = Common.StringToVector3(val3.text).x;
-			slider8.value = Common.StringToVector3(val3.text).y;
-			slider9.value = Common.StringToVector3(val3.text).z;
+			Vector3 typed = Common.StringToVector3(val3.text); // read once: each slider rewrites the field
+			slider7.value = typed.x;
+			slider8.value = typed.y;
+			slider9.value = typed.z;
 		}
 		
 		if(who.GetComponent<TMP_InputField>() == val4)

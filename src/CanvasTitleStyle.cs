@@ -112,13 +112,15 @@ public class CanvasTitleStyle : MonoBehaviour
         // stored value can differ from what was typed.
         if (who.GetComponent<TMP_InputField>() == valScale)
         {
-            sliderScaleX.value = Common.StringToVector2(valScale.text).x;
-            sliderScaleY.value = Common.StringToVector2(valScale.text).y;
+            Vector2 typed = Common.StringToVector2(valScale.text); // read once: each slider rewrites the field
+            sliderScaleX.value = typed.x;
+            sliderScaleY.value = typed.y;
         }
         if (who.GetComponent<TMP_InputField>() == valPosition)
         {
-            sliderPositionX.value = Common.StringToVector2(valPosition.text).x;
-            sliderPositionY.value = Common.StringToVector2(valPosition.text).y;
+            Vector2 typed = Common.StringToVector2(valPosition.text); // read once: each slider rewrites the field
+            sliderPositionX.value = typed.x;
+            sliderPositionY.value = typed.y;
         }
         if (who.GetComponent<TMP_InputField>() == valColor)
         {

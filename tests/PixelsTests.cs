@@ -12,6 +12,17 @@ public class PixelsTests : SceneTest, IDisposable
 {
     const string E = "set Canvas/Editor pixEditor.", L = "Canvas/Editor/Layers/Layer(Clone)", C = "Canvas/Editor/Crop";
     readonly List<Process> m_Procs = new List<Process>();
+    // The helper's folders (/Users/.../AI/clipboard) are fixed by the code and shared by every test run on
+    // this machine: one run's helper would answer another's trigger. A test holds this lock while it runs
+    // (an flock, let go when the process ends however it ends).
+    readonly FileStream m_Lock = Lock();
+    static FileStream Lock()
+    {
+        string path = Path.Combine(Path.GetTempPath(), "carpet-clipboard-folders.lock");
+        while (true)
+            try { return new FileStream(path, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.None); }
+            catch (IOException) { System.Threading.Thread.Sleep(50); }
+    }
     Transform Layers => Find("Canvas/Editor/Layers").transform;
     pixEditor Editor => Find("Canvas/Editor").GetComponent<pixEditor>();
     static Texture2D Tex(string path) => (Texture2D)Find(path).GetComponent<RawImage>().texture;
@@ -60,6 +71,7 @@ public class PixelsTests : SceneTest, IDisposable
     {
         foreach (Process p in m_Procs) try { p.Kill(true); p.WaitForExit(); } catch { }
         base.Dispose();
+        m_Lock.Dispose();
     }
 
     [Fact]

@@ -145,7 +145,7 @@ public class TimelineTests : SceneTest
         Run("set Sky CanvasSkyController.go true");
         Assert.NotNull(sky.GetTexture("_Tex"));
         sky.SetTexture("_Tex", null);
-        Run("type Canvas/Editor/Forms/How/Sky stars");
+        Run("click Canvas/Editor/Tabs/How", "type Canvas/Editor/Forms/How/Sky stars");
         Assert.IsType<Cubemap>(sky.GetTexture("_Tex"));
     }
 

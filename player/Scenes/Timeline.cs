@@ -269,7 +269,7 @@ namespace Player
         static void TimelineEditor(CanvasEditorManager editor, CanvasNavManager nav, CanvasMenuManager menu, CanvasStyleManager style,
             RectTransform menuBar, RectTransform navBar, RectTransform hud, CanvasMapManager map, RectTransform resizeBg, FollowTerrain follow)
         {
-            editor.nav = nav; editor.manager = menu; editor.path = nav.path;
+            editor.nav = nav; editor.manager = menu; editor.path = navBar.Find("Path").GetComponent<TMP_InputField>(); // the nav bar's address field
             editor.menuRectTransform = menuBar; editor.navRectTransform = navBar; editor.hud = hud;
             editor.map = map.map; editor.followTer = follow;
             var handle = Handle<cmResizeEditor>(editor.transform, new Vector2(1, 0), new Vector2(1, 1));
@@ -326,6 +326,198 @@ namespace Player
             editor.CalGrid = UI("Grid", cal, 210, 180, typeof(VerticalLayoutGroup));
             for (int w = 0; w < 6; w++) UI("Week" + w, editor.CalGrid.transform, 210, 30, typeof(HorizontalLayoutGroup));
             editor.CalGridSpace = Prefab(UI("Space", null, 30, 30));
+            EditorJobs(editor, nav, style, forms.transform, tabs.transform);
+        }
+
+        /// <summary>The editor's wiring: form fields, calendar, Where and How tools, tabs, slide buttons, style panels, legacy panels.</summary>
+        static void EditorJobs(CanvasEditorManager editor, CanvasNavManager nav, CanvasStyleManager style, Transform forms, Transform tabs)
+        {
+            Transform e = editor.transform, canvas = e.parent;
+            Transform xml = forms.Find("Xml"), what = forms.Find("What"), when = forms.Find("When"), where = forms.Find("Where"), how = forms.Find("How");
+            // Pressing a field pauses the keys (its own pointer-down handler stops the press reaching Forms).
+            void Pause(Component c) => c.gameObject.AddComponent<FormButtonEvent>().nav = nav;
+            void Field(TMP_InputField f, string address, bool asXml = false)
+            {
+                var m = f.gameObject.AddComponent<FormInputFieldManager>();
+                m.editor = editor; m.xmlAddress = address; m.asXml = asXml;
+                On(f.onEndEdit, m, "OnEndEdit");
+                Pause(f);
+            }
+            void Do(string name, Transform parent, string method, object arg = null)
+            {
+                Button b = Button(name, parent, name);
+                if (arg == null) On(b.onClick, editor, method); else On(b.onClick, editor, method, arg);
+            }
+
+            Field(editor.XmlSlideInput, "slide");
+            Do("Format", xml, "XMLFormatSubmit");
+            Field(editor.WhoTitleInput, "who/title"); Field(editor.WhoEmailInput, "who/email");
+            editor.WhoCreatedInput.readOnly = editor.WhoModifiedInput.readOnly = true;
+            Field(editor.WhatTitleInput, "what/title"); On(editor.WhatTitleInput.onValueChanged, editor, "PreviewTitle");
+            Field(editor.WhatBodyInput, "what/body"); On(editor.WhatBodyInput.onValueChanged, editor, "PreviewBody");
+            Field(editor.WhatBgInput, "what/bg"); Field(editor.WhatFgInput, "what/fg"); Field(editor.WhatFg2Input, "what/fg2");
+            foreach (string a in new[] { "title", "body", "bg", "fg", "fg2" }) Do(a + "Style", what, "EditAttribute", "what/" + a);
+
+            Field(editor.WhenTitleInput, "when/title");
+            Field(editor.WhenTicksInput, "when/ticks"); On(editor.WhenTicksInput.onEndEdit, editor, "WhenUseTicks");
+            On(editor.WhenLocalInput.onEndEdit, editor, "WhenUseLocalSubmit"); Pause(editor.WhenLocalInput);
+            Do("Now", when, "WhenUseNowSubmit");
+            On(editor.CalBCButtonOn.GetComponent<Button>().onClick, editor, "WhenCalBCSubmit", true);
+            On(editor.CalBCButtonOff.GetComponent<Button>().onClick, editor, "WhenCalBCSubmit", false);
+            On(editor.CalYYYYInput.GetComponent<TMP_InputField>().onEndEdit, editor, "WhenCalYYYY", editor.CalYYYYInput);
+            Pause(editor.CalYYYYInput.transform);
+            foreach (GameObject m in editor.CalMMButtons) On(m.GetComponent<Button>().onClick, editor, "WhenCalMonthSubmit", m);
+            foreach (GameObject d in editor.CalDDButtons) On(d.GetComponent<Button>().onClick, editor, "WhenCalDaySubmit", d);
+            On(editor.CalHourSelect.GetComponent<TMP_Dropdown>().onValueChanged, editor, "WhenCalHour", editor.CalHourSelect);
+            On(editor.CalMinuteSelect.GetComponent<TMP_Dropdown>().onValueChanged, editor, "WhenCalMinute", editor.CalMinuteSelect);
+            On(editor.CalSecondSelect.GetComponent<TMP_Dropdown>().onValueChanged, editor, "WhenCalSecond", editor.CalSecondSelect);
+
+            Field(editor.WhereTitleInput, "where/title");
+            On(editor.WhereLookupInput.onEndEdit, editor, "WhereLookupEdited"); Pause(editor.WhereLookupInput);
+            Field(editor.WhereLatitudeInput, "where/latitude"); On(editor.WhereLatitudeInput.onEndEdit, editor, "WhereLatitudeEdited");
+            Field(editor.WhereLongitudeInput, "where/longitude"); On(editor.WhereLongitudeInput.onEndEdit, editor, "WhereLongitudeEdited");
+            editor.WhereZoomSlider.wholeNumbers = true;
+            var zoom = editor.WhereZoomInput.gameObject.AddComponent<FormSliderManager>();
+            zoom.editor = editor; zoom.slider = editor.WhereZoomSlider; zoom.xmlAddress = "where/zoom";
+            On(editor.WhereZoomInput.onEndEdit, zoom, "OnEndEdit"); Pause(editor.WhereZoomInput);
+            On(editor.WhereZoomSlider.onValueChanged, editor, "WhereZoomEdited");
+            On(editor.WhereZoomSlider.onValueChanged, zoom, "OnEndSlide");
+            Do("UseMap", where, "WhereUseMapSubmit"); Do("FindName", where, "WhereFindNameSubmit");
+
+            Pause(editor.HowSkyInput); Pause(editor.HowDefaultInput);
+            Field(editor.HowCustomInput, "how/custom", true);
+            var sky = UI("SkyPick", how, 160, 30, typeof(Image), typeof(TMP_Dropdown)).GetComponent<TMP_Dropdown>();
+            sky.AddOptions(new System.Collections.Generic.List<string> { "default", "stars", "clouds", "sunset", "night" });
+            On(sky.onValueChanged, editor, "HowSky", sky.gameObject);
+            Do("skyStyle", how, "EditAttribute", "how/sky");
+
+            On(editor.SaveButton.GetComponent<Button>().onClick, editor, "SaveSlide");
+            Do("Delete", e, "DeleteSlide"); Do("Duplicate", e, "DuplicateSlide"); Do("New", e, "NewSlide");
+
+            // The tab bar: its buttons report to the controller and (SendMessageUpwards) to cmEditorMenu,
+            // made after them so that its Start (choosing Xml) runs after theirs (normal colours).
+            style.menBgNormal = new Color(0.15f, 0.15f, 0.2f); style.menTextNormal = Color.gray; style.menBgHover = new Color(0.25f, 0.25f, 0.3f);
+            style.menTextHover = style.menTextActive = Color.white;
+            var tabController = tabs.gameObject.AddComponent<EditorMenuController>();
+            foreach (Transform t in tabs) { var b = t.gameObject.AddComponent<EditorMenuBtnController>(); b.menuController = tabController; b.style = style; }
+            var tabMenu = tabs.gameObject.AddComponent<cmEditorMenu>();
+            tabMenu.FormXml = xml.gameObject; tabMenu.FormWho = forms.Find("Who").gameObject; tabMenu.FormWhat = what.gameObject;
+            tabMenu.FormWhen = when.gameObject; tabMenu.FormWhere = where.gameObject; tabMenu.FormHow = how.gameObject;
+            tabMenu.FormXmlBtn = tabs.Find("Xml").gameObject; tabMenu.FormWhoBtn = tabs.Find("Who").gameObject; tabMenu.FormWhatBtn = tabs.Find("What").gameObject;
+            tabMenu.FormWhenBtn = tabs.Find("When").gameObject; tabMenu.FormWhereBtn = tabs.Find("Where").gameObject; tabMenu.FormHowBtn = tabs.Find("How").gameObject;
+
+            // The style panels, each two levels under the object it shows and hides.
+            var title = StylePanel<CanvasTitleStyle>(canvas, "TitleStyle", false, nav);
+            Sliders(title, 0, 10, "sliderScaleX", "sliderScaleY"); Sliders(title, -10, 10, "sliderPositionX", "sliderPositionY");
+            Sliders(title, 0, 1, "sliderColorR", "sliderColorG", "sliderColorB", "sliderColorA");
+            Fields(title, false, "valScale", "valPosition", "valColor");
+            var caption = StylePanel<CanvasCaptionStyle>(canvas, "CaptionStyle", false, nav);
+            Sliders(caption, 0, 10, "sliderScaleX", "sliderScaleY"); Sliders(caption, -10, 10, "sliderPositionX", "sliderPositionY");
+            Sliders(caption, 0, 300, "sliderFontMax");
+            Sliders(caption, 0, 1, "sliderFontColorR", "sliderFontColorG", "sliderFontColorB", "sliderFontColorA",
+                "sliderBackgroundColorR", "sliderBackgroundColorG", "sliderBackgroundColorB", "sliderBackgroundColorA");
+            Fields(caption, false, "valScale", "valPosition", "valFontMax", "valFontColor", "valBackgroundColor");
+            caption.fontColorPreview = UI("FontColorPreview", caption.transform, 30, 30, typeof(Image)).GetComponent<Image>();
+            caption.backgroundColorPreview = UI("BackgroundColorPreview", caption.transform, 30, 30, typeof(Image)).GetComponent<Image>();
+            var bg = StylePanel<CanvasBgStyle>(canvas, "BgStyle", false, nav);
+            Sliders(bg, 0, 10, "sliderScaleX", "sliderScaleY"); Sliders(bg, -10, 10, "sliderPositionX", "sliderPositionY");
+            Fields(bg, false, "valScale", "valPosition");
+            var fg = StylePanel<CanvasFgStyle>(canvas, "FgStyle", false, nav);
+            Sliders(fg, 0, 10, "sliderScaleX", "sliderScaleY"); Sliders(fg, -10, 10, "sliderPositionX", "sliderPositionY");
+            Sliders(fg, 0, 1, "sliderColorR", "sliderColorG", "sliderColorB", "sliderColorA", "sliderColor2R", "sliderColor2G", "sliderColor2B", "sliderColor2A");
+            Fields(fg, false, "valScale", "valPosition", "valColor", "valColor2");
+            var skyStyle = StylePanel<CanvasSkyStyle>(canvas, "SkyStyle", false, nav);
+            Sliders(skyStyle, 0, 10, "sliderScaleX", "sliderScaleY"); Sliders(skyStyle, -10, 10, "sliderPositionX", "sliderPositionY");
+            Sliders(skyStyle, 0, 1, "sliderColorR", "sliderColorG", "sliderColorB", "sliderColorA");
+            Sliders(skyStyle, 0, 8, "sliderExposure"); Sliders(skyStyle, 0, 360, "sliderRotation");
+            Fields(skyStyle, false, "valScale", "valPosition", "valColor", "valExposure", "valRotation");
+            foreach (Component p in new Component[] { title, caption, bg, fg, skyStyle })
+                foreach (string b in new[] { "Save", "Cancel", "Reset" }) On(Button(b, p.transform, b).onClick, p, "On" + b + "Click");
+            editor.titleAttributeEditor = title; editor.captionAttributeEditor = caption; editor.bgAttributeEditor = bg;
+            editor.fgAttributeEditor = fg; editor.skyAttributeEditor = skyStyle;
+
+            // The legacy panels nothing opens, shown so that their sliders and fields can be used.
+            editor.fgStyle = Picked(e, "FgPicked", editor, "what/fg"); editor.fg2Style = Picked(e, "Fg2Picked", editor, "what/fg2");
+            var fgXXX = StylePanel<CanvasFgStyleControllerXXX>(canvas, "FgStyleXXX", true, null);
+            fgXXX.picker = editor.fgStyle;
+            Sliders(fgXXX, 0, 10, "slider1", "slider2", "slider3", "slider10"); Sliders(fgXXX, -10, 10, "slider4", "slider5", "slider6", "slider7", "slider8", "slider9");
+            Fields(fgXXX, true, "val1", "val2", "val3", "val4");
+            On(Button("Reset", fgXXX.transform, "Reset").onClick, fgXXX, "OnResetClick");
+            On(Button("Close", fgXXX.transform, "Close").onClick, fgXXX, "OnCloseClick");
+            var body = StylePanel<CanvasBodyStyleController>(canvas, "BodyStyle", true, null);
+            Sliders(body, 0, 10, "slider1", "slider2"); Sliders(body, -10, 10, "slider3", "slider4", "slider14", "slider15", "slider16");
+            Sliders(body, 0, 300, "slider5"); Sliders(body, 0, 10, "slider17");
+            Sliders(body, 0, 1, "slider6", "slider7", "slider8", "slider9", "slider10", "slider11", "slider12", "slider13");
+            Fields(body, true, "val1", "val2", "val3", "val4", "val5", "val6", "val7", "val8", "val9");
+            On(Button("Reset", body.transform, "Reset").onClick, body, "OnResetClick");
+            var transform = StylePanel<CanvasStyleController>(canvas, "TransformStyle", true, null);
+            Sliders(transform, -10, 10, "slider1", "slider2", "slider3"); Sliders(transform, 0, 10, "slider4");
+            Fields(transform, true, "val1", "val2", "val3", "val4");
+            ColorTray(canvas);
+        }
+
+        /// <summary>Canvas/NAME (shown and hidden) / Box / Style carrying the panel.</summary>
+        static T StylePanel<T>(Transform canvas, string name, bool shown, CanvasNavManager nav) where T : Component
+        {
+            GameObject root = UI(name, canvas, 420, 640, typeof(Image));
+            GameObject style = UI("Style", UI("Box", root.transform, 400, 620, typeof(Image)).transform, 400, 600);
+            root.SetActive(shown);
+            T panel = style.AddComponent<T>();
+            if (nav != null) Set(panel, "nav", nav);
+            return panel;
+        }
+        /// <summary>Sliders named as the panel's fields, reporting to its OnSlide.</summary>
+        static void Sliders(Component panel, float min, float max, params string[] names)
+        {
+            foreach (string n in names)
+            {
+                var s = UI(n, panel.transform, 200, 20, typeof(Slider)).GetComponent<Slider>();
+                s.minValue = min; s.maxValue = max; s.wholeNumbers = n == "sliderRotation";
+                On(s.onValueChanged, panel, "OnSlide", s.gameObject);
+                Set(panel, n, s);
+            }
+        }
+        static void Fields(Component panel, bool deselect, params string[] names)
+        {
+            foreach (string n in names)
+            {
+                TMP_InputField f = Input(n, panel.transform);
+                On(f.onEndEdit, panel, "OnEndEdit", f.gameObject);
+                if (deselect) On(f.onDeselect, panel, "OnDeselect", f.gameObject);
+                Set(panel, n, f);
+            }
+        }
+        static FgStylePicked Picked(Transform parent, string name, CanvasEditorManager editor, string address)
+        {
+            var go = new GameObject(name);
+            go.transform.SetParent(parent, false);
+            var p = go.AddComponent<FgStylePicked>();
+            p.editor = editor; p.xmlAddress = address;
+            return p;
+        }
+
+        /// <summary>CanvasColorController's tray: a 275x260 palette anchored at the screen's top left, its swatch and hex field.</summary>
+        static void ColorTray(Transform canvas)
+        {
+            GameObject tray = UI("ColorTray", canvas, 275, 260, typeof(Image));
+            var rt = (RectTransform)tray.transform;
+            rt.anchorMin = rt.anchorMax = rt.pivot = new Vector2(0, 1); rt.anchoredPosition = new Vector2(420, -120);
+            Transform box = Stretch(UI("Box", tray.transform, 0, 0)).transform;
+            GameObject pad = UI("Palette", box, 0, 0, typeof(Image));
+            Stretch(pad);
+            var palette = new Texture2D(275, 260);
+            for (int y = 0; y < 260; y++) for (int x = 0; x < 275; x++) palette.SetPixel(x, y, new Color(x / 274f, y / 259f, 1 - x / 274f));
+            palette.Apply();
+            RawImage picker = Stretch(UI("Picker", pad.transform, 0, 0, typeof(RawImage))).GetComponent<RawImage>();
+            picker.texture = palette; picker.raycastTarget = false;
+            var colors = pad.AddComponent<CanvasColorController>();
+            colors.rgbPicker = picker;
+            colors.colorPanel = At(UI("Panel", box, 120, 60), 0, -160);
+            colors.rgbShower = UI("Swatch", colors.colorPanel.transform, 30, 30, typeof(RawImage)).GetComponent<RawImage>();
+            colors.rgbActive = Input("Hex", colors.colorPanel.transform, 90, 30);
+            On(colors.rgbActive.onEndEdit, colors, "ColorEndEdit");
+            On(colors.rgbActive.onValueChanged, colors, "ColorValueChanged");
+            Set(colors, "m_ContentText", colors.rgbActive);
         }
     }
 }
