@@ -69,6 +69,8 @@ namespace UnityEngine.Networking
                 var u = new Uri(url);
                 var b = new UriBuilder(u);
                 bool mapped = HostMap.TryGetValue(u.Authority, out string to) || HostMap.TryGetValue(u.Host, out to);
+                // Only this machine is reached: a host that no setting maps here is not looked up.
+                if (!mapped && !u.IsLoopback) return (null, 0, null, "Cannot resolve destination host");
                 if (mapped)
                 {
                     if (to.Contains("://")) { b.Scheme = to.Substring(0, to.IndexOf("://")); to = to.Substring(to.IndexOf("://") + 3); } // "http://..." serves an https URL over plain http
