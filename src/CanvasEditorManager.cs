@@ -1148,9 +1148,9 @@ public class CanvasEditorManager : MonoBehaviour
         Common.SaveXML(Common.UrlToUri(path.text), "timeline/slides/slide[" + (uid+1).ToString() + "]", slideDoc.SelectSingleNode("slide").InnerXml);
         Common.SaveXML(Common.UrlToUri(path.text), "timeline/prefs", HowDefaultInput.text);
 
-        // The "?n" suffix tells the reload which slide to open. Delete, duplicate and new remove
+        // The "?ID=uid" query tells the reload which slide to open. Delete, duplicate and new remove
         // it before using the path as a file name.
-        path.text = Common.UrlToUri(path.text) + "?" + (uid+1).ToString();
+        path.text = Common.UrlToUri(path.text) + "?ID=" + uid.ToString();
         nav.GoBtn();
         return;
 

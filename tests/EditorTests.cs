@@ -58,6 +58,8 @@ public class EditorTests : SceneTest
         Assert.True(On("Canvas/CaptionStyle/Box") && Slide(1).textObject2.GetComponent<TMP_Text>().fontSizeMax == 50);
         Run($"press {F}Xml/Format");
         Assert.Contains("\n  <what>", Pane);
+        Run("press Canvas/Editor/Save", "wait 1"); // the reload opens the saved slide, now unfiltered
+        Assert.True(Nav.PAGE == 2 && Slide(2).isOpen);
     }
 
     [Fact]
