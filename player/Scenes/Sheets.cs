@@ -36,18 +36,20 @@ namespace Player
             sheets.rowPrefab = SheetRowPrefab();
             sheets.googleAPIKey = "YOUR_GOOGLE_API_KEY";
 
-            GameObject menuBar = SheetsBar("Menu", canvas.transform, 42, 0);
+            GameObject menuBar = Bar("Menu", canvas.transform, 42, 0);
+            menuBar.AddComponent<Image>();
             var menu = menuBar.AddComponent<CanvasMenuManager>();
             menu.normal = new Color(0.15f, 0.15f, 0.2f); menu.hover = new Color(0.3f, 0.3f, 0.5f); menu.active = new Color(0.5f, 0.5f, 0.8f);
             menu.background = Color.black; menu.text_color1 = Color.white;
             var sheetsMenu = menuBar.AddComponent<cmSheetsMenu>();
-            SheetsMenu(menu, "File", 0, "New Sheet", "New Row", "Clean", "Order", "Reload", "Exit");
-            SheetsMenu(menu, "Window", 1, "Desktop", "Timeline", "Sheets");
-            GameObject fields = SheetsMenu(menu, "Fields", 2, Array.ConvertAll(SheetColumns, c => c[0]));
+            Menu(menu, "File", 0, "New Sheet", "New Row", "Clean", "Order", "Reload", "Exit");
+            Menu(menu, "Window", 120, "Desktop", "Timeline", "Sheets");
+            GameObject fields = Menu(menu, "Fields", 240, Array.ConvertAll(SheetColumns, c => c[0]));
             fields.AddComponent<cmNodesMenu>().sheets = sheets;
             fields.AddComponent<cmFieldsMenu>();
 
-            GameObject navBar = SheetsBar("Nav", canvas.transform, 34, -42);
+            GameObject navBar = Bar("Nav", canvas.transform, 34, -42);
+            navBar.AddComponent<Image>();
             var nav = navBar.AddComponent<SheetsNavManager>();
             TMP_InputField path = At(Input("Path", navBar.transform, 800, 34).gameObject, -100, 0).GetComponent<TMP_InputField>();
             Button go = Button("Go", navBar.transform, "Go", 100, 34);
@@ -74,30 +76,6 @@ namespace Player
             resizer.manager = menu; resizer.mapSheets = map; resizer.panelX = mr; resizer.mapImage = mapImage;
             resizer.bg = (RectTransform)UI("ResizeBg", canvas.transform, 0, 0, typeof(Image)).transform;
             map.mapResizer = resizer;
-        }
-
-        static GameObject SheetsBar(string name, Transform parent, float height, float y)
-        {
-            GameObject bar = UI(name, parent, 0, height, typeof(Image));
-            var rt = (RectTransform)bar.transform;
-            rt.anchorMin = new Vector2(0, 1); rt.anchorMax = Vector2.one; rt.pivot = new Vector2(0.5f, 1); rt.anchoredPosition = new Vector2(0, y);
-            return bar;
-        }
-
-        /// <summary>A drop-down of the menu bar: child 0 the header, then one item per name.</summary>
-        static GameObject SheetsMenu(CanvasMenuManager manager, string name, int n, params string[] items)
-        {
-            GameObject m = At(UI(name, manager.transform, 120, 42), n * 120 - Screen.width / 2f + 60, 0);
-            var controller = m.AddComponent<CanvasMenuController>();
-            controller.manager = manager;
-            Text("Text", UI("Header", m.transform, 120, 42, typeof(Image)).transform, name, 120, 42);
-            for (int i = 0; i < items.Length; i++)
-            {
-                GameObject item = At(UI(items[i], m.transform, 200, 42, typeof(Image), typeof(CanvasMenuBtnController)), 40, -42 * (i + 1));
-                item.GetComponent<CanvasMenuBtnController>().canvasMenuController = controller;
-                Text("Text", item.transform, items[i], 200, 42);
-            }
-            return m;
         }
 
         /// <summary>A SheetRow: the action cell (number, Delete, Duplicate; then its field), then one SheetCell per column (field, then a marker).</summary>
