@@ -94,10 +94,10 @@ public class CarpetTests : SceneTest
         seen.Clear();
         Run("drag Canvas/Desktop/a.txt 10 0 over " + C + "sub");
         Assert.Contains(Color.green + " " + Color.gray + " Desktop " + Color.green, seen);
-        Run("hold LeftShift", "drag Canvas/Desktop/a.txt 0 60");
-        Assert.Equal("(280.00, 210.00)", ((RectTransform)panel.transform).sizeDelta.ToString());
+        Run("hold LeftShift", "drag Canvas/Desktop/a.txt 0 60"); // the panel left the grid's 100x100 cell
+        Assert.Equal("(160.00, 160.00)", ((RectTransform)panel.transform).sizeDelta.ToString());
         Run("hold LeftControl", "drag Canvas/Desktop/a.txt 30 0");
-        Assert.Equal("(310.00, 210.00)", ((RectTransform)panel.transform).sizeDelta.ToString());
+        Assert.Equal("(190.00, 160.00)", ((RectTransform)panel.transform).sizeDelta.ToString());
     }
 
     [Fact]

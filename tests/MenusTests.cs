@@ -86,6 +86,10 @@ public class MenusTests : SceneTest
         Assert.Equal("Header", menu.GetChild(0).name);
         Assert.Equal("Quit", menu.GetChild(menu.childCount - 1).name);
         Assert.Equal(Color.white, Check("Canvas/Menus/Scene/Desktop"));
+        Run("click Canvas/Menus/Scene/Header");
+        Vector2 at = Player.Player.ScreenPoint(Find("Canvas/Menus/Scene/Timeline"));
+        Run(FormattableString.Invariant($"mouse {at.x} {at.y}"));
+        Assert.Equal(Main.style.hover, Tint("Canvas/Menus/Scene/Timeline")); // the entries stand one under another
         GameObject bar = Find("Canvas/Menus");
         Choose("Scene", "Desktop");
         Run("frames 1"); // the new scene starts
@@ -114,6 +118,8 @@ public class MenusTests : SceneTest
         Start("Desktop");
         Assert.Equal(Color.clear, Check("Canvas/Menus/Windows/_100"));
         Assert.Equal(Color.white, Check("Canvas/Menus/Windows/window1"));
+        Run("click Canvas/Menus/Windows/Header");
+        Assert.Equal(Rt("Canvas/Menus/Windows/_100").position.y - 34, Rt("Canvas/Menus/Windows/window1").position.y);
         Choose("Windows", "_100");
         Assert.Equal("_100", Main.desktop.selected.name);
         Assert.Equal(Color.white, Check("Canvas/Menus/Windows/_100"));

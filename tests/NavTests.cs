@@ -74,6 +74,18 @@ public class NavTests : SceneTest
     }
 
     [Fact]
+    public void ScrollingLoadsTheThumbnailsScrolledIntoView()
+    {
+        string dir = Dir();
+        for (int i = 0; i < 21; i++) System.IO.File.WriteAllBytes(Path.Combine(dir, $"p{i:00}.png"), new Texture2D(8, 4).EncodeToPNG());
+        Open(dir);
+        var last = Find(W + dir + "/Content/ScrollView/Viewport/List").GetComponentsInChildren<CanvasWindowItemController>().Last();
+        Assert.Equal(64, last.icon.texture.width); // below the view: the plain file icon
+        Run($"set {W}{dir}/Content/ScrollView ScrollRect.verticalNormalizedPosition 0", "frames 3");
+        Assert.Equal(8, last.icon.texture.width);
+    }
+
+    [Fact]
     public void ItemsHistoryPrevNextThumbnailAndDetails()
     {
         string dir = Dir();

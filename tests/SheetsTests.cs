@@ -35,6 +35,8 @@ public class SheetsTests : SceneTest
         Open(path + "?ID=1");
         Assert.Equal(3, Rows);
         Assert.Equal("Author", Cell("Header", "AUTHOR"));
+        Assert.Equal(Find("Canvas/Sheet/Rows/Header/AUTHOR").transform.position + new Vector3(0, -30), Find("Canvas/Sheet/Rows/Row1/AUTHOR").transform.position);
+        Assert.Equal(120, Find("Canvas/Sheet/Rows/Row1/EMAIL").transform.position.x - Find("Canvas/Sheet/Rows/Row1/AUTHOR").transform.position.x);
         Assert.False(Find("Canvas/Sheet/Rows/Header/TICKS/Value").GetComponent<TMP_InputField>().interactable);
         Assert.False(Find("Canvas/Sheet/Rows/Header/ACTION/Actions").activeSelf);
         Assert.Equal("2", Find("Canvas/Sheet/Rows/Row2/ACTION/Actions/Number").GetComponent<TMP_Text>().text);

@@ -19,9 +19,13 @@ public class TimelineTests : SceneTest
     // The scene as a user reaches it after earlier runs left these PlayerPrefs.
     void Open(string path, params string[] prefs)
     {
+        Prefs(path, prefs);
+        Run("scene Timeline", "wait 1");
+    }
+    void Prefs(string path, params string[] prefs)
+    {
         P = new Player.Player(Data);
         foreach (string p in prefs.Concat(new[] { "path " + path, "HudPanelShow 1", "MapPanelShow 1", "ConsolePanelShow 1" })) Run("pref " + p);
-        Run("scene Timeline", "wait 1");
     }
     CanvasNavManager Nav => Find("Canvas/Nav").GetComponent<CanvasNavManager>();
     SlideController Slide(int page) => Nav.waypoints[page - 1].GetComponent<Obelisk>().Slider.GetComponent<SlideController>();
@@ -37,7 +41,9 @@ public class TimelineTests : SceneTest
     public void LoadsThePrefsPathWithItsQuery()
     {
         string path = Xml(Fast, S("A", Y(1912), 2, "<keep/>"), S("B", Y(1950)), S("C", Y(1987), 23, "<keep/>")) + "?REQUIRE=keep&PAGE=2";
-        Open(path);
+        Prefs(path);
+        P.Load("Timeline"); // started directly, as `player -- Timeline`
+        Run("wait 1");
         Assert.Equal("s_000_,s_002_", string.Join(",", Nav.waypoints.Select(w => w.name.Substring(0, 6))));
         ObeliskYear year = Nav.waypoints[1].GetComponent<Obelisk>().inscription.GetComponent<ObeliskYear>();
         Assert.Equal(3, year.destinationTransform.childCount); // III
@@ -82,12 +88,16 @@ public class TimelineTests : SceneTest
         "moov"u8.CopyTo(mp4.AsSpan(4)); "mvhd"u8.CopyTo(mp4.AsSpan(12));
         string video = Path.Combine(Data, "v.mp4");
         System.IO.File.WriteAllBytes(video, mp4);
-        Open(Xml(Fast, S("Film", Y(1950), 2, "", video), S("B", Y(1960))));
+        Open(Xml(Fast + "<tour>true<pause>1</pause></tour>", S("Film", Y(1950), 2, "", video), S("B", Y(1960))));
         Run("wait 0.3");
         Assert.True(Slide(1).progressRenderer.transform.parent.gameObject.activeSelf);
         Assert.InRange(Slide(1).progress, 0.1f, 0.9f);
         Run("wait 1");
         Assert.True(Slide(1).isFinished);
+        for (int i = 0; i < 600 && !Shown(1); i++) Run("frames 1"); // the tour's second lap plays the video again
+        Run("wait 0.8");
+        Assert.False(Slide(1).isFinished);
+        Assert.InRange(Slide(1).progress, 0.1f, 0.9f);
     }
 
     [Fact]
@@ -132,9 +142,11 @@ public class TimelineTests : SceneTest
     public void ClickedMapPointIsKept()
     {
         Open(Three());
+        Vector2 centre = OnlineMaps.instance.position;
         Run("click Canvas/Map/OnlineMaps");
-        Assert.True(PlayerPrefs.HasKey("CoordsY"));
-        Assert.Equal(OnlineMaps.instance.control.GetCoords(), new Vector2(PlayerPrefs.GetFloat("CoordsX"), PlayerPrefs.GetFloat("CoordsY")));
+        Assert.True(Vector2.Distance(centre, new Vector2(PlayerPrefs.GetFloat("CoordsX"), PlayerPrefs.GetFloat("CoordsY"))) < 0.01f);
+        Run("scene Arial");
+        Assert.True(Vector2.Distance(centre, Find("Canvas/Map").GetComponent<OnlineMaps>().position) < 0.01f);
     }
 
     [Fact]

@@ -171,6 +171,7 @@ public class ViewsTests : SceneTest
         string c = $"{W}/_xml/Viewport/Content";
         Transform rows = Find(c).transform;
         Assert.Equal(new[] { "x", "x", "y", "a" }, rows.Cast<Transform>().Select(t => t.name));
+        Assert.Equal(rows.GetChild(0).position.y - 30, rows.GetChild(1).position.y); // one under another
         P.Click(rows.GetChild(1).Find("Title").gameObject);
         Run("frames 1");
         Assert.Equal("/root/x[2]", Get<uiXml>($"{W}/_xml").top);
@@ -196,9 +197,11 @@ public class ViewsTests : SceneTest
         Assert.Equal(new Vector3(540, 420, 0), Find(f).transform.position);
         Run("hold LeftShift", $"drag {f} 50 10", "release LeftShift");
         Assert.Equal("(350.00, 210.00)", Size(f).ToString());
+        Assert.Equal(100, Find($"{f}/Grid/a.txt").transform.position.x - Find($"{f}/Grid/sub").transform.position.x, 3); // side by side in 100 px cells
         Run("hold LeftAlt", $"drag {f} 35 0", "release LeftAlt");
         Assert.Equal(385, Size(f).x, 3);
         Assert.True(Get<GridLayoutGroup>($"{f}/Grid").cellSize.x > 105);
+        Assert.Equal(Get<GridLayoutGroup>($"{f}/Grid").cellSize, Size($"{f}/Grid/a.txt"));
     }
 
     [Fact]

@@ -54,10 +54,10 @@ namespace Player
             return rt;
         }
 
-        /// <summary>A drop-down on the bar: uiMenu and its handler on the root, child 0 the header.</summary>
+        /// <summary>A drop-down on the bar: uiMenu and its handler on the root, child 0 the header; its items line up under it.</summary>
         static GameObject DropDown(string name, GameObject bar, int column, params Type[] handler)
         {
-            GameObject menu = At(UI(name, bar.transform, 120, 34, typeof(uiMenu)), -900 + 130 * column, 0);
+            GameObject menu = At(UI(name, bar.transform, 120, 34, typeof(uiMenu), typeof(VerticalLayoutGroup)), -900 + 130 * column, 0);
             foreach (Type t in handler) menu.AddComponent(t);
             Text("Text", UI("Header", menu.transform, 120, 34, typeof(Image)).transform, name, 120, 34);
             return menu;

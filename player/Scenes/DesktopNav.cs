@@ -144,6 +144,8 @@ namespace Player
             rect.content = Edge(UI("List", rect.viewport, 0, 0, typeof(VerticalLayoutGroup)), 0, 1, 0, 1);
             rect.content.pivot = new Vector2(0, 1);
             w.ScrollView = scroll;
+            // Items scrolled into view load their thumbnails.
+            On(rect.onValueChanged, w, "ScrollValueChanged");
             w.ScrollViewCol = w.ScrollViewRow = Prefab(UI("Row", null, 400, 100, typeof(HorizontalLayoutGroup)));
             GameObject item = UI("Item", null, 100, 100, typeof(RawImage), typeof(CanvasWindowItemController));
             var it = item.GetComponent<CanvasWindowItemController>();

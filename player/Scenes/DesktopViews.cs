@@ -78,7 +78,7 @@ namespace Player
                         var xml = view.AddComponent<uiXml>();
                         var scroll = view.AddComponent<ScrollRect>();
                         scroll.viewport = Stretch(UI("Viewport", t, 0, 0, typeof(Image)));
-                        scroll.content = Stretch(UI("Content", scroll.viewport, 0, 0));
+                        scroll.content = Stretch(UI("Content", scroll.viewport, 0, 0, typeof(VerticalLayoutGroup)));
                         xml.tree = scroll.content;
                         xml.uiTreeRowPrefab = TreeRowPrefab();
                         xml.uiTreeAttributePrefab = TreeAttributePrefab();

@@ -31,7 +31,7 @@ namespace Player
             RectTransform tr = Stretch(table);
             tr.offsetMax = new Vector2(-400, -76);
             var sheets = table.AddComponent<global::Sheets>();
-            sheets.rows = UI("Rows", table.transform, 15 * 120, 0, typeof(VerticalLayoutGroup)).transform;
+            sheets.rows = Pin(UI("Rows", table.transform, 15 * 120, 0, typeof(VerticalLayoutGroup)), 0, 1);
             table.GetComponent<ScrollRect>().content = (RectTransform)sheets.rows;
             sheets.rowPrefab = SheetRowPrefab();
             sheets.googleAPIKey = "YOUR_GOOGLE_API_KEY";
@@ -78,12 +78,12 @@ namespace Player
             map.mapResizer = resizer;
         }
 
-        /// <summary>A SheetRow: the action cell (number, Delete, Duplicate; then its field), then one SheetCell per column (field, then a marker).</summary>
+        /// <summary>A SheetRow: the action cell (number, Delete, Duplicate; then its field), then one SheetCell per column (field, then a marker), in a row.</summary>
         static GameObject SheetRowPrefab()
         {
             GameObject go = UI("SheetRow", null, 15 * 120, 30, typeof(HorizontalLayoutGroup), typeof(SheetRow));
             var row = go.GetComponent<SheetRow>();
-            GameObject action = At(UI("ACTION", go.transform, 120, 30), -7 * 120, 0);
+            GameObject action = UI("ACTION", go.transform, 120, 30);
             GameObject actions = UI("Actions", action.transform, 120, 30);
             Text("Number", actions.transform, "", 30, 30);
             On(At(Button("Delete", actions.transform, "-", 40, 30).gameObject, 20, 0).GetComponent<Button>().onClick, row, "DeleteBtnClick");
@@ -92,7 +92,7 @@ namespace Player
             On(row.action.onSelect, row, "OnSelect");
             for (int i = 0; i < SheetColumns.Length; i++)
             {
-                var cell = At(UI(SheetColumns[i][1], go.transform, 120, 30), (i - 6) * 120, 0).AddComponent<SheetCell>();
+                var cell = UI(SheetColumns[i][1], go.transform, 120, 30).AddComponent<SheetCell>();
                 cell.name = SheetColumns[i][2];
                 cell.value = Input("Value", cell.transform, 120, 30);
                 UI("More", cell.transform, 10, 30, typeof(Image));

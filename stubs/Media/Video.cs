@@ -91,7 +91,7 @@ namespace UnityEngine.Video
             if (!s_Hooked) { s_Hooked = true; EngineLoop.EndOfFrame += () => { foreach (VideoPlayer v in new List<VideoPlayer>(s_Playing)) if (v == null) s_Playing.Remove(v); else v.Advance(); }; }
         }
 
-        // Moves time on while playing; at the end it loops or stops, and loopPointReached fires.
+        // Moves time on while playing; at the end it loops or stops as Stop does (back to 0), and loopPointReached fires.
         void Advance()
         {
             if (!m_Playing || !m_Prepared) { s_Playing.Remove(this); return; }
@@ -99,7 +99,7 @@ namespace UnityEngine.Video
             m_Since = Time.time;
             if (m_Length > 0 && t >= m_Length)
             {
-                if (isLooping) t %= m_Length; else { t = m_Length; m_Playing = false; s_Playing.Remove(this); }
+                if (isLooping) t %= m_Length; else { t = 0; m_Playing = false; s_Playing.Remove(this); }
                 m_Time = t;
                 try { loopPointReached?.Invoke(this); } catch (Exception e) { Debug.LogException(e); }
                 return;

@@ -48,7 +48,7 @@ public class OnlineMaps : MonoBehaviour
 }
 
 // The map's input control: the player's pointer events on its object become the map events;
-// GetCoords maps the mouse (offset from the screen centre = map centre) to longitude/latitude.
+// GetCoords maps the mouse (offset from the centre of the control's rect = map centre) to longitude/latitude.
 public class OnlineMapsControlBase : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerClickHandler
 {
     public Action OnMapPress;
@@ -62,9 +62,12 @@ public class OnlineMapsControlBase : MonoBehaviour, IPointerDownHandler, IPointe
         OnlineMaps m = map;
         if (!m) return Vector2.zero;
         Vector2 c = OnlineMapsUtils.LngLatToPixel(m.position, m.zoom);
-        Vector3 mouse = Input.mousePosition;
-        c.x += mouse.x - Screen.width * 0.5f;
-        c.y -= mouse.y - Screen.height * 0.5f;
+        Vector2 mouse = Input.mousePosition;
+        // The map is drawn in the control's rect, its centre there; a control with no rect covers the screen.
+        RectTransform rt = transform as RectTransform;
+        Vector2 offset = rt != null ? (Vector2)rt.InverseTransformPoint(mouse) - rt.rect.center : mouse - new Vector2(Screen.width, Screen.height) * 0.5f;
+        c.x += offset.x;
+        c.y -= offset.y;
         return OnlineMapsUtils.PixelToLngLat(c, m.zoom);
     }
 

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.UI (uGUI): graphics, selectables and layout components as plain value holders.
+// Stand-in for Unity's UnityEngine.UI (uGUI): graphics and selectables as plain value holders; layout groups place their children.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -162,9 +162,26 @@ namespace UnityEngine.UI
 
         public RectTransform content { get { return m_Content; } set { m_Content = value; } }
         public RectTransform viewport { get { return m_Viewport; } set { m_Viewport = value; } }
-        public Vector2 normalizedPosition { get { return m_NormalizedPosition; } set { m_NormalizedPosition = value; } }
-        public float horizontalNormalizedPosition { get { return m_NormalizedPosition.x; } set { m_NormalizedPosition.x = value; } }
-        public float verticalNormalizedPosition { get { return m_NormalizedPosition.y; } set { m_NormalizedPosition.y = value; } }
+        [Serializable] public class ScrollRectEvent : UnityEvent<Vector2> { }
+        [SerializeField] protected ScrollRectEvent m_OnValueChanged = new ScrollRectEvent();
+        public ScrollRectEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
+
+        public Vector2 normalizedPosition { get { return m_NormalizedPosition; } set { SetNormalizedPosition(value); } }
+        public float horizontalNormalizedPosition { get { return m_NormalizedPosition.x; } set { SetNormalizedPosition(new Vector2(value, m_NormalizedPosition.y)); } }
+        public float verticalNormalizedPosition { get { return m_NormalizedPosition.y; } set { SetNormalizedPosition(new Vector2(m_NormalizedPosition.x, value)); } }
+
+        // Moves the content by the part of it that the viewport hides, and tells the listeners of a change.
+        void SetNormalizedPosition(Vector2 value)
+        {
+            if (value == m_NormalizedPosition) return;
+            if (m_Content != null && m_Viewport != null)
+            {
+                Vector2 hidden = Vector2.Max(Vector2.zero, m_Content.rect.size - m_Viewport.rect.size);
+                m_Content.anchoredPosition += Vector2.Scale(m_NormalizedPosition - value, hidden);
+            }
+            m_NormalizedPosition = value;
+            m_OnValueChanged.Invoke(value);
+        }
     }
 
     public abstract class BaseMeshEffect : UIBehaviour { }
@@ -182,16 +199,53 @@ namespace UnityEngine.UI
 
     public class Outline : Shadow { }
 
-    public abstract class LayoutGroup : UIBehaviour { }
+    // Layout groups place their active children from the top left (no padding, upper-left alignment, children keep
+    // their own size but in a grid); the engine loop lays every live group out each frame at its end, as uGUI
+    // rebuilds layout before drawing.
+    public abstract class LayoutGroup : UIBehaviour
+    {
+        protected List<RectTransform> rectChildren
+        {
+            get
+            {
+                var list = new List<RectTransform>();
+                foreach (Transform t in transform) if (t is RectTransform r && t.gameObject.activeSelf) list.Add(r);
+                return list;
+            }
+        }
+
+        public abstract void SetLayout();
+
+        // As uGUI drives a child: anchored at the parent's top left, placed by its pivot at pos along the axis.
+        protected static void SetChildAlongAxis(RectTransform rect, int axis, float pos, float size = -1)
+        {
+            rect.anchorMin = rect.anchorMax = Vector2.up;
+            if (size >= 0) { Vector2 s = rect.sizeDelta; s[axis] = size; rect.sizeDelta = s; }
+            Vector2 p = rect.anchoredPosition;
+            p[axis] = axis == 0 ? pos + rect.sizeDelta[axis] * rect.pivot[axis] : -pos - rect.sizeDelta[axis] * (1f - rect.pivot[axis]);
+            rect.anchoredPosition = p;
+        }
+    }
 
     public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
     {
         [SerializeField] protected float m_Spacing;
         public float spacing { get { return m_Spacing; } set { m_Spacing = value; } }
+
+        protected void SetLayout(int axis)
+        {
+            float pos = 0;
+            foreach (RectTransform child in rectChildren)
+            {
+                SetChildAlongAxis(child, 1 - axis, 0);
+                SetChildAlongAxis(child, axis, pos);
+                pos += child.sizeDelta[axis] + m_Spacing;
+            }
+        }
     }
 
-    public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
-    public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
+    public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup { public override void SetLayout() { SetLayout(0); } }
+    public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { public override void SetLayout() { SetLayout(1); } }
 
     public class GridLayoutGroup : LayoutGroup
     {
@@ -199,6 +253,19 @@ namespace UnityEngine.UI
         [SerializeField] protected Vector2 m_Spacing = Vector2.zero;
         public Vector2 cellSize { get { return m_CellSize; } set { m_CellSize = value; } }
         public Vector2 spacing { get { return m_Spacing; } set { m_Spacing = value; } }
+
+        // Row by row from the top left, as many cells a row as the width holds (at least one).
+        public override void SetLayout()
+        {
+            float step = m_CellSize.x + m_Spacing.x;
+            int columns = step <= 0 ? int.MaxValue : Mathf.Max(1, Mathf.FloorToInt((((RectTransform)transform).rect.width + m_Spacing.x + 0.001f) / step));
+            List<RectTransform> children = rectChildren;
+            for (int i = 0; i < children.Count; i++)
+            {
+                SetChildAlongAxis(children[i], 0, (i % columns) * step, m_CellSize.x);
+                SetChildAlongAxis(children[i], 1, (i / columns) * (m_CellSize.y + m_Spacing.y), m_CellSize.y);
+            }
+        }
     }
 
     public class GraphicRaycaster : UIBehaviour { }

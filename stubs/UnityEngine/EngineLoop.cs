@@ -171,6 +171,8 @@ namespace UnityEngine
             StepCoroutines(true);
             RunDestroys();
             s_Behaviours.RemoveAll(b => b.m_Destroyed);
+            // The layout groups place their children once the frame's changes and destroys are done, as uGUI does before drawing.
+            foreach (MonoBehaviour mb in s_Behaviours.ToArray()) if (mb is UI.LayoutGroup g && Live(mb)) Run(g.SetLayout);
             EndOfFrame?.Invoke();
         }
 

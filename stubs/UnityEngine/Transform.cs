@@ -18,8 +18,15 @@ namespace UnityEngine
 
         internal virtual void CopyTo(Transform t) { t.m_LocalPosition = m_LocalPosition; t.m_LocalRotation = m_LocalRotation; t.m_LocalScale = m_LocalScale; t.m_Parent = m_Parent; t.m_Children = m_Children; }
 
-        public virtual Vector3 localPosition { get { return m_LocalPosition; } set { m_LocalPosition = value; hasChanged = true; } }
-        public Quaternion localRotation { get { return m_LocalRotation; } set { m_LocalRotation = value; hasChanged = true; } }
+        public virtual Vector3 localPosition { get { return m_LocalPosition; } set { if (Refused(value.x + value.y + value.z, "position", value)) return; m_LocalPosition = value; hasChanged = true; } }
+        public Quaternion localRotation { get { return m_LocalRotation; } set { if (Refused(value.x + value.y + value.z + value.w, "rotation", value)) return; m_LocalRotation = value; hasChanged = true; } }
+        // As Unity does, a NaN position or rotation is refused: an error is logged and the old value stays.
+        internal bool Refused(float sum, string what, object value)
+        {
+            if (!float.IsNaN(sum)) return false;
+            Debug.LogError("transform." + what + " assign attempt for '" + gameObject.name + "' is not valid. Input " + what + " is " + value + ".");
+            return true;
+        }
         public Vector3 localScale { get { return m_LocalScale; } set { m_LocalScale = value; hasChanged = true; } }
         public Vector3 localEulerAngles { get { return m_LocalRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
         public Vector3 position
@@ -159,7 +166,7 @@ namespace UnityEngine
         public override Vector3 localPosition
         {
             get { Vector2 a = AnchorReference; return new Vector3(a.x + m_AnchoredPosition.x, a.y + m_AnchoredPosition.y, m_Z); }
-            set { Vector2 a = AnchorReference; m_AnchoredPosition = new Vector2(value.x - a.x, value.y - a.y); m_Z = value.z; hasChanged = true; }
+            set { if (Refused(value.x + value.y + value.z, "position", value)) return; Vector2 a = AnchorReference; m_AnchoredPosition = new Vector2(value.x - a.x, value.y - a.y); m_Z = value.z; hasChanged = true; }
         }
         public Vector2 anchoredPosition { get { return m_AnchoredPosition; } set { m_AnchoredPosition = value; hasChanged = true; } }
         public Vector3 anchoredPosition3D { get { return new Vector3(m_AnchoredPosition.x, m_AnchoredPosition.y, m_Z); } set { m_AnchoredPosition = value; m_Z = value.z; } }
