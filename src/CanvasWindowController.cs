@@ -210,6 +210,10 @@ public class CanvasWindowController : MonoBehaviour
         DetailsIsReadOnly.text = FileInfo.IsReadOnly + "";
         DetailsLastAccessTime.text = FileInfo.LastAccessTime + "";
         DetailsLastWriteTime.text = FileInfo.LastWriteTime + "";
+        // A folder or a missing path before it in this window may have hidden the tray or rows.
+        DetailsTray.SetActive(true);
+        foreach (TMP_Text row in new[] { DetailsFullName, DetailsSize, DetailsDimensions, DetailsCreationTime, DetailsExtension, DetailsIsReadOnly, DetailsLastAccessTime, DetailsLastWriteTime })
+            row.transform.parent.gameObject.SetActive(true);
 
         DetailsIconFile.SetActive(true);
         DetailsIconFolder.SetActive(false);

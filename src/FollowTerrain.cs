@@ -82,7 +82,7 @@ public class FollowTerrain : MonoBehaviour
 
     public void SetDestinationZoom(float zm)
     {
-        // The map zoom is an integer, so fractional zoom is cut down here and in SetMap.
+        // The map zoom is an integer, so fractional zoom is cut down here and rounded in SetMap.
         if (controlZoom == true) OnlineMaps.instance.zoom = (int)zm;
         destination_zoom_last = destination_zoom;
         destination_zoom = zm;
@@ -253,7 +253,7 @@ public class FollowTerrain : MonoBehaviour
 
             if (controlZoom == true)
             {
-                OnlineMaps.instance.zoom = (int)Mathf.Lerp(destination_zoom_last, destination_zoom, per);
+                OnlineMaps.instance.zoom = Mathf.RoundToInt(Mathf.Lerp(destination_zoom_last, destination_zoom, per));
             }
 
             if (controlMarkers == true)

@@ -563,7 +563,7 @@ public class SlideController : MonoBehaviour {
         // progress is forced to 1 before the navigator is told. Anything that reads progress in
         // SlideFinished then sees a completed slide.
         progress = 1;
-        nav.SlideFinished(gameObject);
+        if (isOpen) nav.SlideFinished(gameObject);
         yield return null;
     }
     /// <summary>

@@ -27,6 +27,7 @@ public class cmWaypointMenu : MonoBehaviour
 			else
 			{
 				nav.autoTour = true;
+				nav.onNxtClick();
 			}
 			nav.WaypointsMenuTourCheck.color = nav.autoTour ? Color.white : Color.clear;
 		}

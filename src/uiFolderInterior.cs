@@ -1,13 +1,14 @@
 using System;
 using System.IO;
 using UnityEngine;
+using UnityEngine.EventSystems;
 
 /// <summary>
 /// A carpet folder panel listing the entries of its folder: subfolders as folder icons, files that
 /// uiFileInterior shows (Image, Text, Xml) as file panels, other files as file icons. It lists the
-/// url of its uiNode when it starts.
+/// url of its uiNode when it starts. A click focuses it on the carpet.
 /// </summary>
-public class uiFolderInterior : MonoBehaviour
+public class uiFolderInterior : MonoBehaviour, IPointerClickHandler
 {
     public uiNode data;
     public uiFileFolderCaption caption;
@@ -82,5 +83,10 @@ public class uiFolderInterior : MonoBehaviour
     public void Reload()
     {
         SetUrl(data.url);
+    }
+
+    public void OnPointerClick(PointerEventData eventData)
+    {
+        GameObject.FindGameObjectWithTag("MAIN").GetComponent<uiMain>().carpet.SetFocus(gameObject);
     }
 }

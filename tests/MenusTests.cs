@@ -59,7 +59,7 @@ public class MenusTests : SceneTest
         Start("Desktop");
         Choose("Edit", "NewFile");
         Assert.True(System.IO.File.Exists(Path.Combine(Data, "NewFile2.txt")));
-        Run("set Canvas/Desktop uiCarpet.selected Canvas/Folder"); // the carpet's folder panel, focused
+        Run("click Canvas/Folder"); // focuses the carpet's folder panel
         Choose("Edit", "NewFolder");
         Assert.True(Directory.Exists(Path.Combine(Data, "carpet", "NewFolder1")));
         Assert.NotNull(Find("Canvas/Folder").transform.Find("Content/NewFolder1"));

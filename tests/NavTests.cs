@@ -81,6 +81,7 @@ public class NavTests : SceneTest
         Run("click " + W + dir + "/Content/ScrollView/Viewport/List/r_1/3", "frames 2");
         var items = Top.items; // sub first, then the two files
         Assert.Equal(items[2], Top.name);
+        Assert.True(Find(W + items[2] + "/Content/DetailsTray/Extension").activeInHierarchy); // the folder had hidden it
         Run("press " + W + items[2] + "/Controls/Prev");
         Assert.Equal(items[1], Top.name);
         Run("press " + W + items[1] + "/Controls/Next", "press " + W + items[2] + "/Controls/Next");

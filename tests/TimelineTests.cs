@@ -99,7 +99,7 @@ public class TimelineTests : SceneTest
         Run("key Space", "wait 1");
         Assert.StartsWith("Slide 2 of 3 - 19", Txt("Hud/YouAreHere/Flag/Text"));
         Assert.True(Vector2.Distance(new Vector2(12, 52), OnlineMaps.instance.position) < 0.01f);
-        Assert.InRange(OnlineMaps.instance.zoom, 14, 15); // from 5 towards 15
+        Assert.Equal(15, OnlineMaps.instance.zoom); // Rome's, on arrival
     }
 
     [Fact]
@@ -109,6 +109,10 @@ public class TimelineTests : SceneTest
         Assert.Equal(Color.white, Check("Waypoints/Tour"));
         Run("wait 6");
         Assert.InRange(Nav.ShownCnt, 4, 7); // a slide about every 1.2 s, also after the first lap
+        while (!Shown(Nav.PAGE)) Run("frames 1");
+        int shown = Nav.ShownCnt;
+        Run("key Space", "frames 2"); // during the pause: one slide on
+        Assert.Equal(shown + 1, Nav.ShownCnt);
     }
 
     [Fact]
@@ -205,6 +209,8 @@ public class TimelineTests : SceneTest
         Open(Three());
         Choose("Waypoints", "Tour");
         Assert.True(Nav.autoTour && Check("Waypoints/Tour") == Color.white);
+        Run("wait 4");
+        Assert.Equal(3, Nav.PAGE); // on at once, then after slide 2's pause
         Choose("Window", "Tour");
         Assert.Equal(Color.clear, Check("Waypoints/Tour"));
         Directory.CreateDirectory("/Users/bramevik/Downloads");
