@@ -90,13 +90,15 @@ public class CarpetTests : SceneTest
         Run("drag " + C + "a.txt 100 50");
         Assert.Contains(Color.blue + " " + Color.gray + " Content " + Color.white, seen);
         Assert.Equal(at + new Vector3(100, 50, 0), panel.transform.position);
-        Assert.Equal("Desktop", panel.transform.parent.name);
+        Assert.Equal("Carpet", panel.transform.parent.name);
+        Run("key LeftCommand+S"); // the desktop saves its windows, not the carpet's panel
+        Assert.Contains("<url>player.login</url>", IOFile.ReadAllText(H("memory_carpet.xml")));
         seen.Clear();
-        Run("drag Canvas/Desktop/a.txt 10 0 over " + C + "sub");
-        Assert.Contains(Color.green + " " + Color.gray + " Desktop " + Color.green, seen);
-        Run("hold LeftShift", "drag Canvas/Desktop/a.txt 0 60");
+        Run("drag Canvas/Carpet/a.txt 10 0 over " + C + "sub");
+        Assert.Contains(Color.green + " " + Color.gray + " Carpet " + Color.green, seen);
+        Run("hold LeftShift", "drag Canvas/Carpet/a.txt 0 60");
         Assert.Equal("(280.00, 210.00)", ((RectTransform)panel.transform).sizeDelta.ToString());
-        Run("hold LeftControl", "drag Canvas/Desktop/a.txt 30 0");
+        Run("hold LeftControl", "drag Canvas/Carpet/a.txt 30 0");
         Assert.Equal("(310.00, 210.00)", ((RectTransform)panel.transform).sizeDelta.ToString());
     }
 
@@ -153,7 +155,7 @@ public class CarpetTests : SceneTest
         List<string> seen = Watch(() => cube.material.color.ToString());
         Run("drag " + C + "red.png 0 -200 over DropCube drop");
         Assert.Contains(Color.yellow.ToString(), seen);
-        Assert.Same(Get<RawImage>("Canvas/Desktop/red.png").texture, cube.material.mainTexture);
+        Assert.Same(Get<RawImage>("Canvas/Carpet/red.png").texture, cube.material.mainTexture);
         Run("frames 5");
         Assert.Equal("Unlit/Texture", cube.sharedMaterial.shader.name);
         Assert.Equal(4, cube.material.mainTexture.width);
@@ -194,17 +196,17 @@ public class CarpetTests : SceneTest
         Run("pref python /usr/bin/python3");
         Clip(H("a.txt"));
         Run("key LeftCommand+V", "frames 2");
-        Assert.Equal(H("a.txt"), Get<uiFile>("Canvas/Desktop/Clipboard_1").url);
-        Assert.Equal(Find("Canvas/Desktop/Clipboard_1"), Get<uiMenuItem>("Canvas/Menus/Windows/Clipboard_1").window);
+        Assert.Equal(H("a.txt"), Get<uiFile>("Canvas/Carpet/Clipboard_1").url);
+        Assert.Equal(Find("Canvas/Carpet/Clipboard_1"), Get<uiMenuItem>("Canvas/Menus/Windows/Clipboard_1").window);
         Clip("hello world");
         Run("key LeftCommand+V", "frames 2");
         string txt = H("clipboard", "clipboard_[2].txt");
-        Assert.Equal(txt, Get<uiFile>("Canvas/Desktop/Clipboard_2").url);
+        Assert.Equal(txt, Get<uiFile>("Canvas/Carpet/Clipboard_2").url);
         Assert.Equal("hello world", IOFile.ReadAllText(txt));
         Clip(null, H("red.png"));
         Run("key LeftCommand+V", "frames 2");
         string png = H("clipboard", "clipboard_[3].png");
-        Assert.Equal(png, Get<uiFile>("Canvas/Desktop/Clipboard_3").url);
+        Assert.Equal(png, Get<uiFile>("Canvas/Carpet/Clipboard_3").url);
         Assert.True(IOFile.Exists(png));
         Assert.Equal(3, PlayerPrefs.GetInt("clipboardCnt"));
     }

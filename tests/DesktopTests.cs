@@ -85,7 +85,7 @@ public class DesktopTests : SceneTest
         Assert.Equal(new Vector2(3, -3), Window(1).GetComponent<Outline>().effectDistance);
         Assert.Equal(Color.clear, Window(0).GetComponent<Outline>().effectColor);
         Assert.Equal(new Vector2(1, -1), Window(0).GetComponent<Outline>().effectDistance);
-        Run("click Canvas/Desktop");
+        Run("click Canvas/Carpet");
         Assert.Null(Desktop.GetComponent<uiDesktop>().selected);
         Assert.False(Desktop.GetComponent<Image>().enabled);
     }

@@ -19,7 +19,7 @@ public class EditorTests : SceneTest
         Run("pref path " + Path + query, "pref EditorPanelShow 1", "scene Timeline", "wait 1");
     }
     CanvasEditorManager Ed => Find("Canvas/Editor").GetComponent<CanvasEditorManager>();
-    CanvasNavManager Nav => Find("Canvas/Nav").GetComponent<CanvasNavManager>();
+    CanvasNavManager Nav => Find("Canvas/Navigator").GetComponent<CanvasNavManager>();
     SlideController Slide(int page) => Nav.waypoints[page - 1].GetComponent<Obelisk>().Slider.GetComponent<SlideController>();
     string Txt(string path) => Find(path.StartsWith("Canvas") ? path : F + path).GetComponent<TMP_InputField>().text;
     string Pane => Txt("Xml/Slide");
@@ -92,8 +92,8 @@ public class EditorTests : SceneTest
         Assert.Matches("<latitude>41.9027[0-9]*</latitude><longitude>12.4963[0-9]*</longitude><zoom>" + OnlineMaps.instance.zoom, Pane);
         Run($"type {F}Where/Latitude 51.5", $"type {F}Where/Longitude -0.12", $"press {F}Where/FindName", "frames 2");
         Assert.Equal("London, UK", Txt("Where/Title"));
-        Run($"slide {F}Where/ZoomSlider 9");
-        Assert.Equal("9", Txt("Where/Zoom"));
+        Run($"slide {F}Where/ZoomSlider 9", $"click {F}Where/ZoomSlider"); // the release ends the slide
+        Assert.True(Txt("Where/Zoom") == "9" && Pane.Contains("<zoom>9</zoom>"));
         OnlineMaps.instance.zoom = 11;
         Run($"press {F}Where/UseMap");
         Assert.Equal("51.5,11", Txt("Where/Latitude") + "," + Ed.WhereZoomSlider.value);
@@ -144,6 +144,7 @@ public class EditorTests : SceneTest
         string file = System.IO.File.ReadAllText(Path);
         Assert.Matches("<title>Milan</title>.*<who>.*<created>[0-9]+</created><modified>[0-9]+</modified>", file);
         Assert.DoesNotContain("<latitude />", file); // no place: the file still loads
+        Assert.DoesNotMatch("<title>Milan</title>.*<zoom>", file); // nor a zoom
         Assert.True(Nav.PAGE == 2 && Slide(2).title == "Milan" && Slide(2).isOpen);
         Run("press Canvas/Editor/Duplicate", "wait 1", "press Canvas/Editor/New", "wait 1");
         Assert.Equal(4, Nav.waypoints.Count);

@@ -12,6 +12,7 @@ public class MenusTests : SceneTest
     Color Check(string item) => Find(item).GetComponent<uiMenuItem>().checkbox.color;
     void Choose(string menu, string item) => Run("click Canvas/Menus/" + menu + "/Header", "click Canvas/Menus/" + menu + "/" + item);
     RectTransform Rt(string path) => (RectTransform)Find(path).transform;
+    static string MouseOn(string path) { Vector2 p = Player.Player.ScreenPoint(Find(path)); return FormattableString.Invariant($"mouse {p.x} {p.y}"); }
 
     [Fact]
     public void BarAndPanelsRegisterAndTakeTheStyleBackground()
@@ -26,6 +27,9 @@ public class MenusTests : SceneTest
     public void ItemsTintUnderThePointerAndAReleaseTellsMenuAndHandler()
     {
         Start("Desktop");
+        // From an open menu onto another header, then onto its first item (over the go bar): each is the topmost under the pointer.
+        Run("click Canvas/Menus/Edit/Header", MouseOn("Canvas/Menus/Windows/Header"), MouseOn("Canvas/Menus/Windows/window1"));
+        Assert.Equal(Main.style.hover, Tint("Canvas/Menus/Windows/window1"));
         Run("drag Canvas/Menus/Slides/Header 0 0 over Canvas/Menus/Slides/Slide");
         Assert.Equal(Main.style.hover, Tint("Canvas/Menus/Slides/Slide"));
         Run("click Canvas/Menus/Slides/Slide");
@@ -59,13 +63,13 @@ public class MenusTests : SceneTest
         Start("Desktop");
         Choose("Edit", "NewFile");
         Assert.True(System.IO.File.Exists(Path.Combine(Data, "NewFile2.txt")));
-        Run("set Canvas/Desktop uiCarpet.selected Canvas/Folder"); // the carpet's folder panel, focused
+        Run("set Canvas/Carpet uiCarpet.selected Canvas/Folder"); // the carpet's folder panel, focused
         Choose("Edit", "NewFolder");
         Assert.True(Directory.Exists(Path.Combine(Data, "carpet", "NewFolder1")));
         Assert.NotNull(Find("Canvas/Folder").transform.Find("Content/NewFolder1"));
 
         string login = Find("Canvas/Desktop").transform.GetChild(0).name;
-        Run("set Canvas/Desktop uiCarpet.selected Canvas/Desktop/" + login);
+        Run("set Canvas/Carpet uiCarpet.selected Canvas/Desktop/" + login);
         Choose("Edit", "Delete");
         Assert.Equal(0, Find("Canvas/Desktop").transform.childCount);
         Assert.Equal(1, Find("Canvas/Menus/Windows").transform.childCount);
@@ -132,6 +136,7 @@ public class MenusTests : SceneTest
         Assert.Equal(34, Rt("Canvas/Bottom").sizeDelta.y);
         Assert.Equal(34, Rt("Canvas/Left").offsetMin.y);
         Assert.Equal(-68, Rt("Canvas/Right").offsetMax.y);
+        Assert.Equal(-68, Rt("Canvas/GoBar").offsetMin.y); // the panels right under the two stacked bars
         Start("Desktop");
         Assert.Equal(150, Rt("Canvas/Left").sizeDelta.x);
         Assert.Equal(34, Rt("Canvas/Bottom").sizeDelta.y);

@@ -23,7 +23,7 @@ public class TimelineTests : SceneTest
         foreach (string p in prefs.Concat(new[] { "path " + path, "HudPanelShow 1", "MapPanelShow 1", "ConsolePanelShow 1" })) Run("pref " + p);
         Run("scene Timeline", "wait 1");
     }
-    CanvasNavManager Nav => Find("Canvas/Nav").GetComponent<CanvasNavManager>();
+    CanvasNavManager Nav => Find("Canvas/Navigator").GetComponent<CanvasNavManager>();
     SlideController Slide(int page) => Nav.waypoints[page - 1].GetComponent<Obelisk>().Slider.GetComponent<SlideController>();
     Transform Dolly => Find("Dolly").transform;
     bool Shown(int page) => Slide(page).isOpen;
@@ -197,6 +197,8 @@ public class TimelineTests : SceneTest
         Choose("View", "Address");
         Assert.False(On("Nav"));
         Assert.Equal(Color.clear, Check("View/Address"));
+        Run("key Space", "wait 1"); // the nav manager still pages with its bar hidden
+        Assert.True(Nav.PAGE == 2 && Shown(2));
     }
 
     [Fact]
@@ -208,6 +210,7 @@ public class TimelineTests : SceneTest
         Choose("Window", "Tour");
         Assert.Equal(Color.clear, Check("Waypoints/Tour"));
         Directory.CreateDirectory("/Users/bramevik/Downloads");
+        Choose("View", "Address"); // New loads through the nav manager, also with its bar hidden
         Choose("Window", "New");
         Run("wait 1");
         Assert.True(Nav.waypoints.Count == 1 && Shown(1));

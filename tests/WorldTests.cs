@@ -77,7 +77,7 @@ public class WorldTests : SceneTest
     {
         Planted();
         WorldFlag flag = Flag("_100");
-        Run("click Canvas/Desktop", "click World/_100 2");
+        Run("click Canvas/Carpet", "click World/_100 2");
         Assert.True(flag.planted);
         Assert.Equal(Color.blue, flag.GetComponent<MeshRenderer>().material.color);
         Assert.Same(flag, Find("World").GetComponent<uiWorld>().focused);
@@ -97,14 +97,15 @@ public class WorldTests : SceneTest
         Saved(("_100", File("a.bin", "x"), 500, 400));
         Start("Desktop");
         Transform dolly = T("Dolly");
-        Run("set Dolly DollyController.speedKeyboard 600", "hold UpArrow", "release UpArrow");
-        Near(dolly.position.z, -30);
-        Run("hold LeftShift", "hold UpArrow", "frames 10");
+        Run("hold UpArrow", "wait 1", "release UpArrow");
+        float z = dolly.position.z;
+        Assert.InRange(z, -35, 0); // a usable speed: 5 to 40 m in a second
+        Run("hold LeftShift", "hold UpArrow", "wait 3");
         Near(dolly.localEulerAngles.x, 80, 0.5f);
-        Run("release UpArrow", "hold DownArrow", "frames 20", "release DownArrow", "release LeftShift");
+        Run("release UpArrow", "hold DownArrow", "wait 4", "release DownArrow", "release LeftShift");
         Near(dolly.localEulerAngles.x, 340, 0.5f);
-        Run("set Canvas/Desktop uiCarpet.selected Canvas/Desktop/_100", "hold UpArrow", "frames 3", "release UpArrow");
-        Near(dolly.position.z, -30);
+        Run("set Canvas/Carpet uiCarpet.selected Canvas/Desktop/_100", "hold UpArrow", "frames 3", "release UpArrow");
+        Near(dolly.position.z, z);
     }
 
     [Fact]

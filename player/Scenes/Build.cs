@@ -3,6 +3,7 @@ using System;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace Player
@@ -66,5 +67,13 @@ namespace Player
         /// <summary>A persistent listener, as wired in the inspector.</summary>
         public static void On(UnityEventBase ev, UnityEngine.Object target, string method) => ev.AddPersistent(target, method);
         public static void On(UnityEventBase ev, UnityEngine.Object target, string method, object argument) => ev.AddPersistent(target, method, argument);
+
+        /// <summary>An EventTrigger on go whose entry for the event type calls the method, as wired in the inspector.</summary>
+        public static void Trigger(GameObject go, EventTriggerType type, UnityEngine.Object target, string method)
+        {
+            var entry = new EventTrigger.Entry { eventID = type };
+            On(entry.callback, target, method);
+            go.AddComponent<EventTrigger>().triggers.Add(entry);
+        }
     }
 }

@@ -21,22 +21,29 @@ namespace Player
             new GameObject("EventSystem").AddComponent<EventSystem>();
 
             GameObject canvas = Canvas();
-            // The background: uiDesktop's windows are its children, and uiCarpet on the same object
-            // lets a press on the empty background drop the focus (uiDesktop.OnPointerDown).
-            GameObject desktopObject = UI("Desktop", canvas.transform, 0, 0, typeof(Image), typeof(uiDesktop), typeof(uiCarpet));
+            // The carpet is the background, behind the desktop: the panels dropped on it and its pasted
+            // windows are its children. A press on it drops its focus and, through the trigger, the
+            // desktop's (uiDesktop.OnPointerDown takes a press on a uiCarpet).
+            GameObject carpetObject = UI("Carpet", canvas.transform, 0, 0, typeof(Image), typeof(uiCarpet));
+            Stretch(carpetObject);
+            carpetObject.GetComponent<Image>().color = new Color(0, 0, 0, 0.2f);
+            // uiDesktop's windows are its children; its background lets presses through to the carpet.
+            GameObject desktopObject = UI("Desktop", canvas.transform, 0, 0, typeof(Image), typeof(uiDesktop));
             Stretch(desktopObject);
             desktopObject.GetComponent<Image>().color = new Color(0, 0, 0, 0.2f);
+            desktopObject.GetComponent<Image>().raycastTarget = false;
+            Trigger(carpetObject, EventTriggerType.PointerDown, desktopObject.GetComponent<uiDesktop>(), "OnPointerDown");
             GameObject filePrefab = FilePrefab();
             desktopObject.GetComponent<uiDesktop>().uiFilePrefab = filePrefab;
-            desktopObject.GetComponent<uiCarpet>().uiFilePrefab = filePrefab;
+            carpetObject.GetComponent<uiCarpet>().uiFilePrefab = filePrefab;
 
             GameObject console = At(UI("Console", canvas.transform, 600, 200, typeof(Image)), 0, -Screen.height / 2f + 100);
             TMP_InputField log = Input("Log", console.transform, 600, 200);
             log.readOnly = true;
             console.AddComponent<uiConsole>().log = log;
 
-            // uiCarpet on the background answers Cmd+V with the same paste into the same windows,
-            // so uiClipboard stays in the scene disabled: one press makes one window.
+            // uiCarpet answers Cmd+V with the same paste as uiClipboard, so uiClipboard stays in the
+            // scene disabled: one press makes one window.
             new GameObject("Clipboard").AddComponent<uiClipboard>().enabled = false;
 
             // The parts of the scene each issue's jobs add (one partial file each).
@@ -45,6 +52,8 @@ namespace Player
             DesktopCarpet(main, canvas);
             DesktopMenus(main, canvas);
             DesktopNav(main, canvas);
+            // uGUI draws later siblings on top: the menu bar comes last, so an open drop-down covers the bars and panels under it.
+            canvas.transform.Find("Menus").SetAsLastSibling();
         }
         static partial void DesktopNet(uiMain main, GameObject canvas);
         static partial void DesktopWorld(uiMain main, GameObject canvas);

@@ -10,7 +10,7 @@ namespace Player
     {
         static partial void DesktopCarpet(uiMain main, GameObject canvas)
         {
-            var carpet = canvas.transform.Find("Desktop").GetComponent<uiCarpet>();
+            var carpet = canvas.transform.Find("Carpet").GetComponent<uiCarpet>();
             GameObject folderExterior = EntryPrefab(true), fileExterior = EntryPrefab(false), fileInterior = FileInteriorPrefab();
             carpet.uiFileInteriorPrefab = fileInterior;
             carpet.uiFolderInteriorPrefab = Prefab(FolderInterior(null, folderExterior, fileExterior, fileInterior));

@@ -30,9 +30,9 @@ namespace Player
             slide.name = "Slide";
             desktop.slidePrefab = Prefab(slide);
 
-            // The go bar along the top: a path field (Enter goes) and the Go button.
+            // The go bar under the menu bar (uiResize fits the side panels under both): a path field (Enter goes) and the Go button.
             GameObject bar = UI("GoBar", canvas.transform, 0, 34, typeof(Image), typeof(CanvasStyleManager), typeof(NavManager));
-            Edge(bar, 0, 1, 1, 1, -34, 0);
+            Edge(bar, 0, 1, 1, 1, -68, -34);
             var nav = bar.GetComponent<NavManager>();
             nav.style = bar.GetComponent<CanvasStyleManager>();
             nav.windowManager = manager;
@@ -45,8 +45,8 @@ namespace Player
             nav.goBtn = go.gameObject;
             main.go = nav;
 
-            // The address field: ending an edit opens a window.
-            GameObject location = At(UI("Location", canvas.transform, 600, 30, typeof(CanvasLocationController)), 0, Screen.height / 2f - 60);
+            // The address field, under the go bar: ending an edit opens a window.
+            GameObject location = At(UI("Location", canvas.transform, 600, 30, typeof(CanvasLocationController)), 0, Screen.height / 2f - 83);
             var loc = location.GetComponent<CanvasLocationController>();
             loc.windowManager = manager;
             loc.addr = Input("Addr", location.transform, 600, 30);

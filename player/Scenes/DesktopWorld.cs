@@ -32,6 +32,7 @@ namespace Player
             var dolly = new GameObject("Dolly").AddComponent<DollyController>();
             dolly.transform.position = new Vector3(0, 20, -40);
             dolly.main = main;
+            dolly.speedKeyboard = 30; // the arrows: 30 m a second, with Shift 30 degrees of pitch a second
             Transform mount = new GameObject("Mount").transform;
             mount.SetParent(dolly.transform, false);
             Transform orientation = new GameObject("Orientation").transform;

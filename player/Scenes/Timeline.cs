@@ -66,7 +66,8 @@ namespace Player
 
             GameObject navBar = Bar("Nav", canvas.transform, 34, -34);
             navBar.AddComponent<Image>();
-            var nav = navBar.AddComponent<CanvasNavManager>();
+            // The nav manager beside its bar, which View > Address hides: it pages and loads with the bar hidden.
+            var nav = UI("Navigator", canvas.transform, 0, 0).AddComponent<CanvasNavManager>();
             GameObject prev = StyledButton("Prev", navBar.transform, "<");
             TMP_InputField path = Input("Path", navBar.transform, 800, 34);
             path.placeholder = Text("Placeholder", path.transform, "path or url", 800, 34);
@@ -381,7 +382,7 @@ namespace Player
             zoom.editor = editor; zoom.slider = editor.WhereZoomSlider; zoom.xmlAddress = "where/zoom";
             On(editor.WhereZoomInput.onEndEdit, zoom, "OnEndEdit"); Pause(editor.WhereZoomInput);
             On(editor.WhereZoomSlider.onValueChanged, editor, "WhereZoomEdited");
-            On(editor.WhereZoomSlider.onValueChanged, zoom, "OnEndSlide");
+            Trigger(editor.WhereZoomSlider.gameObject, EventTriggerType.PointerUp, zoom, "OnEndSlide"); // the end of a slide: its release
             Do("UseMap", where, "WhereUseMapSubmit"); Do("FindName", where, "WhereFindNameSubmit");
 
             Pause(editor.HowSkyInput); Pause(editor.HowDefaultInput);
