@@ -68,12 +68,13 @@ namespace Player
         public static void On(UnityEventBase ev, UnityEngine.Object target, string method) => ev.AddPersistent(target, method);
         public static void On(UnityEventBase ev, UnityEngine.Object target, string method, object argument) => ev.AddPersistent(target, method, argument);
 
-        /// <summary>An EventTrigger on go whose entry for the event type calls the method, as wired in the inspector.</summary>
+        /// <summary>An entry of go's EventTrigger (added if it has none) whose event type calls the method, as wired in the inspector.</summary>
         public static void Trigger(GameObject go, EventTriggerType type, UnityEngine.Object target, string method)
         {
             var entry = new EventTrigger.Entry { eventID = type };
             On(entry.callback, target, method);
-            go.AddComponent<EventTrigger>().triggers.Add(entry);
+            EventTrigger trigger = go.GetComponent<EventTrigger>();
+            (trigger != null ? trigger : go.AddComponent<EventTrigger>()).triggers.Add(entry);
         }
     }
 }

@@ -35,13 +35,8 @@ namespace Player
                         Pin(icon.GetComponent<uiFileIcon>().caption.gameObject, 0.5f, 0);
                         folder.uiFileIconPrefab = Prefab(icon);
                         // uiFolder's pointer handlers are reached through an EventTrigger, as wired in the inspector.
-                        var trigger = view.AddComponent<EventTrigger>();
                         foreach (EventTriggerType type in new[] { EventTriggerType.PointerDown, EventTriggerType.PointerUp, EventTriggerType.PointerMove })
-                        {
-                            var entry = new EventTrigger.Entry { eventID = type };
-                            On(entry.callback, folder, "On" + type);
-                            trigger.triggers.Add(entry);
-                        }
+                            Trigger(view, type, folder, "On" + type);
                         break;
                     }
                 case Common.Kind.Image: view.AddComponent<RawImage>(); view.AddComponent<uiImage>(); break;
