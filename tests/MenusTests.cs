@@ -12,7 +12,6 @@ public class MenusTests : SceneTest
     Color Check(string item) => Find(item).GetComponent<uiMenuItem>().checkbox.color;
     void Choose(string menu, string item) => Run("click Canvas/Menus/" + menu + "/Header", "click Canvas/Menus/" + menu + "/" + item);
     RectTransform Rt(string path) => (RectTransform)Find(path).transform;
-    static string MouseOn(string path) { Vector2 p = Player.Player.ScreenPoint(Find(path)); return FormattableString.Invariant($"mouse {p.x} {p.y}"); }
 
     [Fact]
     public void BarAndPanelsRegisterAndTakeTheStyleBackground()

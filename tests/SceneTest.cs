@@ -16,6 +16,8 @@ public abstract class SceneTest : IDisposable
     protected void Start(string scene) { P = new Player.Player(Data); P.Load(scene); }
     protected string Run(params string[] lines) { string o = ""; foreach (string l in lines) o += P.Run(l); return o; }
     protected static GameObject Find(string path) => Player.Player.Find(path);
+    /// <summary>The command that moves the pointer onto the object, where a user would point at it.</summary>
+    protected static string MouseOn(string path) { Vector2 p = Player.Player.ScreenPoint(Find(path)); return FormattableString.Invariant($"mouse {p.x} {p.y}"); }
     protected string File(string name, string text) { string p = Path.Combine(Data, name); System.IO.File.WriteAllText(p, text); return p; }
 
     public void Dispose()

@@ -26,7 +26,12 @@ public class SheetsTests : SceneTest
         return d.SelectNodes(xpath).Cast<XmlNode>().Select(n => n.InnerText).ToArray();
     }
     int Rows => Find("Canvas/Sheet/Rows").transform.childCount;
-    void Choose(string menu, string item) => Run("click Canvas/Menu/" + menu + "/Header", $"click \"Canvas/Menu/{menu}/{item}\"", "frames 1");
+    void Choose(string menu, string item)
+    {
+        Run("click Canvas/Menu/" + menu + "/Header", MouseOn($"Canvas/Menu/{menu}/{item}"));
+        Assert.Equal(Find("Canvas/Menu").GetComponent<CanvasMenuManager>().hover, Find($"Canvas/Menu/{menu}/{item}").GetComponent<UnityEngine.UI.Image>().color); // the item, drawn over the bars, takes the pointer
+        Run($"click \"Canvas/Menu/{menu}/{item}\"", "frames 1");
+    }
 
     [Fact]
     public void OpensThePrefsPathWithALockedHeaderAndARowPerSlideThenGoLoadsATypedPath()

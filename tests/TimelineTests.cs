@@ -189,15 +189,20 @@ public class TimelineTests : SceneTest
     }
 
     [Fact]
-    public void MenusOpenOnPressFollowTheHeldPointerAndCloseOnChoice()
+    public void MenusOpenOnPressFollowThePointerAndCloseOnChoice()
     {
         Open(Three());
         Assert.False(On("Menu/View/Editor"));
         Run("click Canvas/Menu/View/Header");
         Assert.True(On("Menu/View/Editor"));
-        Run("drag Canvas/Menu/View/Header 120 0 over Canvas/Menu/Window/Header");
+        foreach (Transform item in Find("Canvas/Menu/View").transform.Cast<Transform>().Skip(1))
+        {
+            Run(MouseOn("Canvas/Menu/View/" + item.name)); // down the drop-down, drawn over the nav bar and panels
+            Assert.Equal(Find("Canvas/Menu").GetComponent<CanvasMenuManager>().hover, item.GetComponent<Image>().color);
+        }
+        Run(MouseOn("Canvas/Menu/View/Header"), MouseOn("Canvas/Menu/Window/Header"));
         Assert.True(On("Menu/Window/Tour") && !On("Menu/View/Editor"));
-        Run("click Canvas/Menu/Window/Tour");
+        Run(MouseOn("Canvas/Menu/Window/Tour"), "click Canvas/Menu/Window/Tour");
         Assert.True(Nav.autoTour && !On("Menu/Window/Tour"));
     }
 

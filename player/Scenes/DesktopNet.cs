@@ -38,7 +38,7 @@ namespace Player
             net.AddComponent<NetcodeBootstrap>();
             net.AddComponent<HostPing>();
 
-            GameObject panel = At(UI("NetworkUI", canvas.transform, 360, 100, typeof(Image), typeof(NetworkObject)), -Screen.width / 2f + 190, Screen.height / 2f - 60);
+            GameObject panel = At(UI("NetworkUI", canvas.transform, 360, 100, typeof(Image), typeof(NetworkObject)), -Screen.width / 2f + 290, Screen.height / 2f - 140); // right of the Left panel, under the bars and clear of the folder panel
             var ui = panel.AddComponent<NetworkUI>();
             Set(ui, "hostButton", At(Button("Host", panel.transform, "Host", 100).gameObject, -120, 30).GetComponent<Button>());
             Set(ui, "clientButton", At(Button("Client", panel.transform, "Client", 100).gameObject, 0, 30).GetComponent<Button>());

@@ -76,6 +76,7 @@ namespace Player
             resizer.manager = menu; resizer.mapSheets = map; resizer.panelX = mr; resizer.mapImage = mapImage;
             resizer.bg = (RectTransform)UI("ResizeBg", canvas.transform, 0, 0, typeof(Image)).transform;
             map.mapResizer = resizer;
+            menuBar.transform.SetAsLastSibling(); // drawn last, so an open drop-down covers the nav bar and the map
         }
 
         /// <summary>A SheetRow: the action cell (number, Delete, Duplicate; then its field), then one SheetCell per column (field, then a marker), in a row.</summary>

@@ -64,7 +64,7 @@ namespace Player
             var waypointMenu = wayMenu.AddComponent<cmWaypointMenu>();
             var markerMenu = markers.AddComponent<cmMarkerMenu>();
 
-            GameObject navBar = Bar("Nav", canvas.transform, 34, -34);
+            GameObject navBar = Bar("Nav", canvas.transform, 34, -42);
             navBar.AddComponent<Image>();
             // The nav manager beside its bar, which View > Address hides: it pages and loads with the bar hidden.
             var nav = UI("Navigator", canvas.transform, 0, 0).AddComponent<CanvasNavManager>();
@@ -144,6 +144,8 @@ namespace Player
             nav.WorldGridPrefab = Prefab(marker);
             pause.nav = nav;
             follow.hud = hud; follow.map = map; follow.nav = nav; follow.edi = editor; follow.PausedObject = paused;
+            // uGUI draws later siblings on top: the menu bar comes last, so an open drop-down covers the bars and panels under it.
+            menuBar.transform.SetAsLastSibling();
         }
 
         /// <summary>Resources.Load: what the player ships, else blank placeholder art (the skies' cubemaps, textures).</summary>
