@@ -94,7 +94,7 @@ public class NetTests : SceneTest
     public void NetworkUIStartsAndStopsTheSessionAndShowsThePlayers()
     {
         foreach (Transform part in Find("Canvas/NetworkUI").transform) // no bar or panel drawn over the buttons and fields
-            Assert.True(part.GetComponent<UnityEngine.UI.Graphic>() == null || Player.Player.Under(Player.Player.ScreenPoint(part.gameObject)).transform.IsChildOf(part), part.name);
+            Assert.True(Player.Player.Under(Player.Player.ScreenPoint(part.gameObject)).transform.IsChildOf(part), part.name);
         Run("type Canvas/NetworkUI/PlayerName Dee", "press Canvas/NetworkUI/Host", "frames 1");
         Assert.Equal("Host", Find("Canvas/NetworkUI/PlayerRole").GetComponent<TMP_Text>().text);
         Assert.Equal("Players:1", Find("Canvas/NetworkUI/PlayersCount").GetComponent<TMP_Text>().text);
