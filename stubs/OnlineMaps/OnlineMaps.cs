@@ -63,9 +63,9 @@ public class OnlineMapsControlBase : MonoBehaviour, IPointerDownHandler, IPointe
         if (!m) return Vector2.zero;
         Vector2 c = OnlineMapsUtils.LngLatToPixel(m.position, m.zoom);
         Vector2 mouse = Input.mousePosition;
-        // The map is drawn in the control's rect, its centre there; a control with no rect covers the screen.
-        RectTransform rt = transform as RectTransform;
-        Vector2 offset = rt != null ? (Vector2)rt.InverseTransformPoint(mouse) - rt.rect.center : mouse - new Vector2(Screen.width, Screen.height) * 0.5f;
+        // The map is drawn in the control's rect (every scene's map is a UI image), its centre there.
+        RectTransform rt = (RectTransform)transform;
+        Vector2 offset = (Vector2)rt.InverseTransformPoint(mouse) - rt.rect.center;
         c.x += offset.x;
         c.y -= offset.y;
         return OnlineMapsUtils.PixelToLngLat(c, m.zoom);
