@@ -71,12 +71,14 @@ public class NetcodeBootstrap : MonoBehaviour
     }
 
     /// <summary>
-    /// Fires only when connection approval is enabled on the NetworkManager; this logs and records
-    /// that it ran.
+    /// Fires only when connection approval is enabled on the NetworkManager; this logs, records
+    /// that it ran, and approves the client with its player object.
     /// </summary>
     private void OnConnectionApproval(NetworkManager.ConnectionApprovalRequest request, NetworkManager.ConnectionApprovalResponse response) {
         Debug.Log("OnConnectionApproval");
         connectionApproval = true;
+        response.Approved = true;
+        response.CreatePlayerObject = true;
     }
 
     void Update()

@@ -5,6 +5,7 @@ using System.Threading;
 using Stubs;
 using TMPro;
 using Unity.Netcode;
+using Unity.Netcode.Transports.UTP;
 using UnityEngine;
 using Xunit;
 
@@ -117,6 +118,22 @@ public class NetTests : SceneTest
         Assert.Equal("1", T("Lob"));
         Run("set NetworkManager HostPing.go true");
         Until(() => Log.Contains("Pulse LOB=1"));
+    }
+
+    [Fact]
+    public void WithConnectionApprovalOnTheHostAdmitsItselfAndAClientWithTheirPlayers()
+    {
+        Net.NetworkConfig.ConnectionApproval = true;
+        Host();
+        Assert.Contains("OnConnectionApproval", Log);
+        Assert.Equal("Ann", Me?.label.text);
+        var guest = new GameObject("Guest");
+        guest.AddComponent<UnityTransport>().ConnectionData = Net.GetComponent<UnityTransport>().ConnectionData;
+        NetworkManager client = guest.AddComponent<NetworkManager>();
+        client.StartClient();
+        Assert.True(client.IsClient);
+        Assert.Equal(2, Net.ConnectedClients.Count);
+        Assert.Equal(2, UnityEngine.Object.FindObjectsOfType<PlayerBasic>().Length);
     }
 
     [Fact]

@@ -31,7 +31,7 @@ namespace Unity.Netcode
         static readonly Dictionary<string, NetworkManager> hosts = new Dictionary<string, NetworkManager>();
 
         public class ConnectionApprovalRequest { public ulong ClientNetworkId; public byte[] Payload = new byte[0]; }
-        public class ConnectionApprovalResponse { public bool Approved = true; public bool CreatePlayerObject = true; }
+        public class ConnectionApprovalResponse { public bool Approved; public bool CreatePlayerObject; }
 
         public NetworkConfig NetworkConfig = new NetworkConfig();
         public Action<ConnectionApprovalRequest, ConnectionApprovalResponse> ConnectionApprovalCallback;
@@ -112,12 +112,20 @@ namespace Unity.Netcode
         // Server side: approve, record and spawn the player of a connecting client (this process's own or a remote manager).
         void Connect(NetworkManager peer, ulong id)
         {
+            bool createPlayer = true;
             if (NetworkConfig.ConnectionApproval && ConnectionApprovalCallback != null)
-                ConnectionApprovalCallback(new ConnectionApprovalRequest { ClientNetworkId = id }, new ConnectionApprovalResponse());
+            {
+                // As Netcode: the response starts unapproved and with no player; the host's own connection cannot be
+                // declined, a declined client is disconnected.
+                var response = new ConnectionApprovalResponse();
+                ConnectionApprovalCallback(new ConnectionApprovalRequest { ClientNetworkId = id }, response);
+                if (!response.Approved && peer != this) { remotes.Remove(id); peer.host = null; peer.Shutdown(); return; }
+                createPlayer = response.CreatePlayerObject;
+            }
             NetworkClient c = new NetworkClient { ClientId = id };
             clients[id] = c;
             clientList.Add(c);
-            if (NetworkConfig.PlayerPrefab != null)
+            if (createPlayer && NetworkConfig.PlayerPrefab != null)
             {
                 NetworkObject no = Instantiate(NetworkConfig.PlayerPrefab).GetComponent<NetworkObject>();
                 if (no != null) { no.SpawnInternal(id, true, peer); c.PlayerObject = no; }
