@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Xml;
 using UnityEngine;
 using UnityEngine.Networking;
@@ -165,10 +166,10 @@ public class uiLogin : MonoBehaviour
                 if (ping.SelectSingleNode("host/since") != null)
                 {
                     since.text = ping.SelectSingleNode("host/since").InnerText;
-                    // A since value above 5 is taken to mean the host is gone, so hosting is
-                    // offered instead of joining. Otherwise joining is offered unless already
-                    // connected.
-                    if (float.Parse(since.text) > 5)
+                    // A since value above 5, or one that is no number, is taken to mean the host is
+                    // gone, so hosting is offered instead of joining. Otherwise joining is offered
+                    // unless already connected.
+                    if (!float.TryParse(since.text, NumberStyles.Float, CultureInfo.InvariantCulture, out float sinceSeconds) || sinceSeconds > 5)
                     {
                         lob.text = "-";
                         clientButton.SetActive(false);
