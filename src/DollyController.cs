@@ -44,9 +44,8 @@ public class DollyController : MonoBehaviour, IPointerDownHandler
         float st = Time.fixedTime;
         while ((Time.fixedTime - st) < 2f )
         {
-            // Lerp from zero gives power times deltaTime times 0.1; at 60 fps with power 0.001
-            // that is about 0.0000017.
-            float f = Mathf.Lerp(0f, power, Time.deltaTime * 0.1f);
+            // Lerp from zero up to power over the first duration seconds, then power.
+            float f = Mathf.Lerp(0f, power, (Time.fixedTime - st) / duration);
             Debug.Log("THRUSTU d=" + f);
             speedThruster = new Vector3(f, speedThruster.y, speedThruster.z);
             yield return null;
