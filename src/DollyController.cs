@@ -107,11 +107,11 @@ public class DollyController : MonoBehaviour, IPointerDownHandler
 
     private void LateUpdate()
     {
-        // Uses fixedDeltaTime, not deltaTime, so the drift per frame does not depend on frame
+        // Uses deltaTime, so the drift runs at the speeds in degrees a second whatever the frame
         // length.
-        transform.eulerAngles = new Vector3(transform.eulerAngles.x + Time.fixedDeltaTime * speedThruster.x + Time.fixedDeltaTime * speedWeather.x
-            , transform.eulerAngles.y + Time.fixedDeltaTime * speedThruster.y + Time.fixedDeltaTime * speedWeather.y
-            , transform.eulerAngles.z + Time.fixedDeltaTime * speedThruster.z + Time.fixedDeltaTime * speedWeather.z
+        transform.eulerAngles = new Vector3(transform.eulerAngles.x + Time.deltaTime * speedThruster.x + Time.deltaTime * speedWeather.x
+            , transform.eulerAngles.y + Time.deltaTime * speedThruster.y + Time.deltaTime * speedWeather.y
+            , transform.eulerAngles.z + Time.deltaTime * speedThruster.z + Time.deltaTime * speedWeather.z
             );
     }
 
