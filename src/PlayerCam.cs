@@ -35,8 +35,8 @@ public class PlayerCam : MonoBehaviour
             m_mouseY -= Input.GetAxis("Mouse Y") * 2.5f;
             
             // The angles are offsets on the starting rotation, so releasing does not snap.
-            // localRotation.z is a quaternion part, not an angle.
-            transform.localRotation = Quaternion.Euler(new Vector3(m_mouseY, m_mouseX, transform.localRotation.z) + m_startRotation);
+            // The roll stays the starting roll.
+            transform.localRotation = Quaternion.Euler(new Vector3(m_mouseY, m_mouseX, 0) + m_startRotation);
             
             // Orientation gets yaw only, so pitch never tilts it.
             orientation.rotation = Quaternion.Euler(0, m_mouseX + m_startRotation.y, 0);
