@@ -33,7 +33,8 @@ public class uiVivox : MonoBehaviour
     void Start()
     {
         _file.GetComponent<RectTransform>().sizeDelta = new Vector2(400, 400);
-        sizeDeltaLast = _file.GetComponent<RectTransform>().sizeDelta;
+        // Nothing is laid out yet, so the first Update lays out roster and chat for this size.
+        sizeDeltaLast = Vector2.zero;
     }
 
     void Update()
