@@ -44,9 +44,8 @@ public class DollyController : MonoBehaviour, IPointerDownHandler
         float st = Time.fixedTime;
         while ((Time.fixedTime - st) < 2f )
         {
-            // Lerp from zero gives power times deltaTime times 0.1; at 60 fps with power 0.001
-            // that is about 0.0000017.
-            float f = Mathf.Lerp(0f, power, Time.deltaTime * 0.1f);
+            // Lerp from zero up to power over the first duration seconds, then power.
+            float f = Mathf.Lerp(0f, power, (Time.fixedTime - st) / duration);
             Debug.Log("THRUSTU d=" + f);
             speedThruster = new Vector3(f, speedThruster.y, speedThruster.z);
             yield return null;
@@ -108,11 +107,11 @@ public class DollyController : MonoBehaviour, IPointerDownHandler
 
     private void LateUpdate()
     {
-        // Uses fixedDeltaTime, not deltaTime, so the drift per frame does not depend on frame
+        // Uses deltaTime, so the drift runs at the speeds in degrees a second whatever the frame
         // length.
-        transform.eulerAngles = new Vector3(transform.eulerAngles.x + Time.fixedDeltaTime * speedThruster.x + Time.fixedDeltaTime * speedWeather.x
-            , transform.eulerAngles.y + Time.fixedDeltaTime * speedThruster.y + Time.fixedDeltaTime * speedWeather.y
-            , transform.eulerAngles.z + Time.fixedDeltaTime * speedThruster.z + Time.fixedDeltaTime * speedWeather.z
+        transform.eulerAngles = new Vector3(transform.eulerAngles.x + Time.deltaTime * speedThruster.x + Time.deltaTime * speedWeather.x
+            , transform.eulerAngles.y + Time.deltaTime * speedThruster.y + Time.deltaTime * speedWeather.y
+            , transform.eulerAngles.z + Time.deltaTime * speedThruster.z + Time.deltaTime * speedWeather.z
             );
     }
 
