@@ -338,14 +338,14 @@ public class uiCarpet : MonoBehaviour, IPointerDownHandler
         if (output != "")
         {
             UnityEngine.Debug.Log("strOutput1="+output);
-            // pandas prints "Empty DataFrame" when the clipboard held no table rows; the "[" check
-            // guards the Split below, which would throw on index 1 without it.
-            if(output.Contains("Empty DataFrame")&& output.Contains("["))
+            // The script's table output comes between <TXT> tags; a saved image's path does not.
+            if(output.StartsWith("<TXT>"))
             {
-                // Takes the text between the first "[" and the next "]"; a path printed by the
-                // script contains "clipboard_[n].png", so this yields "n" rather than a full path,
-                // which then lands in the else branch.
-                output = output.Split("[")[1].Split("]")[0];
+                // pandas prints "Empty DataFrame" when the clipboard held no table rows, and the
+                // one line of text between the first "[" and the next "]"; the "[" check guards the
+                // Split, which would throw on index 1 without it. A table with rows is kept as
+                // printed, without the tags.
+                output = output.Contains("Empty DataFrame") && output.Contains("[") ? output.Split("[")[1].Split("]")[0] : output.Replace("<TXT>", "").Replace("</TXT>", "").Trim('\r', '\n');
                 UnityEngine.Debug.Log("strOutput2=" + output);
                 if (File.Exists(output))
                 {

@@ -110,13 +110,13 @@ public class uiClipboard : MonoBehaviour
         if (output != "")
         {
             UnityEngine.Debug.Log("strOutput1=" + output);
-            // pandas reports an empty table as "Empty DataFrame"; requiring "[" keeps the Split
-            // index 1 below from throwing.
-            if (output.Contains("Empty DataFrame") && output.Contains("["))
+            // Table output comes between <TXT> tags; a saved image's path does not.
+            if (output.StartsWith("<TXT>"))
             {
-                // With a printed "clipboard_[7].png" path this gives "7", so File.Exists fails and
-                // that text is saved as a .txt.
-                output = output.Split("[")[1].Split("]")[0];
+                // pandas reports an empty table (one line of text) as "Empty DataFrame" with the
+                // text in "[...]"; requiring "[" keeps the Split index 1 from throwing. A table with
+                // rows is saved as printed, without the tags.
+                output = output.Contains("Empty DataFrame") && output.Contains("[") ? output.Split("[")[1].Split("]")[0] : output.Replace("<TXT>", "").Replace("</TXT>", "").Trim('\r', '\n');
                 UnityEngine.Debug.Log("strOutput2=" + output);
                 if (File.Exists(output))
                 {
@@ -134,8 +134,7 @@ public class uiClipboard : MonoBehaviour
             {
                 UnityEngine.Debug.Log("strOutput3=" + output);
 
-                // A bare path line is the image case; table output with rows matches no branch and
-                // the window keeps no URL.
+                // A bare path line is the image case.
                 if (File.Exists(output))
                 {
                     Uri uri = new Uri(output);

@@ -208,7 +208,18 @@ public class CarpetTests : SceneTest
         string png = H("clipboard", "clipboard_[3].png");
         Assert.Equal(png, Get<uiFile>("Canvas/Carpet/Clipboard_3").url);
         Assert.True(IOFile.Exists(png));
-        Assert.Equal(3, PlayerPrefs.GetInt("clipboardCnt"));
+        Clip("a\tb\n1\t2");
+        Run("key LeftCommand+V", "frames 2");
+        txt = H("clipboard", "clipboard_[4].txt");
+        Assert.Equal(txt, Get<uiFile>("Canvas/Carpet/Clipboard_4").url);
+        Assert.Equal("   a  b\n0  1  2", IOFile.ReadAllText(txt));
+        // uiClipboard, kept disabled in the scene, pastes the table onto the desktop the same way.
+        Get<uiCarpet>("Canvas/Carpet").enabled = false;
+        Get<uiClipboard>("Clipboard").enabled = true;
+        Run("key LeftCommand+V", "frames 2");
+        Transform d = Main.desktop.transform;
+        Assert.Equal(H("clipboard", "clipboard_[5].txt"), d.GetChild(d.childCount - 1).GetComponent<uiFile>().url);
+        Assert.Equal(5, PlayerPrefs.GetInt("clipboardCnt"));
     }
 
     [Fact]
