@@ -46,7 +46,15 @@ public class uiCarpet : MonoBehaviour, IPointerDownHandler
         if (File.Exists(memory_path))
         {
             StreamReader sr = new StreamReader(memory_path);
-            xml.LoadXml(sr.ReadToEnd());
+            try
+            {
+                xml.LoadXml(sr.ReadToEnd());
+            }
+            catch (XmlException)
+            {
+                // An empty or truncated file loads no document: the skeleton below is built instead.
+                xml = new XmlDocument();
+            }
             sr.Close();
         }
 

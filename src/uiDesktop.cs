@@ -51,12 +51,20 @@ public class uiDesktop : MonoBehaviour, IPointerDownHandler
 		if(File.Exists(home+"/memory_carpet.xml"))
 		{
 			StreamReader file = new StreamReader(home+"/memory_carpet.xml");
-			xml.LoadXml(file.ReadToEnd());
+			try
+			{
+				xml.LoadXml(file.ReadToEnd());
+			}
+			catch(XmlException)
+			{
+				// An empty or truncated file loads no document: start again from an empty one.
+				xml = new XmlDocument();
+			}
 			file.Close();
 		}
 
-		// A missing or empty file leaves no root, so a skeleton with birth, xp, desktop and world
-		// is built here.
+		// A missing, empty or truncated file leaves no root, so a skeleton with birth, xp, desktop
+		// and world is built here.
 		if (xml.DocumentElement == null)
 		{
 			XmlElement Colony = xml.CreateElement("carpet");

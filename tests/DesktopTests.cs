@@ -40,6 +40,20 @@ public class DesktopTests : SceneTest
     }
 
     [Fact]
+    public void AnEmptyOrTruncatedMemoryStartsAFreshDesktop()
+    {
+        Directory.CreateDirectory(Path.Combine(Data, "carpet"));
+        foreach (string text in new[] { "", "<carpet><birth>1</birth><desk" })
+        {
+            System.IO.File.WriteAllText(Memory, text);
+            Start("Desktop");
+            Assert.Equal(1, Desktop.childCount);
+            Assert.Equal("player.login", Window(0).url);
+            Assert.NotNull(Find("Main").GetComponent<uiMain>().carpet.xml.SelectSingleNode("carpet/desktop"));
+        }
+    }
+
+    [Fact]
     public void CmdSSavesEveryWindowAndARestartRestoresThem()
     {
         Start("Desktop");
