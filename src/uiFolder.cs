@@ -195,6 +195,7 @@ public class uiFolder : MonoBehaviour
             grid.spacing = startAtGridSpace * ratioX;
             layerImage.GetComponent<RectTransform>().sizeDelta = new Vector3(sizeX, sizeY);
             startAt = Input.mousePosition;
+            startAtSize = GetComponent<RectTransform>().sizeDelta;
             startAtGridSize = grid.cellSize;
             startAtGridSpace = grid.spacing;
         }

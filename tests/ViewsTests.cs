@@ -200,7 +200,7 @@ public class ViewsTests : SceneTest
         Assert.Equal(100, Find($"{f}/Grid/a.txt").transform.position.x - Find($"{f}/Grid/sub").transform.position.x, 3); // side by side in 100 px cells
         Run("hold LeftAlt", $"drag {f} 35 0", "release LeftAlt");
         Assert.Equal(385, Size(f).x, 3);
-        Assert.True(Get<GridLayoutGroup>($"{f}/Grid").cellSize.x > 105);
+        Assert.Equal(110, Get<GridLayoutGroup>($"{f}/Grid").cellSize.x, 3); // 100 x 385 / 350, not compounded per move
         Assert.Equal(Get<GridLayoutGroup>($"{f}/Grid").cellSize, Size($"{f}/Grid/a.txt"));
     }
 
