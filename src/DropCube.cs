@@ -15,6 +15,7 @@ public class DropCube : MonoBehaviour, IDropHandler, IPointerEnterHandler, IPoin
 {
     public uiMain main;
     Color tmpColor;
+    string lastUrl;
 
     public void OnDrop(PointerEventData eventData)
     {
@@ -82,6 +83,8 @@ public class DropCube : MonoBehaviour, IDropHandler, IPointerEnterHandler, IPoin
 
     IEnumerator GetUrlTexture(string url)
     {
+        // Only the latest drop's download is shown, whichever finishes last.
+        lastUrl = url;
         // Waits one frame so the preview texture set in OnDrop shows before the request starts.
         yield return null;
         // A malformed url throws here and ends the coroutine, leaving the preview in place.
@@ -92,7 +95,7 @@ public class DropCube : MonoBehaviour, IDropHandler, IPointerEnterHandler, IPoin
             yield return null;
             yield return uwrfg.SendWebRequest();
 
-            if (uwrfg.result == UnityWebRequest.Result.Success)
+            if (uwrfg.result == UnityWebRequest.Result.Success && url == lastUrl)
             {
                 // Reading material creates an instance on this renderer; the shared material is
                 // then copied and switched to an unlit shader.

@@ -254,9 +254,10 @@ public class uiCarpet : MonoBehaviour, IPointerDownHandler
     void Update()
     {
 
-        // Runs every frame while the flag stays set, deleting and rebuilding memory each time.
+        // One-shot: deletes and rebuilds memory once, then clears the flag.
         if (memory_wipe)
         {
+            memory_wipe = false;
             Reset(home + "/memory_carpet.xml");
             Recall(home + "/memory_carpet.xml");
             CreateDesktop();
@@ -341,6 +342,7 @@ public class uiCarpet : MonoBehaviour, IPointerDownHandler
         // block the main thread until the script ends.
         string output = process.StandardOutput.ReadToEnd().TrimEnd('\r', '\n');
         process.WaitForExit();
+        process.Close();
         UnityEngine.Debug.Log("strOutput0=" + output);
 
         if (output != "")
@@ -427,6 +429,7 @@ public class uiCarpet : MonoBehaviour, IPointerDownHandler
 
             string output = process.StandardOutput.ReadToEnd().TrimEnd('\r', '\n');
             process.WaitForExit();
+            process.Close();
 
             UnityEngine.Debug.Log("INPUT:" + python + " " + startInfo.Arguments);
             UnityEngine.Debug.Log("OUTPUT:" + output);
@@ -462,6 +465,7 @@ public class uiCarpet : MonoBehaviour, IPointerDownHandler
 
                 string output = process.StandardOutput.ReadToEnd().TrimEnd('\r', '\n');
                 process.WaitForExit();
+                process.Close();
 
                 UnityEngine.Debug.Log("INPUT:" + python + " " + startInfo.Arguments);
                 UnityEngine.Debug.Log("OUTPUT:" + output);

@@ -105,6 +105,7 @@ public class uiClipboard : MonoBehaviour
         // The full read blocks the frame until the script exits; nothing yields before this point.
         string output = process.StandardOutput.ReadToEnd().TrimEnd('\r', '\n');
         process.WaitForExit();
+        process.Close();
         UnityEngine.Debug.Log("strOutput0=" + output);
 
         if (output != "")
@@ -187,6 +188,7 @@ public class uiClipboard : MonoBehaviour
 
             string output = process.StandardOutput.ReadToEnd().TrimEnd('\r', '\n');
             process.WaitForExit();
+            process.Close();
 
             UnityEngine.Debug.Log("INPUT:" + python + " " + startInfo.Arguments);
             UnityEngine.Debug.Log("OUTPUT:" + output);
@@ -224,6 +226,7 @@ public class uiClipboard : MonoBehaviour
 
                 string output = process.StandardOutput.ReadToEnd().TrimEnd('\r', '\n');
                 process.WaitForExit();
+                process.Close();
 
                 UnityEngine.Debug.Log("INPUT:" + python + " " + startInfo.Arguments);
                 UnityEngine.Debug.Log("OUTPUT:" + output);

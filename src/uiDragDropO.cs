@@ -145,14 +145,15 @@ public class uiDragDropO : MonoBehaviour, IDropHandler
 		start.FileName = "/bin/sh";
 		start.UseShellExecute = false;
 		start.RedirectStandardOutput = true;
+		start.RedirectStandardError = true;
 
 		 start.Arguments= "\"" + Application.persistentDataPath+"/move.sh" + "\"";
 			
 			UnityEngine.Debug.Log("MOVE:"+start.Arguments);
 			Process process = Process.Start(start);
 			// Reading to the end before WaitForExit avoids blocking when the output pipe fills up.
-			// Only stdout is captured, so mv errors are not logged.
-			string strOutput = process.StandardOutput.ReadToEnd().TrimEnd(new Char[] { '\r', '\n' });
+			// mv's errors follow its output, so a failed move shows in the console.
+			string strOutput = process.StandardOutput.ReadToEnd().TrimEnd(new Char[] { '\r', '\n' }) + process.StandardError.ReadToEnd().TrimEnd(new Char[] { '\r', '\n' });
             process.WaitForExit();
 
 

@@ -227,8 +227,8 @@ public class uiFile : MonoBehaviour
         {
             crop = false;
 
-            // Takes the size of the last child, which after SetUrl is the caption, not the view.
-            GetComponent<RectTransform>().sizeDelta = transform.GetChild(transform.childCount - 1).GetComponent<RectTransform>().sizeDelta;
+            // Takes the size of the view, the child just before the caption that SetUrl keeps last.
+            GetComponent<RectTransform>().sizeDelta = transform.GetChild(transform.childCount - 2).GetComponent<RectTransform>().sizeDelta;
         }
         if (remove)
         {

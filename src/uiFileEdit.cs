@@ -22,10 +22,9 @@ public class uiFileEdit : MonoBehaviour
     {
         Debug.Log("OnEndEdit" + data.url + bodyEdit.text);
 
-        // false overwrites the file; WriteLine appends a line break, so each save adds one newline
-        // at the end.
+        // false overwrites the file with the field's text as it stands.
         StreamWriter writer = new StreamWriter(data.url, false);
-        writer.WriteLine(bodyEdit.text);
+        writer.Write(bodyEdit.text);
         writer.Close();
 
         body.gameObject.SetActive(true);

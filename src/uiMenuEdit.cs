@@ -127,6 +127,7 @@ echo ""$theSelectedFile""";
         var strOutput = proc.StandardOutput.ReadToEnd().TrimEnd('\r','\n');
 
         proc.WaitForExit();
+        proc.Close();
         yield return null;
 
         // The chosen path is put in the go bar and opened as if typed; a cancelled picker leaves

@@ -121,8 +121,8 @@ public class CarpetTests : SceneTest
         Assert.Equal("hello", Get<TMP_InputField>(C + "a.txt/body/Edit").text);
         Assert.True(Main.editMode);
         Run("type " + C + "a.txt/body/Edit \"new text\"");
-        Assert.Equal("new text\n", IOFile.ReadAllText(H("a.txt")));
-        Assert.Equal("new text\n", Txt(C + "a.txt/body/Text"));
+        Assert.Equal("new text", IOFile.ReadAllText(H("a.txt")));
+        Assert.Equal("new text", Txt(C + "a.txt/body/Text"));
         Assert.False(Main.editMode);
     }
 
