@@ -352,10 +352,10 @@ public class uiCarpet : MonoBehaviour, IPointerDownHandler
             if(output.StartsWith("<TXT>"))
             {
                 // pandas prints "Empty DataFrame" when the clipboard held no table rows, and the
-                // one line of text between the first "[" and the next "]"; the "[" check guards the
-                // Split, which would throw on index 1 without it. A table with rows is kept as
-                // printed, without the tags.
-                output = output.Contains("Empty DataFrame") && output.Contains("[") ? output.Split("[")[1].Split("]")[0] : output.Replace("<TXT>", "").Replace("</TXT>", "").Trim('\r', '\n');
+                // one line of text in "Columns: [...]" up to the "]" that ends that line (the text
+                // may hold brackets); the "[" check guards the Split, which would throw on index 1
+                // without it. A table with rows is kept as printed, without the tags.
+                output = output.Contains("Empty DataFrame") && output.Contains("[") ? output.Split("[", 2)[1].Split("]\n")[0] : output.Replace("<TXT>", "").Replace("</TXT>", "").Trim('\r', '\n');
                 UnityEngine.Debug.Log("strOutput2=" + output);
                 if (File.Exists(output))
                 {

@@ -115,9 +115,10 @@ public class uiClipboard : MonoBehaviour
             if (output.StartsWith("<TXT>"))
             {
                 // pandas reports an empty table (one line of text) as "Empty DataFrame" with the
-                // text in "[...]"; requiring "[" keeps the Split index 1 from throwing. A table with
-                // rows is saved as printed, without the tags.
-                output = output.Contains("Empty DataFrame") && output.Contains("[") ? output.Split("[")[1].Split("]")[0] : output.Replace("<TXT>", "").Replace("</TXT>", "").Trim('\r', '\n');
+                // text in "Columns: [...]", up to the "]" that ends that line; requiring "[" keeps
+                // the Split index 1 from throwing. A table with rows is saved as printed, without
+                // the tags.
+                output = output.Contains("Empty DataFrame") && output.Contains("[") ? output.Split("[", 2)[1].Split("]\n")[0] : output.Replace("<TXT>", "").Replace("</TXT>", "").Trim('\r', '\n');
                 UnityEngine.Debug.Log("strOutput2=" + output);
                 if (File.Exists(output))
                 {

@@ -198,11 +198,11 @@ public class CarpetTests : SceneTest
         Run("key LeftCommand+V", "frames 2");
         Assert.Equal(H("a.txt"), Get<uiFile>("Canvas/Carpet/Clipboard_1").url);
         Assert.Equal(Find("Canvas/Carpet/Clipboard_1"), Get<uiMenuItem>("Canvas/Menus/Windows/Clipboard_1").window);
-        Clip("hello world");
+        Clip("hello [1] world");
         Run("key LeftCommand+V", "frames 2");
         string txt = H("clipboard", "clipboard_[2].txt");
         Assert.Equal(txt, Get<uiFile>("Canvas/Carpet/Clipboard_2").url);
-        Assert.Equal("hello world", IOFile.ReadAllText(txt));
+        Assert.Equal("hello [1] world", IOFile.ReadAllText(txt));
         Clip(null, H("red.png"));
         Run("key LeftCommand+V", "frames 2");
         string png = H("clipboard", "clipboard_[3].png");
