@@ -46,7 +46,15 @@ public class uiCarpet : MonoBehaviour, IPointerDownHandler
         if (File.Exists(memory_path))
         {
             StreamReader sr = new StreamReader(memory_path);
-            xml.LoadXml(sr.ReadToEnd());
+            try
+            {
+                xml.LoadXml(sr.ReadToEnd());
+            }
+            catch (XmlException)
+            {
+                // An empty or truncated file loads no document: the skeleton below is built instead.
+                xml = new XmlDocument();
+            }
             sr.Close();
         }
 
@@ -246,9 +254,10 @@ public class uiCarpet : MonoBehaviour, IPointerDownHandler
     void Update()
     {
 
-        // Runs every frame while the flag stays set, deleting and rebuilding memory each time.
+        // One-shot: deletes and rebuilds memory once, then clears the flag.
         if (memory_wipe)
         {
+            memory_wipe = false;
             Reset(home + "/memory_carpet.xml");
             Recall(home + "/memory_carpet.xml");
             CreateDesktop();
@@ -333,19 +342,20 @@ public class uiCarpet : MonoBehaviour, IPointerDownHandler
         // block the main thread until the script ends.
         string output = process.StandardOutput.ReadToEnd().TrimEnd('\r', '\n');
         process.WaitForExit();
+        process.Close();
         UnityEngine.Debug.Log("strOutput0=" + output);
 
         if (output != "")
         {
             UnityEngine.Debug.Log("strOutput1="+output);
-            // pandas prints "Empty DataFrame" when the clipboard held no table rows; the "[" check
-            // guards the Split below, which would throw on index 1 without it.
-            if(output.Contains("Empty DataFrame")&& output.Contains("["))
+            // The script's table output comes between <TXT> tags; a saved image's path does not.
+            if(output.StartsWith("<TXT>"))
             {
-                // Takes the text between the first "[" and the next "]"; a path printed by the
-                // script contains "clipboard_[n].png", so this yields "n" rather than a full path,
-                // which then lands in the else branch.
-                output = output.Split("[")[1].Split("]")[0];
+                // pandas prints "Empty DataFrame" when the clipboard held no table rows, and the
+                // one line of text in "Columns: [...]" up to the "]" that ends that line (the text
+                // may hold brackets); the "[" check guards the Split, which would throw on index 1
+                // without it. A table with rows is kept as printed, without the tags.
+                output = output.Contains("Empty DataFrame") && output.Contains("[") ? output.Split("[", 2)[1].Split("]\n")[0] : output.Replace("<TXT>", "").Replace("</TXT>", "").Trim('\r', '\n');
                 UnityEngine.Debug.Log("strOutput2=" + output);
                 if (File.Exists(output))
                 {
@@ -419,6 +429,7 @@ public class uiCarpet : MonoBehaviour, IPointerDownHandler
 
             string output = process.StandardOutput.ReadToEnd().TrimEnd('\r', '\n');
             process.WaitForExit();
+            process.Close();
 
             UnityEngine.Debug.Log("INPUT:" + python + " " + startInfo.Arguments);
             UnityEngine.Debug.Log("OUTPUT:" + output);
@@ -454,6 +465,7 @@ public class uiCarpet : MonoBehaviour, IPointerDownHandler
 
                 string output = process.StandardOutput.ReadToEnd().TrimEnd('\r', '\n');
                 process.WaitForExit();
+                process.Close();
 
                 UnityEngine.Debug.Log("INPUT:" + python + " " + startInfo.Arguments);
                 UnityEngine.Debug.Log("OUTPUT:" + output);

@@ -105,18 +105,20 @@ public class uiClipboard : MonoBehaviour
         // The full read blocks the frame until the script exits; nothing yields before this point.
         string output = process.StandardOutput.ReadToEnd().TrimEnd('\r', '\n');
         process.WaitForExit();
+        process.Close();
         UnityEngine.Debug.Log("strOutput0=" + output);
 
         if (output != "")
         {
             UnityEngine.Debug.Log("strOutput1=" + output);
-            // pandas reports an empty table as "Empty DataFrame"; requiring "[" keeps the Split
-            // index 1 below from throwing.
-            if (output.Contains("Empty DataFrame") && output.Contains("["))
+            // Table output comes between <TXT> tags; a saved image's path does not.
+            if (output.StartsWith("<TXT>"))
             {
-                // With a printed "clipboard_[7].png" path this gives "7", so File.Exists fails and
-                // that text is saved as a .txt.
-                output = output.Split("[")[1].Split("]")[0];
+                // pandas reports an empty table (one line of text) as "Empty DataFrame" with the
+                // text in "Columns: [...]", up to the "]" that ends that line; requiring "[" keeps
+                // the Split index 1 from throwing. A table with rows is saved as printed, without
+                // the tags.
+                output = output.Contains("Empty DataFrame") && output.Contains("[") ? output.Split("[", 2)[1].Split("]\n")[0] : output.Replace("<TXT>", "").Replace("</TXT>", "").Trim('\r', '\n');
                 UnityEngine.Debug.Log("strOutput2=" + output);
                 if (File.Exists(output))
                 {
@@ -134,8 +136,7 @@ public class uiClipboard : MonoBehaviour
             {
                 UnityEngine.Debug.Log("strOutput3=" + output);
 
-                // A bare path line is the image case; table output with rows matches no branch and
-                // the window keeps no URL.
+                // A bare path line is the image case.
                 if (File.Exists(output))
                 {
                     Uri uri = new Uri(output);
@@ -188,6 +189,7 @@ public class uiClipboard : MonoBehaviour
 
             string output = process.StandardOutput.ReadToEnd().TrimEnd('\r', '\n');
             process.WaitForExit();
+            process.Close();
 
             UnityEngine.Debug.Log("INPUT:" + python + " " + startInfo.Arguments);
             UnityEngine.Debug.Log("OUTPUT:" + output);
@@ -225,6 +227,7 @@ public class uiClipboard : MonoBehaviour
 
                 string output = process.StandardOutput.ReadToEnd().TrimEnd('\r', '\n');
                 process.WaitForExit();
+                process.Close();
 
                 UnityEngine.Debug.Log("INPUT:" + python + " " + startInfo.Arguments);
                 UnityEngine.Debug.Log("OUTPUT:" + output);

@@ -121,8 +121,8 @@ public class CarpetTests : SceneTest
         Assert.Equal("hello", Get<TMP_InputField>(C + "a.txt/body/Edit").text);
         Assert.True(Main.editMode);
         Run("type " + C + "a.txt/body/Edit \"new text\"");
-        Assert.Equal("new text\n", IOFile.ReadAllText(H("a.txt")));
-        Assert.Equal("new text\n", Txt(C + "a.txt/body/Text"));
+        Assert.Equal("new text", IOFile.ReadAllText(H("a.txt")));
+        Assert.Equal("new text", Txt(C + "a.txt/body/Text"));
         Assert.False(Main.editMode);
     }
 
@@ -198,17 +198,28 @@ public class CarpetTests : SceneTest
         Run("key LeftCommand+V", "frames 2");
         Assert.Equal(H("a.txt"), Get<uiFile>("Canvas/Carpet/Clipboard_1").url);
         Assert.Equal(Find("Canvas/Carpet/Clipboard_1"), Get<uiMenuItem>("Canvas/Menus/Windows/Clipboard_1").window);
-        Clip("hello world");
+        Clip("hello [1] world");
         Run("key LeftCommand+V", "frames 2");
         string txt = H("clipboard", "clipboard_[2].txt");
         Assert.Equal(txt, Get<uiFile>("Canvas/Carpet/Clipboard_2").url);
-        Assert.Equal("hello world", IOFile.ReadAllText(txt));
+        Assert.Equal("hello [1] world", IOFile.ReadAllText(txt));
         Clip(null, H("red.png"));
         Run("key LeftCommand+V", "frames 2");
         string png = H("clipboard", "clipboard_[3].png");
         Assert.Equal(png, Get<uiFile>("Canvas/Carpet/Clipboard_3").url);
         Assert.True(IOFile.Exists(png));
-        Assert.Equal(3, PlayerPrefs.GetInt("clipboardCnt"));
+        Clip("a\tb\n1\t2");
+        Run("key LeftCommand+V", "frames 2");
+        txt = H("clipboard", "clipboard_[4].txt");
+        Assert.Equal(txt, Get<uiFile>("Canvas/Carpet/Clipboard_4").url);
+        Assert.Equal("   a  b\n0  1  2", IOFile.ReadAllText(txt));
+        // uiClipboard, kept disabled in the scene, pastes the table onto the desktop the same way.
+        Get<uiCarpet>("Canvas/Carpet").enabled = false;
+        Get<uiClipboard>("Clipboard").enabled = true;
+        Run("key LeftCommand+V", "frames 2");
+        Transform d = Main.desktop.transform;
+        Assert.Equal(H("clipboard", "clipboard_[5].txt"), d.GetChild(d.childCount - 1).GetComponent<uiFile>().url);
+        Assert.Equal(5, PlayerPrefs.GetInt("clipboardCnt"));
     }
 
     [Fact]
