@@ -494,8 +494,8 @@ public class pixEditor : MonoBehaviour
     }
     /// <summary>
     /// Copies the width x height window at (posX,posY) row by row, bottom row first, matching
-    /// SetPixels order. Parts of the window outside the texture stay clear, and fill ends up at the
-    /// array's start rather than in place.
+    /// SetPixels order. Each pixel keeps its place in the window; parts of the window outside the
+    /// texture stay clear.
     /// </summary>
     public Texture2D CropTexture(Texture2D inTexture, int width, int height, int posX, int posY)
     {
@@ -504,7 +504,6 @@ public class pixEditor : MonoBehaviour
         
         Color[] crop = new Color[width * height];
  
-        int writtenPixels = 0;
         for (int h = 0; h < textureHeight; h++)
         {
             for (int w = 0; w < textureWidth; w++)
@@ -514,8 +513,7 @@ public class pixEditor : MonoBehaviour
                     continue;
                     
                 }
-                crop[writtenPixels] = inTexture.GetPixel(w, h);
-                writtenPixels++;
+                crop[(h - posY) * width + w - posX] = inTexture.GetPixel(w, h);
             }
         }
         Texture2D result = new Texture2D(width,height);

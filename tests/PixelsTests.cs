@@ -125,6 +125,15 @@ public class PixelsTests : SceneTest, IDisposable
     }
 
     [Fact]
+    public void CropPastTheTextureEdgeKeepsPixelsInPlace()
+    {
+        Imported(Png("a.png", 10, 10, 5));
+        Run(E + "cropSizePos (8,4,5,3)", E + "doSizeCrop true", E + "doLayerCrop true");
+        Until(() => Tex(L).width == 8);
+        Assert.Equal(new[] { Color.green, Color.green, Color.clear }, new[] { 0, 4, 5 }.Select(x => Tex(L).GetPixel(x, 1)));
+    }
+
+    [Fact]
     public void ScaleAlphaFlipRotateMerge()
     {
         Imported(Png("a.png", 10, 6, 5), Png("b.png", 10, 6, 0));
