@@ -43,8 +43,8 @@ public class ImageEditor : MonoBehaviour
 
     /// <summary>
     /// Copies the rect row by row from the bottom row up. Example: a 100x50 rect at (10,20) takes
-    /// columns 10..109 of rows 20..69, 5000 pixels. Entries the source can't fill stay at default
-    /// (0,0,0,0).
+    /// columns 10..109 of rows 20..69, 5000 pixels, each in its place. Entries the source can't fill
+    /// stay at default (0,0,0,0).
     /// </summary>
     public Texture2D CropTexture(Texture2D inTexture, int height, int width, int posX, int posY)
     {
@@ -53,16 +53,13 @@ public class ImageEditor : MonoBehaviour
         int y = inTexture.height;
         Color[] c = new Color[width * height];
 
-        int o = 0;
-
         for (int d = 0; d < y; d++)
         {
             for (int e = 0; e < x; e++)
             {
                 if (e >= posX && e < posX + width && d >= posY && d < posY + height)
                 {
-                    c[o] = inTexture.GetPixel(e, d);
-                    o++;
+                    c[(d - posY) * width + e - posX] = inTexture.GetPixel(e, d);
                 }
             }
 

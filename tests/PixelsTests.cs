@@ -179,6 +179,8 @@ public class PixelsTests : SceneTest, IDisposable
         Assert.True(R("Canvas/ImageCanvas/Background").sizeDelta.x > 400);
         Run("set Canvas/ImageEditor ImageEditor.takeIt true", "frames 1");
         Assert.Equal(200 * 100, Tex("Canvas/ImageEditor/Crop").GetPixels().Count(c => c == Color.black));
+        Run("set Canvas/ImageEditor/Crop RectTransform.anchoredPosition (" + (Screen.width - 50) + ",20)", "set Canvas/ImageEditor ImageEditor.takeIt true", "frames 1");
+        Assert.Equal(new[] { Color.black, Color.clear }, new[] { 49, 50 }.Select(x => Tex("Canvas/ImageEditor/Crop").GetPixel(x, 0)));
         Texture2D made = Tex("Canvas/ImageMaker");
         Assert.Equal(new Vector2(Screen.width, 50), new Vector2(made.width, made.height));
         Assert.Equal(Color.red, made.GetPixel(7, 7));
