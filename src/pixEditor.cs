@@ -579,8 +579,8 @@ public class pixEditor : MonoBehaviour
         
     }
     /// <summary>
-    /// Asks the helper for file paths; trigger.out is not deleted afterwards, so the next request
-    /// may read the old file at once.
+    /// Asks the helper for file paths; an old trigger.out is deleted first so the one found later
+    /// is the answer to this request.
     /// </summary>
     IEnumerator GetPathString()
     {
@@ -588,6 +588,7 @@ public class pixEditor : MonoBehaviour
         string trigger_in = "/Users/sampleuser/AI/clipboard/trigger.in";
         string trigger_out = "/Users/sampleuser/AI/clipboard/trigger.out";
         
+        File.Delete(trigger_out);
         System.IO.File.WriteAllText(trigger_in, "ACTION=FILE");
         
         while(File.Exists(trigger_in))

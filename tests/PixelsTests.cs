@@ -97,6 +97,21 @@ public class PixelsTests : SceneTest, IDisposable
     }
 
     [Fact]
+    public void PathRequestWaitsForItsOwnAnswer()
+    {
+        const string Dir = "/Users/sampleuser/AI/clipboard/";
+        Directory.CreateDirectory(Dir);
+        System.IO.File.WriteAllText(Dir + "trigger.out", Png("old.png", 8, 6) + "\n"); // an earlier request's answer
+        Start("Pixels");
+        Run(E + "doLayerPath true");
+        System.IO.File.Delete(Dir + "trigger.in"); // the helper takes the request; the user is still choosing
+        Run("frames 3");
+        System.IO.File.WriteAllText(Dir + "trigger.out", Png("new.png", 4, 3) + "\n");
+        Until(() => Layers.childCount > 0 && Tex(L).width != 100);
+        Assert.Equal(4, Tex(L).width);
+    }
+
+    [Fact]
     public void PressSelectsDragMovesShiftDragScalesLayerAndCrop()
     {
         Imported(Png("a.png", 40, 10), Png("b.png", 4, 4));
