@@ -57,9 +57,9 @@ public class ImageCanvas : MonoBehaviour
                 zoom = 1f + (killme * 0.02f);
                 Debug.Log("ZOOM:" + zoom);
             }
+            else zoom = 1f;
 
-            // Scaling runs every frame while zooming, so a held zoom keeps growing or shrinking
-            // even when the mouse stops.
+            // Scaling runs every frame while zooming; a frame with no horizontal move scales by 1.
             background.GetComponent<RectTransform>().sizeDelta = new Vector2(background.GetComponent<RectTransform>().sizeDelta.x * zoom, background.GetComponent<RectTransform>().sizeDelta.y * zoom);
             // startAt moves to the current mouse each frame, so every step uses only that frame's
             // movement.

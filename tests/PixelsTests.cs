@@ -67,6 +67,15 @@ public class PixelsTests : SceneTest, IDisposable
         Run(E + "doLayerPath true");
         Until(() => Layers.childCount == files.Length && Layers.Cast<Transform>().All(t => t.GetComponent<RawImage>().texture.width != 100));
     }
+    // Shift-press on the object, move 100 right, hold still: the size reached stays.
+    void ShiftDragThenHold(string at, string scaled)
+    {
+        Vector2 p = Player.Player.ScreenPoint(Find(at));
+        Run(MouseOn(at), "hold LeftShift", "hold Mouse0", FormattableString.Invariant($"mouse {p.x + 100} {p.y}"));
+        Vector2 moved = R(scaled).sizeDelta;
+        Run("frames 5", "release Mouse0", "release LeftShift");
+        Assert.Equal(moved, R(scaled).sizeDelta);
+    }
     public new void Dispose()
     {
         foreach (Process p in m_Procs) try { p.Kill(true); p.WaitForExit(); } catch { }
@@ -192,6 +201,7 @@ public class PixelsTests : SceneTest, IDisposable
         Assert.Equal(new Vector2(50, 20), R("Canvas/ImageCanvas/Background").anchoredPosition);
         Run("hold LeftShift", "drag Canvas/ImageCanvas 100 0", "release LeftShift");
         Assert.True(R("Canvas/ImageCanvas/Background").sizeDelta.x > 400);
+        ShiftDragThenHold("Canvas/ImageCanvas", "Canvas/ImageCanvas/Background");
         Run("set Canvas/ImageEditor ImageEditor.takeIt true", "frames 1");
         Assert.Equal(200 * 100, Tex("Canvas/ImageEditor/Crop").GetPixels().Count(c => c == Color.black));
         Run("set Canvas/ImageEditor/Crop RectTransform.anchoredPosition (" + (Screen.width - 50) + ",20)", "set Canvas/ImageEditor ImageEditor.takeIt true", "frames 1");
