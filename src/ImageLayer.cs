@@ -92,6 +92,10 @@ public class ImageLayer : MonoBehaviour
                 Debug.Log("ZOOM:" + zoom.ToString());
 
             }
+            else
+            {
+                zoom = 1;
+            }
 
             layerImage.GetComponent<RectTransform>().sizeDelta = new Vector2(
                 layerImage.GetComponent<RectTransform>().sizeDelta.x * zoom,

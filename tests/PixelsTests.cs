@@ -191,6 +191,7 @@ public class PixelsTests : SceneTest, IDisposable
         Assert.Equal(new Vector2(-550, 320), R("Canvas/ImageLayer").anchoredPosition);
         Run("hold LeftShift", "drag Canvas/ImageLayer 100 0", "release LeftShift");
         Assert.True(R("Canvas/ImageLayer").sizeDelta.x > 30);
+        ShiftDragThenHold("Canvas/ImageLayer", "Canvas/ImageLayer");
     }
 
     [Fact]
