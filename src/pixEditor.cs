@@ -126,11 +126,12 @@ public class pixEditor : MonoBehaviour
             doSizeCrop = false;
             SetCrop((int)cropSizePos.x, (int)cropSizePos.y, (int)cropSizePos.z, (int)cropSizePos.w);
         }
-        // The Delete key and the flag share this branch; selectedLayer must be set or this throws.
+        // The Delete key and the flag share this branch; with no layer selected nothing is removed.
         if (doLayerDelete || Input.GetKeyDown(KeyCode.Delete))
         {
             doLayerDelete = false;
-            Destroy(selectedLayer.gameObject);
+            if (selectedLayer != null)
+                Destroy(selectedLayer.gameObject);
             selectedLayer = null;
         }
         // Crop order: cut the pixels, write them to a PNG, load that PNG into a new layer placed

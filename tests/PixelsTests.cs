@@ -144,8 +144,9 @@ public class PixelsTests : SceneTest, IDisposable
         string saved = Path.Combine(Data, "out.png");
         Run(E + "path " + saved, E + "doLayerSave true");
         Assert.Equal(Tex(L).EncodeToPNG(), System.IO.File.ReadAllBytes(saved));
-        Run("key Delete");
+        Run("key Delete", "key Delete"); // the second with no layer selected
         Assert.Equal(0, Layers.childCount);
+        Assert.DoesNotContain(Log, l => l.StartsWith("Exception"));
     }
 
     [Fact]
