@@ -51,13 +51,9 @@ public static class ClipboardImage
 			var data = new byte[width * height * bytesPerPixel];
 			if ( bytesPerPixel == 3 )
 			{
-				// Padding after each row is taken as width % 4, or 4 when that is 0. For width 10,
-				// 2 bytes are skipped after each 30-byte row.
+				// Rows are padded to a multiple of four bytes, which is width % 4 bytes after each row.
+				// For width 10, 2 bytes are skipped after each 30-byte row; for width 8, none.
 				int padding = width % 4;
-				if ( padding == 0 )
-				{
-					padding = 4;
-				}
 
 				int offset = 0;
 				bool shouldPad = false;
