@@ -18,6 +18,7 @@ public class ImageEditor : MonoBehaviour
         Texture2D croppedTexture = CropTexture(texture,
             (int)crop.GetComponent<RectTransform>().sizeDelta.y, (int)crop.GetComponent<RectTransform>().sizeDelta.x,
             (int)crop.GetComponent<RectTransform>().anchoredPosition.x, (int)crop.GetComponent<RectTransform>().anchoredPosition.y);
+        Destroy(texture);
         crop.texture = croppedTexture;
     }
     [SerializeField] private Image whereToShowScreenshot;
