@@ -481,7 +481,7 @@ public class pixEditor : MonoBehaviour
     }
     /// <summary>
     /// GPU rescale through a RenderTexture: blit stretches to target size, ReadPixels copies from
-    /// the active render target. RenderTexture.active is left set and rt is never released.
+    /// the active render target. Afterwards no render target is left active and rt is destroyed.
     /// </summary>
     public Texture2D Resize(Texture2D texture2D, int targetX, int targetY)
     {
@@ -491,6 +491,8 @@ public class pixEditor : MonoBehaviour
         Texture2D result = new Texture2D(targetX, targetY);
         result.ReadPixels(new Rect(0, 0, targetX, targetY), 0, 0);
         result.Apply();
+        RenderTexture.active = null;
+        Destroy(rt);
         return result;
     }
     /// <summary>
