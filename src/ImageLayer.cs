@@ -78,7 +78,8 @@ public class ImageLayer : MonoBehaviour
             tool_zoom = false;
         }
 
-        if (tool_zoom)
+        // Zoom steps are measured on the texture's width, so a tool layer with no texture only drags.
+        if (tool_zoom && layerImage.texture != null)
         {
             float distX = (Input.mousePosition.x - startAt.x);
 
