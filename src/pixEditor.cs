@@ -126,11 +126,12 @@ public class pixEditor : MonoBehaviour
             doSizeCrop = false;
             SetCrop((int)cropSizePos.x, (int)cropSizePos.y, (int)cropSizePos.z, (int)cropSizePos.w);
         }
-        // The Delete key and the flag share this branch; selectedLayer must be set or this throws.
+        // The Delete key and the flag share this branch; with no layer selected nothing is removed.
         if (doLayerDelete || Input.GetKeyDown(KeyCode.Delete))
         {
             doLayerDelete = false;
-            Destroy(selectedLayer.gameObject);
+            if (selectedLayer != null)
+                Destroy(selectedLayer.gameObject);
             selectedLayer = null;
         }
         // Crop order: cut the pixels, write them to a PNG, load that PNG into a new layer placed
@@ -480,7 +481,7 @@ public class pixEditor : MonoBehaviour
     }
     /// <summary>
     /// GPU rescale through a RenderTexture: blit stretches to target size, ReadPixels copies from
-    /// the active render target. RenderTexture.active is left set and rt is never released.
+    /// the active render target. Afterwards no render target is left active and rt is destroyed.
     /// </summary>
     public Texture2D Resize(Texture2D texture2D, int targetX, int targetY)
     {
@@ -490,12 +491,14 @@ public class pixEditor : MonoBehaviour
         Texture2D result = new Texture2D(targetX, targetY);
         result.ReadPixels(new Rect(0, 0, targetX, targetY), 0, 0);
         result.Apply();
+        RenderTexture.active = null;
+        Destroy(rt);
         return result;
     }
     /// <summary>
     /// Copies the width x height window at (posX,posY) row by row, bottom row first, matching
-    /// SetPixels order. Parts of the window outside the texture stay clear, and fill ends up at the
-    /// array's start rather than in place.
+    /// SetPixels order. Each pixel keeps its place in the window; parts of the window outside the
+    /// texture stay clear.
     /// </summary>
     public Texture2D CropTexture(Texture2D inTexture, int width, int height, int posX, int posY)
     {
@@ -504,7 +507,6 @@ public class pixEditor : MonoBehaviour
         
         Color[] crop = new Color[width * height];
  
-        int writtenPixels = 0;
         for (int h = 0; h < textureHeight; h++)
         {
             for (int w = 0; w < textureWidth; w++)
@@ -514,8 +516,7 @@ public class pixEditor : MonoBehaviour
                     continue;
                     
                 }
-                crop[writtenPixels] = inTexture.GetPixel(w, h);
-                writtenPixels++;
+                crop[(h - posY) * width + w - posX] = inTexture.GetPixel(w, h);
             }
         }
         Texture2D result = new Texture2D(width,height);
@@ -581,8 +582,8 @@ public class pixEditor : MonoBehaviour
         
     }
     /// <summary>
-    /// Asks the helper for file paths; trigger.out is not deleted afterwards, so the next request
-    /// may read the old file at once.
+    /// Asks the helper for file paths; an old trigger.out is deleted first so the one found later
+    /// is the answer to this request.
     /// </summary>
     IEnumerator GetPathString()
     {
@@ -590,6 +591,7 @@ public class pixEditor : MonoBehaviour
         string trigger_in = "/Users/sampleuser/AI/clipboard/trigger.in";
         string trigger_out = "/Users/sampleuser/AI/clipboard/trigger.out";
         
+        File.Delete(trigger_out);
         System.IO.File.WriteAllText(trigger_in, "ACTION=FILE");
         
         while(File.Exists(trigger_in))

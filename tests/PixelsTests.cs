@@ -67,6 +67,15 @@ public class PixelsTests : SceneTest, IDisposable
         Run(E + "doLayerPath true");
         Until(() => Layers.childCount == files.Length && Layers.Cast<Transform>().All(t => t.GetComponent<RawImage>().texture.width != 100));
     }
+    // Shift-press on the object, move 100 right, hold still: the size reached stays.
+    void ShiftDragThenHold(string at, string scaled)
+    {
+        Vector2 p = Player.Player.ScreenPoint(Find(at));
+        Run(MouseOn(at), "hold LeftShift", "hold Mouse0", FormattableString.Invariant($"mouse {p.x + 100} {p.y}"));
+        Vector2 moved = R(scaled).sizeDelta;
+        Run("frames 5", "release Mouse0", "release LeftShift");
+        Assert.Equal(moved, R(scaled).sizeDelta);
+    }
     public new void Dispose()
     {
         foreach (Process p in m_Procs) try { p.Kill(true); p.WaitForExit(); } catch { }
@@ -97,6 +106,21 @@ public class PixelsTests : SceneTest, IDisposable
     }
 
     [Fact]
+    public void PathRequestWaitsForItsOwnAnswer()
+    {
+        const string Dir = "/Users/sampleuser/AI/clipboard/";
+        Directory.CreateDirectory(Dir);
+        System.IO.File.WriteAllText(Dir + "trigger.out", Png("old.png", 8, 6) + "\n"); // an earlier request's answer
+        Start("Pixels");
+        Run(E + "doLayerPath true");
+        System.IO.File.Delete(Dir + "trigger.in"); // the helper takes the request; the user is still choosing
+        Run("frames 3");
+        System.IO.File.WriteAllText(Dir + "trigger.out", Png("new.png", 4, 3) + "\n");
+        Until(() => Layers.childCount > 0 && Tex(L).width != 100);
+        Assert.Equal(4, Tex(L).width);
+    }
+
+    [Fact]
     public void PressSelectsDragMovesShiftDragScalesLayerAndCrop()
     {
         Imported(Png("a.png", 40, 10), Png("b.png", 4, 4));
@@ -120,8 +144,18 @@ public class PixelsTests : SceneTest, IDisposable
         string saved = Path.Combine(Data, "out.png");
         Run(E + "path " + saved, E + "doLayerSave true");
         Assert.Equal(Tex(L).EncodeToPNG(), System.IO.File.ReadAllBytes(saved));
-        Run("key Delete");
+        Run("key Delete", "key Delete"); // the second with no layer selected
         Assert.Equal(0, Layers.childCount);
+        Assert.DoesNotContain(Log, l => l.StartsWith("Exception"));
+    }
+
+    [Fact]
+    public void CropPastTheTextureEdgeKeepsPixelsInPlace()
+    {
+        Imported(Png("a.png", 10, 10, 5));
+        Run(E + "cropSizePos (8,4,5,3)", E + "doSizeCrop true", E + "doLayerCrop true");
+        Until(() => Tex(L).width == 8);
+        Assert.Equal(new[] { Color.green, Color.green, Color.clear }, new[] { 0, 4, 5 }.Select(x => Tex(L).GetPixel(x, 1)));
     }
 
     [Fact]
@@ -158,6 +192,7 @@ public class PixelsTests : SceneTest, IDisposable
         Assert.Equal(new Vector2(-550, 320), R("Canvas/ImageLayer").anchoredPosition);
         Run("hold LeftShift", "drag Canvas/ImageLayer 100 0", "release LeftShift");
         Assert.True(R("Canvas/ImageLayer").sizeDelta.x > 30);
+        ShiftDragThenHold("Canvas/ImageLayer", "Canvas/ImageLayer");
     }
 
     [Fact]
@@ -168,8 +203,11 @@ public class PixelsTests : SceneTest, IDisposable
         Assert.Equal(new Vector2(50, 20), R("Canvas/ImageCanvas/Background").anchoredPosition);
         Run("hold LeftShift", "drag Canvas/ImageCanvas 100 0", "release LeftShift");
         Assert.True(R("Canvas/ImageCanvas/Background").sizeDelta.x > 400);
+        ShiftDragThenHold("Canvas/ImageCanvas", "Canvas/ImageCanvas/Background");
         Run("set Canvas/ImageEditor ImageEditor.takeIt true", "frames 1");
         Assert.Equal(200 * 100, Tex("Canvas/ImageEditor/Crop").GetPixels().Count(c => c == Color.black));
+        Run("set Canvas/ImageEditor/Crop RectTransform.anchoredPosition (" + (Screen.width - 50) + ",20)", "set Canvas/ImageEditor ImageEditor.takeIt true", "frames 1");
+        Assert.Equal(new[] { Color.black, Color.clear }, new[] { 49, 50 }.Select(x => Tex("Canvas/ImageEditor/Crop").GetPixel(x, 0)));
         Texture2D made = Tex("Canvas/ImageMaker");
         Assert.Equal(new Vector2(Screen.width, 50), new Vector2(made.width, made.height));
         Assert.Equal(Color.red, made.GetPixel(7, 7));
