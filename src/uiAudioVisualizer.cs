@@ -36,6 +36,11 @@ public class uiAudioVisualizer : MonoBehaviour
         if(PlayerPrefs.HasKey("uiAudioVisualizer")){
             last_mic_id = PlayerPrefs.GetInt("uiAudioVisualizer");
         }
+        // A saved index past the devices, e.g. after one was unplugged, falls back to the first.
+        if (last_mic_id >= Microphone.devices.Length)
+        {
+            last_mic_id = 0;
+        }
 
         StockDropdown(last_mic_id);
         device_id_last = last_mic_id;
@@ -44,7 +49,6 @@ public class uiAudioVisualizer : MonoBehaviour
         if (Microphone.devices.Length > 0)
         {
             Debug.Log(Microphone.devices.Length);
-            // The saved index is used unchecked; it must still be within Microphone.devices.
             selectedDevice = Microphone.devices[device_id_last];
             audioSource.outputAudioMixerGroup = audioGroupMicrophone;
             // A looping one second buffer keeps latency low while the source plays it back
@@ -91,10 +95,11 @@ public class uiAudioVisualizer : MonoBehaviour
             // 0..1.
             if (bandBuffer[i] > freqBandMax[i])
             {
-                freqBandMax[i] = freqBand[i];
+                freqBandMax[i] = bandBuffer[i];
             }
-            freqBand[i] = freqBand[i] / freqBandMax[i];
-			audioBandBuffer[i] = bandBuffer[i]  / freqBandMax[i];
+            // A band that has been silent since the start has no max yet and reads 0.
+            freqBand[i] = freqBandMax[i] > 0 ? freqBand[i] / freqBandMax[i] : 0;
+			audioBandBuffer[i] = freqBandMax[i] > 0 ? bandBuffer[i]  / freqBandMax[i] : 0;
 		}
     }
 

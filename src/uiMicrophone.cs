@@ -82,8 +82,8 @@ public class uiMicrophone : MonoBehaviour
     }
 
     /// <summary>
-    /// Uses the saved device index, or device 0 when none is saved. This throws when no microphones
-    /// exist or the saved index is past the end of the list.
+    /// Uses the saved device index, or device 0 when none is saved or the saved one is past the end
+    /// of the list. With no microphones nothing is started.
     /// </summary>
     private void Start()
     {
@@ -92,6 +92,14 @@ public class uiMicrophone : MonoBehaviour
         if (PlayerPrefs.HasKey("uiMicrophone"))
         {
             d = PlayerPrefs.GetInt("uiMicrophone");
+        }
+        if (d >= Microphone.devices.Length)
+        {
+            d = 0;
+        }
+        if (Microphone.devices.Length == 0)
+        {
+            return;
         }
 
         microphoneClip = GetMicrophoneClip(d);

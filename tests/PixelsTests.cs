@@ -209,6 +209,18 @@ public class PixelsTests : SceneTest, IDisposable
     }
 
     [Fact]
+    public void MicrophonesFallBackFromAnUnpluggedDeviceAndSilenceGivesZeroBands()
+    {
+        P = new Player.Player(Data);
+        Run("pref uiMicrophone 2", "pref uiAudioVisualizer 2", "scene Pixels"); // saved when a third microphone was in
+        Assert.DoesNotContain(Log, l => l.StartsWith("Exception"));
+        Assert.Equal("Stand-in Microphone", Find("Canvas/Microphone").GetComponent<uiMicrophone>().microphoneName);
+        var vis = Find("Canvas/Visualizer/View/Content/Spectrum").GetComponent<uiAudioVisualizer>();
+        Assert.Equal("Stand-in Microphone", vis.selectedDevice);
+        Assert.All(vis.audioBandBuffer, b => Assert.Equal(0f, b)); // the stand-in microphone is silent
+    }
+
+    [Fact]
     public void WebCamOnTheRenderer()
     {
         Start("Pixels");
