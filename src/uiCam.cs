@@ -56,6 +56,17 @@ public class uiCam : MonoBehaviour
 
     public void OnSelectSource()
     {
+        // With no webcam attached there is no source to show.
+        if (devices.Length == 0)
+        {
+            return;
+        }
+        // The source shown before is stopped and let go, so it no longer holds its device.
+        if (tex != null)
+        {
+            tex.Stop();
+            Destroy(tex);
+        }
 
         // 1920x1080 at 60 fps is a request; the device may deliver another size, which FitTexture
         // reads later.

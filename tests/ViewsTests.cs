@@ -154,6 +154,10 @@ public class ViewsTests : SceneTest
         Assert.Equal(new Rect(0, 1, 1, -1), Get<RawImage>($"{W}/_cam").uvRect);
         Run($"press {W}/_cam/Rotate4");
         Assert.Equal(new Rect(1, 1, -1, -1), Get<RawImage>($"{W}/_cam").uvRect);
+        WebCamTexture first = Get<uiCam>($"{W}/_cam").tex;
+        Run($"pick {W}/_cam/Source 1"); // the source chosen again: the stand-in has one camera
+        Assert.False(first.isPlaying);
+        Assert.True(first == null && Get<uiCam>($"{W}/_cam").tex.isPlaying);
     }
 
     [Fact]
