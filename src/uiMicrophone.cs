@@ -171,12 +171,14 @@ public class uiMicrophone : MonoBehaviour
         // 1/8 before the frame changes.
         mouthAtlasX = (int)(loudness * (mouthAtlas.width / mouthAtlas.height)) * mouthAtlas.height;
         Debug.Log("loudness=" + loudness.ToString() + "=" + mouthAtlasX.ToString());
-        // Builds a new texture every frame.
+        // Builds a new texture every frame, letting go of the last one.
+        Destroy(mouth.texture);
         mouth.texture = CropTexture(mouthAtlas, mouthAtlas.height, mouthAtlas.height, mouthAtlasX, 0);
 
         // Debug hook: setting testInt shows that 64 pixel frame once, then the value resets.
         if (testInt > -1)
         {
+            Destroy(mouth.texture);
             mouth.texture = CropTexture(mouthAtlas, 64, 64, testInt * 64, 0);
             testInt = -1;
         }

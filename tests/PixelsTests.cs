@@ -184,7 +184,9 @@ public class PixelsTests : SceneTest, IDisposable
         Assert.Equal(Microphone.devices, mic.dropdown.options.Select(o => o.text));
         var clip = (AudioClip)typeof(uiMicrophone).GetField("microphoneClip", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(mic);
         clip.SetData(Enumerable.Repeat(0.5f, clip.samples).ToArray(), 0); // someone speaks
+        Texture mouth = Tex("Canvas/Microphone/Mouth");
         Run("frames 2");
+        Assert.True(mouth == null); // each frame's mouth lets go of the last
         Assert.Equal(150, R("Canvas/Microphone/Meter/Level").sizeDelta.x);
         Assert.Equal(256, mic.mouthAtlasX);
     }
