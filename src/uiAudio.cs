@@ -269,6 +269,7 @@ public class uiAudio : MonoBehaviour
 			}
 		}
 		tex.Apply();
+		Destroy(loudnessMap.texture);
 		loudnessMap.texture = tex;
 	}
 	////////////////////////////////////////////// LOUDNESS MAP

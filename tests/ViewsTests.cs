@@ -89,8 +89,10 @@ public class ViewsTests : SceneTest
         Run($"press {a}/Rewind", $"press {a}/Rewindx2", $"press {a}/Rewindx2", $"slide {a}/Volume 0.5");
         Assert.Equal(0, s.time);
         Assert.Equal(0.5f, s.volume);
+        Texture map = Get<RawImage>(a).texture;
         Resize(100, 0);
         Assert.Equal(420, PlayerPrefs.GetInt("uiAudioWidth"));
+        Assert.True(map == null && Get<RawImage>(a).texture.width == 840); // the redrawn map replaces the old
     }
 
     [Fact]
