@@ -74,6 +74,8 @@ public class uiAudioVisualizer : MonoBehaviour
         if (refresh == true)
         {
             refresh = false;
+            // The microphone is no longer listened to, so its capture ends.
+            Microphone.End(selectedDevice);
             audioSource.outputAudioMixerGroup = audioGroupMaster;
             // Requires a VideoPlayer on this object and routes its first audio track into this
             // source on the master group.
@@ -205,7 +207,8 @@ public class uiAudioVisualizer : MonoBehaviour
             Microphone.End(Microphone.devices[device_id_last]);
         }
         device_id_last = device;
-        return Microphone.Start(Microphone.devices[device], true, 20, AudioSettings.outputSampleRate);
+        microphoneClip = Microphone.Start(Microphone.devices[device], true, 20, AudioSettings.outputSampleRate);
+        return microphoneClip;
     }
 
     private void OnEnable()
@@ -222,5 +225,10 @@ public class uiAudioVisualizer : MonoBehaviour
 
     private void OnDisable()
     {
+    }
+
+    private void OnDestroy()
+    {
+        Microphone.End(selectedDevice);
     }
 }
