@@ -248,7 +248,9 @@ public class uiAudio : MonoBehaviour
 		int w = (int)rect.width *2;
 		int h = (int)rect.height *2;
 
-		Texture2D tex = new Texture2D(w, h);
+		// Redrawn in the texture it already has (a planted flag may show it), at the new size.
+		Texture2D tex = loudnessMap.texture as Texture2D;
+		if (tex == null) { tex = new Texture2D(w, h); } else { tex.Reinitialize(w, h); }
 
 		for (int x = 0; x < w; x++) {
 			float f = (float)((float)x / (float)w);
@@ -269,7 +271,6 @@ public class uiAudio : MonoBehaviour
 			}
 		}
 		tex.Apply();
-		Destroy(loudnessMap.texture);
 		loudnessMap.texture = tex;
 	}
 	////////////////////////////////////////////// LOUDNESS MAP

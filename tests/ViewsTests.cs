@@ -92,7 +92,8 @@ public class ViewsTests : SceneTest
         Texture map = Get<RawImage>(a).texture;
         Resize(100, 0);
         Assert.Equal(420, PlayerPrefs.GetInt("uiAudioWidth"));
-        Assert.True(map == null && Get<RawImage>(a).texture.width == 840); // the redrawn map replaces the old
+        Assert.Same(map, Get<RawImage>(a).texture); // the map is redrawn in its own texture
+        Assert.Equal(840, map.width);
     }
 
     [Fact]
