@@ -82,8 +82,8 @@ public class uiMicrophone : MonoBehaviour
     }
 
     /// <summary>
-    /// Uses the saved device index, or device 0 when none is saved. This throws when no microphones
-    /// exist or the saved index is past the end of the list.
+    /// Uses the saved device index, or device 0 when none is saved or the saved one is past the end
+    /// of the list. With no microphones nothing is started.
     /// </summary>
     private void Start()
     {
@@ -92,6 +92,14 @@ public class uiMicrophone : MonoBehaviour
         if (PlayerPrefs.HasKey("uiMicrophone"))
         {
             d = PlayerPrefs.GetInt("uiMicrophone");
+        }
+        if (d >= Microphone.devices.Length)
+        {
+            d = 0;
+        }
+        if (Microphone.devices.Length == 0)
+        {
+            return;
         }
 
         microphoneClip = GetMicrophoneClip(d);
@@ -163,12 +171,14 @@ public class uiMicrophone : MonoBehaviour
         // 1/8 before the frame changes.
         mouthAtlasX = (int)(loudness * (mouthAtlas.width / mouthAtlas.height)) * mouthAtlas.height;
         Debug.Log("loudness=" + loudness.ToString() + "=" + mouthAtlasX.ToString());
-        // Builds a new texture every frame.
+        // Builds a new texture every frame, letting go of the last one.
+        Destroy(mouth.texture);
         mouth.texture = CropTexture(mouthAtlas, mouthAtlas.height, mouthAtlas.height, mouthAtlasX, 0);
 
         // Debug hook: setting testInt shows that 64 pixel frame once, then the value resets.
         if (testInt > -1)
         {
+            Destroy(mouth.texture);
             mouth.texture = CropTexture(mouthAtlas, 64, 64, testInt * 64, 0);
             testInt = -1;
         }

@@ -222,7 +222,9 @@ public class PixelsTests : SceneTest, IDisposable
         Assert.Equal(Microphone.devices, mic.dropdown.options.Select(o => o.text));
         var clip = (AudioClip)typeof(uiMicrophone).GetField("microphoneClip", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(mic);
         clip.SetData(Enumerable.Repeat(0.5f, clip.samples).ToArray(), 0); // someone speaks
+        Texture mouth = Tex("Canvas/Microphone/Mouth");
         Run("frames 2");
+        Assert.True(mouth == null); // each frame's mouth lets go of the last
         Assert.Equal(150, R("Canvas/Microphone/Meter/Level").sizeDelta.x);
         Assert.Equal(256, mic.mouthAtlasX);
     }
@@ -244,6 +246,18 @@ public class PixelsTests : SceneTest, IDisposable
         Run("set " + V + " uiAudioVisualizer.refresh true");
         Assert.Same(s.GetComponent<AudioSource>(), s.GetComponent<UnityEngine.Video.VideoPlayer>().GetTargetAudioSource(0));
         Assert.Equal("Master", s.GetComponent<AudioSource>().outputAudioMixerGroup.name);
+    }
+
+    [Fact]
+    public void MicrophonesFallBackFromAnUnpluggedDeviceAndSilenceGivesZeroBands()
+    {
+        P = new Player.Player(Data);
+        Run("pref uiMicrophone 2", "pref uiAudioVisualizer 2", "scene Pixels"); // saved when a third microphone was in
+        Assert.DoesNotContain(Log, l => l.StartsWith("Exception"));
+        Assert.Equal("Stand-in Microphone", Find("Canvas/Microphone").GetComponent<uiMicrophone>().microphoneName);
+        var vis = Find("Canvas/Visualizer/View/Content/Spectrum").GetComponent<uiAudioVisualizer>();
+        Assert.Equal("Stand-in Microphone", vis.selectedDevice);
+        Assert.All(vis.audioBandBuffer, b => Assert.Equal(0f, b)); // the stand-in microphone is silent
     }
 
     [Fact]

@@ -89,8 +89,11 @@ public class ViewsTests : SceneTest
         Run($"press {a}/Rewind", $"press {a}/Rewindx2", $"press {a}/Rewindx2", $"slide {a}/Volume 0.5");
         Assert.Equal(0, s.time);
         Assert.Equal(0.5f, s.volume);
+        Texture map = Get<RawImage>(a).texture;
         Resize(100, 0);
         Assert.Equal(420, PlayerPrefs.GetInt("uiAudioWidth"));
+        Assert.Same(map, Get<RawImage>(a).texture); // the map is redrawn in its own texture
+        Assert.Equal(840, map.width);
     }
 
     [Fact]
@@ -154,6 +157,10 @@ public class ViewsTests : SceneTest
         Assert.Equal(new Rect(0, 1, 1, -1), Get<RawImage>($"{W}/_cam").uvRect);
         Run($"press {W}/_cam/Rotate4");
         Assert.Equal(new Rect(1, 1, -1, -1), Get<RawImage>($"{W}/_cam").uvRect);
+        WebCamTexture first = Get<uiCam>($"{W}/_cam").tex;
+        Run($"pick {W}/_cam/Source 1"); // the source chosen again: the stand-in has one camera
+        Assert.False(first.isPlaying);
+        Assert.True(first == null && Get<uiCam>($"{W}/_cam").tex.isPlaying);
     }
 
     [Fact]
