@@ -161,11 +161,13 @@ public class CanvasEditorManager : MonoBehaviour
 
     /// <summary>
     /// Ticks are stored signed: a negative value means BC, and its absolute value is the DateTime
-    /// ticks. For example, "-630822816000000000" is shown as year 2000 with BC set. Int64.Parse
-    /// throws on empty or non-numeric text, so the ticks field must hold a number before this runs.
+    /// ticks. For example, "-630822816000000000" is shown as year 2000 with BC set. An empty ticks
+    /// field (a slide with no date) leaves the calendar as it is; Int64.Parse throws on other
+    /// non-numeric text.
     /// </summary>
     public void WhenUseTicks()
     {
+        if (WhenTicksInput.text == "") return;
         long clockTime = Int64.Parse(WhenTicksInput.text);
         bool bc = false;
         if (clockTime < 0) {

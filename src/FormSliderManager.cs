@@ -41,9 +41,14 @@ public class FormSliderManager : MonoBehaviour
 
 
         Debug.Log("OnEndEdit:" + this.gameObject.name + " SET XML:" + xmlAddress + " TO " + this.GetComponent<TMP_InputField>().text);
+        // Typed text goes through the slider first and is replaced by its value, as in OnEndSlide,
+        // so the editor gets a number the slider holds; an empty field is sent as it is.
+        if (this.GetComponent<TMP_InputField>().text != "")
+        {
+            slider.value = Common.StringToFloat(this.GetComponent<TMP_InputField>().text);
+            this.GetComponent<TMP_InputField>().text = slider.value.ToString();
+        }
         editor.FormInputFieldEndEdit(xmlAddress, this.GetComponent<TMP_InputField>().text, asXml);
-        // int.Parse throws on empty or non-integer text; the editor is already updated by then.
-        slider.value = int.Parse(this.GetComponent<TMP_InputField>().text);
 
     }
 }

@@ -82,6 +82,17 @@ public class EditorTests : SceneTest
     }
 
     [Fact]
+    public void AnUndatedSlideFillsTheFormAndATypedZoomIsTheSliders()
+    {
+        Open();
+        Run($"type {F}Xml/Slide \"<slide><what><title>Undated</title></what><where><zoom>4</zoom></where></slide>\"");
+        Assert.Equal("Undated,4", Txt("What/Title") + "," + Txt("Where/Zoom"));
+        Tab("Where");
+        Run($"type {F}Where/Zoom 7.4");
+        Assert.True(Ed.WhereZoomSlider.value == 7 && Txt("Where/Zoom") == "7" && Pane.Contains("<zoom>7</zoom>"));
+    }
+
+    [Fact]
     public void WhereLooksUpUsesTheMapAndKeepsZoomInStep()
     {
         Open();
