@@ -17,8 +17,10 @@ public class cmSheetsMenu : MonoBehaviour
 
       if (route.Split(":")[1] == "New Sheet") {
 
-        // Overwrites this fixed file with one skeleton slide, then opens it through nav.
-        string path = "/Users/sampleuser/Downloads/UNTITLED.xml";
+        // Overwrites this fixed file in the user's Downloads folder (made if missing) with one
+        // skeleton slide, then opens it through nav.
+        string path = Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.UserProfile), "Downloads", "UNTITLED.xml");
+        Directory.CreateDirectory(Path.GetDirectoryName(path));
         StreamWriter writer = new StreamWriter(path, false);
         writer.WriteLine(@"<?xml version=""1.0"" standalone=""yes""?><timeline><prefs></prefs><slides>"+Common.SlideSkeleton(new XmlDocument()).OuterXml+"</slides></timeline>");
         writer.Close();
@@ -112,7 +114,7 @@ public class cmSheetsMenu : MonoBehaviour
         // The skeleton is made from sheets.doc before reloading; it is only appended afterwards,
         // and Load keeps the same document instance.
         XmlNode newSlide = Common.SlideSkeleton(sheets.doc);
-        FileStream fileStream = new FileStream(sheets.path.text, FileMode.Open);
+        using FileStream fileStream = new FileStream(sheets.path.text, FileMode.Open);
         // Clearing the resolver stops external DTDs and entities from being fetched while loading.
         sheets.doc.XmlResolver = null;
         sheets.doc.Load(fileStream);

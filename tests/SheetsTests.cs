@@ -88,10 +88,11 @@ public class SheetsTests : SceneTest
     [Fact]
     public void FileMenuNewSheetNewRowCleanAndOrder()
     {
-        Directory.CreateDirectory("/Users/sampleuser/Downloads");
-        Open("");
-        Choose("File", "New Sheet");
-        const string untitled = "/Users/sampleuser/Downloads/UNTITLED.xml";
+        string home = Environment.GetEnvironmentVariable("HOME");
+        Environment.SetEnvironmentVariable("HOME", Data); // a user with no Downloads folder yet
+        try { Open(""); Choose("File", "New Sheet"); }
+        finally { Environment.SetEnvironmentVariable("HOME", home); }
+        string untitled = Path.Combine(Data, "Downloads", "UNTITLED.xml");
         Assert.Single(Titles(untitled));
         Assert.Equal(untitled, Find("Canvas/Nav/Path").GetComponent<TMP_InputField>().text);
         Assert.Equal(2, Rows);
