@@ -20,6 +20,12 @@ public class CanvasSkyStyle : MonoBehaviour
     public Vector2 position;
     public float exposure;
     public int rotation;
+    // The values the panel opened with, which Cancel puts back.
+    Vector2 openScale;
+    Vector2 openPosition;
+    Color openColor;
+    float openExposure;
+    int openRotation;
 
     public Slider sliderScaleX;
     public Slider sliderScaleY;
@@ -76,6 +82,12 @@ public class CanvasSkyStyle : MonoBehaviour
             }
         }
 
+        openScale = scale;
+        openPosition = position;
+        openColor = color;
+        openExposure = exposure;
+        openRotation = rotation;
+
         // The panel root is two levels up; it is shown before the sliders are filled.
         transform.parent.parent.gameObject.SetActive(true);
         SetStyle(scale, position, color, exposure, rotation);
@@ -90,9 +102,19 @@ public class CanvasSkyStyle : MonoBehaviour
         transform.parent.parent.gameObject.SetActive(false);
     }
 
+    /// <summary>
+    /// Puts the opened values back into the document and the live sky, as Reset does with the
+    /// defaults, then hides the panel.
+    /// </summary>
     public void OnCancelClick()
     {
         Debug.Log("OnCancelClick");
+        SetStyle(openScale, openPosition, openColor, openExposure, openRotation);
+        OnSlide(sliderScaleX.gameObject);
+        OnSlide(sliderPositionX.gameObject);
+        OnSlide(sliderColorR.gameObject);
+        OnSlide(sliderExposure.gameObject);
+        OnSlide(sliderRotation.gameObject);
         transform.parent.parent.gameObject.SetActive(false);
     }
 

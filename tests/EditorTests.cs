@@ -146,6 +146,19 @@ public class EditorTests : SceneTest
     }
 
     [Fact]
+    public void SkyStyleCancelPutsTheOpenedValuesBack()
+    {
+        Open();
+        const string K = "Canvas/SkyStyle/Box/Style/";
+        Run($"press {F}How/skyStyle", $"press {K}Reset", $"press {K}Save"); // the panel now opens on exposure 1, rotation 0
+        Run($"press {F}How/skyStyle", $"slide {K}sliderExposure 3", $"slide {K}sliderRotation 90", $"press {K}Cancel");
+        Material sky = Find("Sky").GetComponent<CanvasSkyController>().skyMaterial;
+        Assert.Equal("1,0", sky.GetFloat("_Exposure") + "," + sky.GetInt("_Rotation"));
+        Assert.Matches("<sky [^>]*exposure=\"1\"[^>]*rotation=\"0\">", Pane);
+        Assert.False(On(K + "Cancel"));
+    }
+
+    [Fact]
     public void SaveDeleteDuplicateAndNewRewriteTheFileAndReload()
     {
         Open();
