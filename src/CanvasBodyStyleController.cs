@@ -88,7 +88,7 @@ public class CanvasBodyStyleController : MonoBehaviour
 
   	public string FormatFloat(float f)
   	{
-  		return f.ToString();
+  		return f.ToString(System.Globalization.CultureInfo.InvariantCulture);
   	}
 
   	public void OnDeselect(GameObject who)
@@ -100,11 +100,13 @@ public class CanvasBodyStyleController : MonoBehaviour
   	public void OnEndEdit(GameObject who)
   	{
   		Debug.Log("OnEndEdit:" + who.GetComponent<TMP_InputField>().text);
-  		// Each field maps to its own slider group; val2 and val4 are never matched, so a typed
-  		// pair in val1 or val3 is read as a single float for one slider only.
+  		// Each field maps to its own slider group; val1 and val3 hold the scale and position pairs
+  		// that OnSlide writes, so each fills two sliders.
   		if (who.GetComponent<TMP_InputField>() == val1)
   		{
-  			slider1.value = Common.StringToFloat(val1.text);
+  			Vector2 typed = Common.StringToVector2(val1.text); // read once: each slider rewrites the field
+  			slider1.value = typed.x;
+  			slider2.value = typed.y;
   		}
   		if (who.GetComponent<TMP_InputField>() == val2)
   		{
@@ -112,7 +114,9 @@ public class CanvasBodyStyleController : MonoBehaviour
   		}
   		if (who.GetComponent<TMP_InputField>() == val3)
   		{
-  			slider3.value = Common.StringToFloat(val3.text);
+  			Vector2 typed = Common.StringToVector2(val3.text); // read once: each slider rewrites the field
+  			slider3.value = typed.x;
+  			slider4.value = typed.y;
   		}
   		if (who.GetComponent<TMP_InputField>() == val4)
   		{
@@ -210,7 +214,7 @@ public class CanvasBodyStyleController : MonoBehaviour
   		}
   		if (who.GetComponent<Slider>() == slider17)
   		{
-  			val9.text = slider17.value.ToString();
+  			val9.text = FormatFloat(slider17.value);
   			Debug.Log("SLIDER17 REPORTING:" + slider17.value.ToString());
   			translate_time = slider17.value ;
   		}
@@ -253,7 +257,7 @@ public class CanvasBodyStyleController : MonoBehaviour
   		val6.text = f6.ToString();
   		val7.text = f7.ToString();
   		val8.text = v8.ToString();
-  		val9.text = f9.ToString();
+  		val9.text = FormatFloat(f9);
 
   		// From here on, slider moves push the style.
   		ready = true;

@@ -66,12 +66,12 @@ public class CanvasFgStyleControllerXXX : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Uses the current culture, so in a comma-decimal locale "1,5" would clash with the comma
-	/// separators in val1 to val3.
+	/// Uses the invariant culture, so a decimal point never clashes with the comma separators in
+	/// val1 to val3, which Common parses back the same way.
 	/// </summary>
 	public string FormatFloat(float f)
 	{
-		return f.ToString();
+		return f.ToString(System.Globalization.CultureInfo.InvariantCulture);
 	}
 
 	public void OnDeselect(GameObject who)

@@ -196,6 +196,20 @@ public class EditorTests : SceneTest
     }
 
     [Fact]
+    public void LegacyPanelsReadTheirPairsBackInACommaLocale()
+    {
+        Open();
+        const string B = "Canvas/BodyStyle/Box/Style/", X = "Canvas/FgStyleXXX/Box/Style/";
+        var culture = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+        try { Find(X + "slider1").GetComponent<Slider>().value = 1.5f; }
+        finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
+        Run($"type {X}val1 \"{Txt(X + "val1")}\"", $"type {B}val1 \"2,3\"");
+        Assert.Equal("1.5,0|2,3", Find(X + "slider1").GetComponent<Slider>().value + "," + Find(X + "slider2").GetComponent<Slider>().value
+            + "|" + Find(B + "slider1").GetComponent<Slider>().value + "," + Find(B + "slider2").GetComponent<Slider>().value);
+    }
+
+    [Fact]
     public void ColourTrayPicksAndLegacyPanelsKeepInStep()
     {
         Open();
