@@ -37,8 +37,8 @@ public class CanvasFgStyle : MonoBehaviour
 	public TMP_InputField valColor2;
 
 	/// <summary>
-	/// Attributes missing from the node leave the previous scale, position or colour in place, so
-	/// values carry over from the last opened layer.
+	/// Attributes missing from the node open with Reset's defaults, not the last opened layer's
+	/// values.
 	/// </summary>
 	public void OnOpenClick(int id, string attributeNode, XmlNode inXml)
 	{
@@ -50,15 +50,23 @@ public class CanvasFgStyle : MonoBehaviour
 
 		if(xml.SelectSingleNode(xmlAddress).Attributes.GetNamedItem("scale") != null)
 			scale = Common.StringToVector2(xml.SelectSingleNode(xmlAddress).Attributes.GetNamedItem("scale").Value);
+		else
+			scale = Vector2.one;
 
 		if(xml.SelectSingleNode(xmlAddress).Attributes.GetNamedItem("position") != null)
 			position = Common.StringToVector2(xml.SelectSingleNode(xmlAddress).Attributes.GetNamedItem("position").Value);
+		else
+			position = Vector2.zero;
 
 		if(xml.SelectSingleNode(xmlAddress).Attributes.GetNamedItem("color") != null)
 			color = Common.StringToColor(xml.SelectSingleNode(xmlAddress).Attributes.GetNamedItem("color").Value);
+		else
+			color = Color.black;
 
 		if(xml.SelectSingleNode(xmlAddress).Attributes.GetNamedItem("color2") != null)
 			color2 = Common.StringToColor(xml.SelectSingleNode(xmlAddress).Attributes.GetNamedItem("color2").Value);
+		else
+			color2 = Color.white;
 
 		// Activating the panel before SetStyle matters: SetStyle fires slider change events that
 		// push values straight into the XML.
