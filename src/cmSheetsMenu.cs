@@ -68,28 +68,27 @@ public class cmSheetsMenu : MonoBehaviour
         for (int i=0;i<sheets.slides.Count;i++) {
 
           XmlNode sNew = Common.SlideSkeleton(sheets.doc);
-          // Each listed path must exist in the old slide, because SelectSingleNode returns null
-          // and the next access throws.
-          Debug.Log("Cleaing Slide:"+i.ToString() +":"+sheets.slides[i].SelectSingleNode("what/title").InnerText);
+          // A listed path missing from the old slide keeps the skeleton's value.
+          Debug.Log("Cleaing Slide:"+i.ToString() +":"+sheets.slides[i].SelectSingleNode("what/title")?.InnerText);
 
           // find where to replace
-          sNew.SelectSingleNode("who/title").InnerText = sheets.slides[i].SelectSingleNode("who/title").InnerText;
-          sNew.SelectSingleNode("who/email").InnerText = sheets.slides[i].SelectSingleNode("who/email").InnerText;
-          sNew.SelectSingleNode("who/created").InnerText = sheets.slides[i].SelectSingleNode("who/created").InnerText;
-          sNew.SelectSingleNode("who/modified").InnerText = sheets.slides[i].SelectSingleNode("who/modified").InnerText;
+          sNew.SelectSingleNode("who/title").InnerText = sheets.slides[i].SelectSingleNode("who/title")?.InnerText ?? sNew.SelectSingleNode("who/title").InnerText;
+          sNew.SelectSingleNode("who/email").InnerText = sheets.slides[i].SelectSingleNode("who/email")?.InnerText ?? sNew.SelectSingleNode("who/email").InnerText;
+          sNew.SelectSingleNode("who/created").InnerText = sheets.slides[i].SelectSingleNode("who/created")?.InnerText ?? sNew.SelectSingleNode("who/created").InnerText;
+          sNew.SelectSingleNode("who/modified").InnerText = sheets.slides[i].SelectSingleNode("who/modified")?.InnerText ?? sNew.SelectSingleNode("who/modified").InnerText;
 
-          sNew.SelectSingleNode("what/title").InnerText = sheets.slides[i].SelectSingleNode("what/title").InnerText;
-          sNew.SelectSingleNode("what/body").InnerText = sheets.slides[i].SelectSingleNode("what/body").InnerText;
-          sNew.SelectSingleNode("what/bg").InnerText = sheets.slides[i].SelectSingleNode("what/bg").InnerText;
-          sNew.SelectSingleNode("what/fg").InnerText = sheets.slides[i].SelectSingleNode("what/fg").InnerText;
-          sNew.SelectSingleNode("what/fg2").InnerText = sheets.slides[i].SelectSingleNode("what/fg2").InnerText;
+          sNew.SelectSingleNode("what/title").InnerText = sheets.slides[i].SelectSingleNode("what/title")?.InnerText ?? sNew.SelectSingleNode("what/title").InnerText;
+          sNew.SelectSingleNode("what/body").InnerText = sheets.slides[i].SelectSingleNode("what/body")?.InnerText ?? sNew.SelectSingleNode("what/body").InnerText;
+          sNew.SelectSingleNode("what/bg").InnerText = sheets.slides[i].SelectSingleNode("what/bg")?.InnerText ?? sNew.SelectSingleNode("what/bg").InnerText;
+          sNew.SelectSingleNode("what/fg").InnerText = sheets.slides[i].SelectSingleNode("what/fg")?.InnerText ?? sNew.SelectSingleNode("what/fg").InnerText;
+          sNew.SelectSingleNode("what/fg2").InnerText = sheets.slides[i].SelectSingleNode("what/fg2")?.InnerText ?? sNew.SelectSingleNode("what/fg2").InnerText;
 
-          sNew.SelectSingleNode("when/ticks").InnerText = sheets.slides[i].SelectSingleNode("when/ticks").InnerText;
+          sNew.SelectSingleNode("when/ticks").InnerText = sheets.slides[i].SelectSingleNode("when/ticks")?.InnerText ?? sNew.SelectSingleNode("when/ticks").InnerText;
 
-          sNew.SelectSingleNode("where/title").InnerText = sheets.slides[i].SelectSingleNode("where/title").InnerText;
-          sNew.SelectSingleNode("where/latitude").InnerText = sheets.slides[i].SelectSingleNode("where/latitude").InnerText;
-          sNew.SelectSingleNode("where/longitude").InnerText = sheets.slides[i].SelectSingleNode("where/longitude").InnerText;
-          sNew.SelectSingleNode("where/zoom").InnerText = sheets.slides[i].SelectSingleNode("where/zoom").InnerText;
+          sNew.SelectSingleNode("where/title").InnerText = sheets.slides[i].SelectSingleNode("where/title")?.InnerText ?? sNew.SelectSingleNode("where/title").InnerText;
+          sNew.SelectSingleNode("where/latitude").InnerText = sheets.slides[i].SelectSingleNode("where/latitude")?.InnerText ?? sNew.SelectSingleNode("where/latitude").InnerText;
+          sNew.SelectSingleNode("where/longitude").InnerText = sheets.slides[i].SelectSingleNode("where/longitude")?.InnerText ?? sNew.SelectSingleNode("where/longitude").InnerText;
+          sNew.SelectSingleNode("where/zoom").InnerText = sheets.slides[i].SelectSingleNode("where/zoom")?.InnerText ?? sNew.SelectSingleNode("where/zoom").InnerText;
 
 
 

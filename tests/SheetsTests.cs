@@ -109,6 +109,17 @@ public class SheetsTests : SceneTest
     }
 
     [Fact]
+    public void CleanGivesASlideTheFieldsItLacks()
+    {
+        string path = File("t.xml", $"<timeline><prefs /><slides><slide><what><title>Bare</title></what><when><ticks>1</ticks></when></slide>{S("Rome", 2)}</slides></timeline>");
+        Open(path);
+        Choose("File", "Clean");
+        Assert.Equal(new[] { "Bare", "Rome" }, Titles(path));
+        Assert.Equal(new[] { "", "0", "0", "5", "", "1", "2", "5" }, Nodes(path, "//where/*"));
+        Assert.Equal("1", Nodes(path, "//when/ticks")[0]);
+    }
+
+    [Fact]
     public void WindowMenuHandsThePathOverAndReloadAndExit()
     {
         string path = Xml();
