@@ -677,6 +677,10 @@ public class CanvasEditorManager : MonoBehaviour
         string zoomString = WhereZoomInput.text;
         // The map zoom is an integer, so its text always parses here.
         WhereZoomSlider.value = Int32.Parse(zoomString);
+
+        FormInputFieldEndEdit("where/latitude", WhereLatitudeInput.text, false);
+        FormInputFieldEndEdit("where/longitude", WhereLongitudeInput.text, false);
+        FormInputFieldEndEdit("where/zoom", WhereZoomInput.text, false);
       }
 
     public void WhereUseCoordinatesSubmit() {

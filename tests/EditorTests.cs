@@ -106,8 +106,10 @@ public class EditorTests : SceneTest
         Run($"slide {F}Where/ZoomSlider 9", $"click {F}Where/ZoomSlider"); // the release ends the slide
         Assert.True(Txt("Where/Zoom") == "9" && Pane.Contains("<zoom>9</zoom>"));
         OnlineMaps.instance.zoom = 11;
+        OnlineMaps.instance.position = new Vector2(2.5f, 51.5f);
         Run($"press {F}Where/UseMap");
         Assert.Equal("51.5,11", Txt("Where/Latitude") + "," + Ed.WhereZoomSlider.value);
+        Assert.Contains("<latitude>51.5</latitude><longitude>2.5</longitude><zoom>11</zoom>", Pane); // the copy takes the map's place too
     }
 
     [Fact]
