@@ -17,8 +17,10 @@ public class cmSheetsMenu : MonoBehaviour
 
       if (route.Split(":")[1] == "New Sheet") {
 
-        // Overwrites this fixed file with one skeleton slide, then opens it through nav.
-        string path = "/Users/sampleuser/Downloads/UNTITLED.xml";
+        // Overwrites this fixed file in the user's Downloads folder (made if missing) with one
+        // skeleton slide, then opens it through nav.
+        string path = Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.UserProfile), "Downloads", "UNTITLED.xml");
+        Directory.CreateDirectory(Path.GetDirectoryName(path));
         StreamWriter writer = new StreamWriter(path, false);
         writer.WriteLine(@"<?xml version=""1.0"" standalone=""yes""?><timeline><prefs></prefs><slides>"+Common.SlideSkeleton(new XmlDocument()).OuterXml+"</slides></timeline>");
         writer.Close();
@@ -66,28 +68,27 @@ public class cmSheetsMenu : MonoBehaviour
         for (int i=0;i<sheets.slides.Count;i++) {
 
           XmlNode sNew = Common.SlideSkeleton(sheets.doc);
-          // Each listed path must exist in the old slide, because SelectSingleNode returns null
-          // and the next access throws.
-          Debug.Log("Cleaing Slide:"+i.ToString() +":"+sheets.slides[i].SelectSingleNode("what/title").InnerText);
+          // A listed path missing from the old slide keeps the skeleton's value.
+          Debug.Log("Cleaing Slide:"+i.ToString() +":"+sheets.slides[i].SelectSingleNode("what/title")?.InnerText);
 
           // find where to replace
-          sNew.SelectSingleNode("who/title").InnerText = sheets.slides[i].SelectSingleNode("who/title").InnerText;
-          sNew.SelectSingleNode("who/email").InnerText = sheets.slides[i].SelectSingleNode("who/email").InnerText;
-          sNew.SelectSingleNode("who/created").InnerText = sheets.slides[i].SelectSingleNode("who/created").InnerText;
-          sNew.SelectSingleNode("who/modified").InnerText = sheets.slides[i].SelectSingleNode("who/modified").InnerText;
+          sNew.SelectSingleNode("who/title").InnerText = sheets.slides[i].SelectSingleNode("who/title")?.InnerText ?? sNew.SelectSingleNode("who/title").InnerText;
+          sNew.SelectSingleNode("who/email").InnerText = sheets.slides[i].SelectSingleNode("who/email")?.InnerText ?? sNew.SelectSingleNode("who/email").InnerText;
+          sNew.SelectSingleNode("who/created").InnerText = sheets.slides[i].SelectSingleNode("who/created")?.InnerText ?? sNew.SelectSingleNode("who/created").InnerText;
+          sNew.SelectSingleNode("who/modified").InnerText = sheets.slides[i].SelectSingleNode("who/modified")?.InnerText ?? sNew.SelectSingleNode("who/modified").InnerText;
 
-          sNew.SelectSingleNode("what/title").InnerText = sheets.slides[i].SelectSingleNode("what/title").InnerText;
-          sNew.SelectSingleNode("what/body").InnerText = sheets.slides[i].SelectSingleNode("what/body").InnerText;
-          sNew.SelectSingleNode("what/bg").InnerText = sheets.slides[i].SelectSingleNode("what/bg").InnerText;
-          sNew.SelectSingleNode("what/fg").InnerText = sheets.slides[i].SelectSingleNode("what/fg").InnerText;
-          sNew.SelectSingleNode("what/fg2").InnerText = sheets.slides[i].SelectSingleNode("what/fg2").InnerText;
+          sNew.SelectSingleNode("what/title").InnerText = sheets.slides[i].SelectSingleNode("what/title")?.InnerText ?? sNew.SelectSingleNode("what/title").InnerText;
+          sNew.SelectSingleNode("what/body").InnerText = sheets.slides[i].SelectSingleNode("what/body")?.InnerText ?? sNew.SelectSingleNode("what/body").InnerText;
+          sNew.SelectSingleNode("what/bg").InnerText = sheets.slides[i].SelectSingleNode("what/bg")?.InnerText ?? sNew.SelectSingleNode("what/bg").InnerText;
+          sNew.SelectSingleNode("what/fg").InnerText = sheets.slides[i].SelectSingleNode("what/fg")?.InnerText ?? sNew.SelectSingleNode("what/fg").InnerText;
+          sNew.SelectSingleNode("what/fg2").InnerText = sheets.slides[i].SelectSingleNode("what/fg2")?.InnerText ?? sNew.SelectSingleNode("what/fg2").InnerText;
 
-          sNew.SelectSingleNode("when/ticks").InnerText = sheets.slides[i].SelectSingleNode("when/ticks").InnerText;
+          sNew.SelectSingleNode("when/ticks").InnerText = sheets.slides[i].SelectSingleNode("when/ticks")?.InnerText ?? sNew.SelectSingleNode("when/ticks").InnerText;
 
-          sNew.SelectSingleNode("where/title").InnerText = sheets.slides[i].SelectSingleNode("where/title").InnerText;
-          sNew.SelectSingleNode("where/latitude").InnerText = sheets.slides[i].SelectSingleNode("where/latitude").InnerText;
-          sNew.SelectSingleNode("where/longitude").InnerText = sheets.slides[i].SelectSingleNode("where/longitude").InnerText;
-          sNew.SelectSingleNode("where/zoom").InnerText = sheets.slides[i].SelectSingleNode("where/zoom").InnerText;
+          sNew.SelectSingleNode("where/title").InnerText = sheets.slides[i].SelectSingleNode("where/title")?.InnerText ?? sNew.SelectSingleNode("where/title").InnerText;
+          sNew.SelectSingleNode("where/latitude").InnerText = sheets.slides[i].SelectSingleNode("where/latitude")?.InnerText ?? sNew.SelectSingleNode("where/latitude").InnerText;
+          sNew.SelectSingleNode("where/longitude").InnerText = sheets.slides[i].SelectSingleNode("where/longitude")?.InnerText ?? sNew.SelectSingleNode("where/longitude").InnerText;
+          sNew.SelectSingleNode("where/zoom").InnerText = sheets.slides[i].SelectSingleNode("where/zoom")?.InnerText ?? sNew.SelectSingleNode("where/zoom").InnerText;
 
 
 
@@ -112,7 +113,7 @@ public class cmSheetsMenu : MonoBehaviour
         // The skeleton is made from sheets.doc before reloading; it is only appended afterwards,
         // and Load keeps the same document instance.
         XmlNode newSlide = Common.SlideSkeleton(sheets.doc);
-        FileStream fileStream = new FileStream(sheets.path.text, FileMode.Open);
+        using FileStream fileStream = new FileStream(sheets.path.text, FileMode.Open);
         // Clearing the resolver stops external DTDs and entities from being fetched while loading.
         sheets.doc.XmlResolver = null;
         sheets.doc.Load(fileStream);

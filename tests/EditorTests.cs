@@ -82,6 +82,17 @@ public class EditorTests : SceneTest
     }
 
     [Fact]
+    public void AnUndatedSlideFillsTheFormAndATypedZoomIsTheSliders()
+    {
+        Open();
+        Run($"type {F}Xml/Slide \"<slide><what><title>Undated</title></what><where><zoom>4</zoom></where></slide>\"");
+        Assert.Equal("Undated,4", Txt("What/Title") + "," + Txt("Where/Zoom"));
+        Tab("Where");
+        Run($"type {F}Where/Zoom 7.4");
+        Assert.True(Ed.WhereZoomSlider.value == 7 && Txt("Where/Zoom") == "7" && Pane.Contains("<zoom>7</zoom>"));
+    }
+
+    [Fact]
     public void WhereLooksUpUsesTheMapAndKeepsZoomInStep()
     {
         Open();
@@ -95,8 +106,10 @@ public class EditorTests : SceneTest
         Run($"slide {F}Where/ZoomSlider 9", $"click {F}Where/ZoomSlider"); // the release ends the slide
         Assert.True(Txt("Where/Zoom") == "9" && Pane.Contains("<zoom>9</zoom>"));
         OnlineMaps.instance.zoom = 11;
+        OnlineMaps.instance.position = new Vector2(2.5f, 51.5f);
         Run($"press {F}Where/UseMap");
         Assert.Equal("51.5,11", Txt("Where/Latitude") + "," + Ed.WhereZoomSlider.value);
+        Assert.Contains("<latitude>51.5</latitude><longitude>2.5</longitude><zoom>11</zoom>", Pane); // the copy takes the map's place too
     }
 
     [Fact]
@@ -135,6 +148,19 @@ public class EditorTests : SceneTest
     }
 
     [Fact]
+    public void SkyStyleCancelPutsTheOpenedValuesBack()
+    {
+        Open();
+        const string K = "Canvas/SkyStyle/Box/Style/";
+        Run($"press {F}How/skyStyle", $"press {K}Reset", $"press {K}Save"); // the panel now opens on exposure 1, rotation 0
+        Run($"press {F}How/skyStyle", $"slide {K}sliderExposure 3", $"slide {K}sliderRotation 90", $"press {K}Cancel");
+        Material sky = Find("Sky").GetComponent<CanvasSkyController>().skyMaterial;
+        Assert.Equal("1,0", sky.GetFloat("_Exposure") + "," + sky.GetInt("_Rotation"));
+        Assert.Matches("<sky [^>]*exposure=\"1\"[^>]*rotation=\"0\">", Pane);
+        Assert.False(On(K + "Cancel"));
+    }
+
+    [Fact]
     public void SaveDeleteDuplicateAndNewRewriteTheFileAndReload()
     {
         Open();
@@ -169,6 +195,20 @@ public class EditorTests : SceneTest
         Open();
         Run($"click {F}Xml/Slide", "key Space", "wait 1");
         Assert.True(Nav.PAGE == 1 && On("Canvas/Paused"));
+    }
+
+    [Fact]
+    public void LegacyPanelsReadTheirPairsBackInACommaLocale()
+    {
+        Open();
+        const string B = "Canvas/BodyStyle/Box/Style/", X = "Canvas/FgStyleXXX/Box/Style/";
+        var culture = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+        try { Find(X + "slider1").GetComponent<Slider>().value = 1.5f; }
+        finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
+        Run($"type {X}val1 \"{Txt(X + "val1")}\"", $"type {B}val1 \"2,3\"");
+        Assert.Equal("1.5,0|2,3", Find(X + "slider1").GetComponent<Slider>().value + "," + Find(X + "slider2").GetComponent<Slider>().value
+            + "|" + Find(B + "slider1").GetComponent<Slider>().value + "," + Find(B + "slider2").GetComponent<Slider>().value);
     }
 
     [Fact]

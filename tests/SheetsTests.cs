@@ -88,10 +88,11 @@ public class SheetsTests : SceneTest
     [Fact]
     public void FileMenuNewSheetNewRowCleanAndOrder()
     {
-        Directory.CreateDirectory("/Users/sampleuser/Downloads");
-        Open("");
-        Choose("File", "New Sheet");
-        const string untitled = "/Users/sampleuser/Downloads/UNTITLED.xml";
+        string home = Environment.GetEnvironmentVariable("HOME");
+        Environment.SetEnvironmentVariable("HOME", Data); // a user with no Downloads folder yet
+        try { Open(""); Choose("File", "New Sheet"); }
+        finally { Environment.SetEnvironmentVariable("HOME", home); }
+        string untitled = Path.Combine(Data, "Downloads", "UNTITLED.xml");
         Assert.Single(Titles(untitled));
         Assert.Equal(untitled, Find("Canvas/Nav/Path").GetComponent<TMP_InputField>().text);
         Assert.Equal(2, Rows);
@@ -105,6 +106,17 @@ public class SheetsTests : SceneTest
         Choose("File", "Order");
         Assert.Equal(new[] { "Paris", "Rome", "" }, Titles(path));
         Assert.Equal("Paris", Cell("Row1", "TITLE"));
+    }
+
+    [Fact]
+    public void CleanGivesASlideTheFieldsItLacks()
+    {
+        string path = File("t.xml", $"<timeline><prefs /><slides><slide><what><title>Bare</title></what><when><ticks>1</ticks></when></slide>{S("Rome", 2)}</slides></timeline>");
+        Open(path);
+        Choose("File", "Clean");
+        Assert.Equal(new[] { "Bare", "Rome" }, Titles(path));
+        Assert.Equal(new[] { "", "0", "0", "5", "", "1", "2", "5" }, Nodes(path, "//where/*"));
+        Assert.Equal("1", Nodes(path, "//when/ticks")[0]);
     }
 
     [Fact]
