@@ -17,9 +17,9 @@ public class cmSheetsMenu : MonoBehaviour
 
       if (route.Split(":")[1] == "New Sheet") {
 
-        // Overwrites this fixed file in the user's Downloads folder (made if missing) with one
-        // skeleton slide, then opens it through nav.
-        string path = Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.UserProfile), "Downloads", "UNTITLED.xml");
+        // Overwrites this fixed file (its folder made if missing) with one skeleton slide, then
+        // opens it through nav.
+        string path = "/Users/sampleuser/Downloads/UNTITLED.xml";
         Directory.CreateDirectory(Path.GetDirectoryName(path));
         StreamWriter writer = new StreamWriter(path, false);
         writer.WriteLine(@"<?xml version=""1.0"" standalone=""yes""?><timeline><prefs></prefs><slides>"+Common.SlideSkeleton(new XmlDocument()).OuterXml+"</slides></timeline>");

@@ -88,11 +88,10 @@ public class SheetsTests : SceneTest
     [Fact]
     public void FileMenuNewSheetNewRowCleanAndOrder()
     {
-        string home = Environment.GetEnvironmentVariable("HOME");
-        Environment.SetEnvironmentVariable("HOME", Data); // a user with no Downloads folder yet
-        try { Open(""); Choose("File", "New Sheet"); }
-        finally { Environment.SetEnvironmentVariable("HOME", home); }
-        string untitled = Path.Combine(Data, "Downloads", "UNTITLED.xml");
+        if (Directory.Exists("/Users/sampleuser/Downloads")) Directory.Delete("/Users/sampleuser/Downloads", true); // no folder yet
+        Open("");
+        Choose("File", "New Sheet");
+        const string untitled = "/Users/sampleuser/Downloads/UNTITLED.xml";
         Assert.Single(Titles(untitled));
         Assert.Equal(untitled, Find("Canvas/Nav/Path").GetComponent<TMP_InputField>().text);
         Assert.Equal(2, Rows);
