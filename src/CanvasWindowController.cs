@@ -79,9 +79,9 @@ public class CanvasWindowController : MonoBehaviour
     public void GoBack(int amt)
     {
         // history_page is a negative offset from the end of history, so with three entries and amt
-        // -1 from the start value -1 the index is 3 + (-2) = 1; nothing here clamps it, so an
-        // offset that reaches below -Count or up to 0 indexes out of range.
-        history_page += amt;
+        // -1 from the start value -1 the index is 3 + (-2) = 1; it is kept from -Count to -1, so
+        // backing past the first entry stays on it.
+        history_page = Mathf.Clamp(history_page + amt, -history.Count, -1);
 
         //Handles navigating history out of range
         int i = history.Count + history_page;

@@ -111,6 +111,19 @@ public class NavTests : SceneTest
     }
 
     [Fact]
+    public void BackPastTheFirstPlaceStaysOnIt()
+    {
+        string dir = Dir(), b = "/Controls/Back", item = "click " + W + dir + "/Content/ScrollView/Viewport/List/r_1/3";
+        Open(dir);
+        Run(item, "frames 2");
+        Run("press " + W + Top.name + b, "press " + W + dir + b, "frames 2"); // the second is past the first place
+        Assert.Equal(dir, Top.name);
+        Run(item, "frames 2");
+        Run("press " + W + Top.name + b); // Back works again
+        Assert.Equal(dir, Top.name);
+    }
+
+    [Fact]
     public void PressFocusesAWindowAndDimsTheOthersAndCloseHidesIt()
     {
         string dir = Dir();
