@@ -28,7 +28,8 @@ public class CanvasWindowDragTarget : MonoBehaviour
         if (!this.hovering)
         {
             // The hovering flag keeps repeated hover calls from starting duplicate fades; FadeOut
-            // clears it.
+            // clears it. A new hover has no drop yet, whatever an earlier drag dropped.
+            winner = false;
             StartCoroutine(CheckAlive());
             StartCoroutine(FadeIn());
             hovering = true;

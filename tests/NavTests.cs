@@ -152,6 +152,8 @@ public class NavTests : SceneTest
         Assert.True(target.color.b > 0.95f && target.color.r < 0.3f); // blue
         Run("frames 70");
         Assert.True(Mathf.Abs(target.color.r - normal.r) < 0.05f && Mathf.Abs(target.color.b - normal.b) < 0.05f);
+        Run("drag " + W + dir + "/Content/ScrollView/Viewport/List/r_1/2 400 0 over Canvas/DropTarget off", "frames 45");
+        Assert.True(Mathf.Abs(target.color.g - normal.g) < 0.05f); // let go beside it: back from orange
     }
 
     [Fact]
