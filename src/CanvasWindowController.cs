@@ -327,6 +327,9 @@ public class CanvasWindowController : MonoBehaviour
         // The 2x2 size is replaced by LoadImage with the real image size on success.
         var texture = new Texture2D(2, 2);
         UnityEngine.ImageConversion.LoadImage(texture, File.ReadAllBytes(path));
+        // The last preview's texture was made here for this window alone, so it is released.
+        if (Thumbnail.texture != null)
+            Destroy(Thumbnail.texture);
         Thumbnail.GetComponent<UnityEngine.UI.RawImage>().texture = texture;
         Thumbnail.GetComponent<UnityEngine.UI.RawImage>().color = Color.white;
         Dimensions = new Vector2(texture.width, texture.height);

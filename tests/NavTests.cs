@@ -111,12 +111,15 @@ public class NavTests : SceneTest
     }
 
     [Fact]
-    public void BackPastTheFirstPlaceStaysOnIt()
+    public void BackPastTheFirstPlaceStaysOnItAndEachPreviewReleasesTheLast()
     {
         string dir = Dir(), b = "/Controls/Back", item = "click " + W + dir + "/Content/ScrollView/Viewport/List/r_1/3";
         Open(dir);
         Run(item, "frames 2");
-        Run("press " + W + Top.name + b, "press " + W + dir + b, "frames 2"); // the second is past the first place
+        Texture shown = Find(W + Top.name + "/Content/Thumb/Thumbnail").GetComponent<RawImage>().texture;
+        Run("press " + W + Top.name + "/Controls/Prev");
+        Assert.True(shown == null); // the next preview released it
+        Run("press " + W + Top.name + b, "press " + W + Top.items[2] + b, "press " + W + dir + b, "frames 2"); // the third is past the first place
         Assert.Equal(dir, Top.name);
         Run(item, "frames 2");
         Run("press " + W + Top.name + b); // Back works again
