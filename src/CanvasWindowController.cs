@@ -326,7 +326,15 @@ public class CanvasWindowController : MonoBehaviour
 
         // The 2x2 size is replaced by LoadImage with the real image size on success.
         var texture = new Texture2D(2, 2);
-        UnityEngine.ImageConversion.LoadImage(texture, File.ReadAllBytes(path));
+        if (!UnityEngine.ImageConversion.LoadImage(texture, File.ReadAllBytes(path)))
+        {
+            // LoadImage reads only PNG and JPG: a webp, bmp or gif shows the generic icon as other
+            // files do, with no dimensions.
+            DetailsIconFile.SetActive(true);
+            DetailsIconImg.SetActive(false);
+            DetailsDimensions.transform.parent.gameObject.SetActive(false);
+            UnityEngine.ImageConversion.LoadImage(texture, File.ReadAllBytes(Application.streamingAssetsPath + "/icons/f.png"));
+        }
         // The last preview's texture was made here for this window alone, so it is released.
         if (Thumbnail.texture != null)
             Destroy(Thumbnail.texture);

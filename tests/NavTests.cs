@@ -71,6 +71,10 @@ public class NavTests : SceneTest
         Open(dir + "/none");
         Assert.Equal(Color.red, Find(W + dir + "/none/Content/DetailsTray/FullName/Text").GetComponent<TMP_Text>().color);
         Assert.True(Find(W + dir + "/none/Content/DetailsTray/Icon404").activeSelf);
+        File("dir/x.webp", "RIFF\0\0\0\0WEBPVP8 ");
+        Open(dir + "/x.webp"); // LoadImage reads no webp: the file icon, no dimensions
+        Assert.Equal(64, Find(W + dir + "/x.webp/Content/Thumb/Thumbnail").GetComponent<RawImage>().texture.width);
+        Assert.False(Find(W + dir + "/x.webp/Content/DetailsTray/Dimensions").activeSelf);
     }
 
     [Fact]
