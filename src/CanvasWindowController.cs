@@ -249,6 +249,8 @@ public class CanvasWindowController : MonoBehaviour
     }
     public void InitUnknown(string path)
     {
+        // A folder before it in this window may have hidden the tray.
+        DetailsTray.SetActive(true);
         DetailsIconFile.SetActive(false);
         DetailsIconFolder.SetActive(false);
         DetailsIcon404.SetActive(true);

@@ -75,6 +75,9 @@ public class NavTests : SceneTest
         Open(dir + "/x.webp"); // LoadImage reads no webp: the file icon, no dimensions
         Assert.Equal(64, Find(W + dir + "/x.webp/Content/Thumb/Thumbnail").GetComponent<RawImage>().texture.width);
         Assert.False(Find(W + dir + "/x.webp/Content/DetailsTray/Dimensions").activeSelf);
+        Directory.Delete(dir + "/sub");
+        Run("click " + W + dir + "/Content/ScrollView/Viewport/List/r_1/1"); // gone since the folder was shown
+        Assert.True(Find(W + dir + "/sub/Content/DetailsTray/Icon404").activeInHierarchy);
     }
 
     [Fact]
