@@ -76,6 +76,7 @@ public class CanvasWindowDragTarget : MonoBehaviour
             yield return null;
             screen.color = Color.Lerp(start, hover, stp);
         }
+        screen.color = hover; // the float steps pass 1 before a step at 1, so each fade ends here
         yield return null;
     }
 
@@ -87,6 +88,7 @@ public class CanvasWindowDragTarget : MonoBehaviour
             yield return null;
             screen.color = Color.Lerp(start, dropped, stp);
         }
+        screen.color = dropped;
         yield return null;
 
         //Hold the dropped color for a moment
@@ -106,6 +108,7 @@ public class CanvasWindowDragTarget : MonoBehaviour
             yield return null;
             screen.color = Color.Lerp(start, normal, stp);
         }
+        screen.color = normal;
         yield return null;
     }
 }
