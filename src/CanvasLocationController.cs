@@ -13,6 +13,7 @@ public class CanvasLocationController : MonoBehaviour
     public GameObject Torso;
 
     public TMP_InputField addr;
+    bool edited;    //the text changed since the last window opened
 
     // Start is called before the first frame update
     void Start()
@@ -22,12 +23,16 @@ public class CanvasLocationController : MonoBehaviour
 
     public void OnEndEdit()
     {
-        // Runs on every end edit, including an empty field or leaving focus.
+        // Runs on every end edit, including an empty field or leaving focus: only a changed
+        // address opens a window.
+        if (!edited || addr.text == "")
+            return;
+        edited = false;
         windowManager.NewWindow(addr.text);
     }
 
     public void OnValueChanged()
     {
-
+        edited = true;
     }
 }
