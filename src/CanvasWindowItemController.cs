@@ -20,6 +20,8 @@ public class CanvasWindowItemController : MonoBehaviour, IPointerClickHandler, I
     // True once the item has been seen and its thumbnail loaded.
     public bool witnessed;
     GameObject dragger;
+    // The texture SetWitness made: this item's own, released with it (a dragged copy does not get it).
+    Texture2D picture;
 
     public void SetType(PathType type)
     {
@@ -40,6 +42,12 @@ public class CanvasWindowItemController : MonoBehaviour, IPointerClickHandler, I
             return;
         var texture = new Texture2D(2, 2);
         if (texture.LoadImage(File.ReadAllBytes(path))) icon.texture = texture;
+        picture = texture;
+    }
+
+    void OnDestroy()
+    {
+        if (picture != null) Destroy(picture);
     }
 
     public void OnPointerClick(PointerEventData eventData)

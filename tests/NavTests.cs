@@ -122,7 +122,9 @@ public class NavTests : SceneTest
     {
         string dir = Dir(), b = "/Controls/Back", item = "click " + W + dir + "/Content/ScrollView/Viewport/List/r_1/3";
         Open(dir);
+        Texture icon = Find(W + dir + "/Content/ScrollView/Viewport/List/r_1").GetComponentsInChildren<CanvasWindowItemController>().Single(i => i.caption.text == "pic.png").icon.texture;
         Run(item, "frames 2");
+        Assert.True(icon == null); // the grid was made anew
         Texture shown = Find(W + Top.name + "/Content/Thumb/Thumbnail").GetComponent<RawImage>().texture;
         Run("press " + W + Top.name + "/Controls/Prev");
         Assert.True(shown == null); // the next preview released it
