@@ -79,9 +79,9 @@ public class CanvasWindowController : MonoBehaviour
     public void GoBack(int amt)
     {
         // history_page is a negative offset from the end of history, so with three entries and amt
-        // -1 from the start value -1 the index is 3 + (-2) = 1; nothing here clamps it, so an
-        // offset that reaches below -Count or up to 0 indexes out of range.
-        history_page += amt;
+        // -1 from the start value -1 the index is 3 + (-2) = 1; it is kept from -Count to -1, so
+        // backing past the first entry stays on it.
+        history_page = Mathf.Clamp(history_page + amt, -history.Count, -1);
 
         //Handles navigating history out of range
         int i = history.Count + history_page;
@@ -249,6 +249,8 @@ public class CanvasWindowController : MonoBehaviour
     }
     public void InitUnknown(string path)
     {
+        // A folder before it in this window may have hidden the tray.
+        DetailsTray.SetActive(true);
         DetailsIconFile.SetActive(false);
         DetailsIconFolder.SetActive(false);
         DetailsIcon404.SetActive(true);
@@ -326,7 +328,18 @@ public class CanvasWindowController : MonoBehaviour
 
         // The 2x2 size is replaced by LoadImage with the real image size on success.
         var texture = new Texture2D(2, 2);
-        UnityEngine.ImageConversion.LoadImage(texture, File.ReadAllBytes(path));
+        if (!UnityEngine.ImageConversion.LoadImage(texture, File.ReadAllBytes(path)))
+        {
+            // LoadImage reads only PNG and JPG: a webp, bmp or gif shows the generic icon as other
+            // files do, with no dimensions.
+            DetailsIconFile.SetActive(true);
+            DetailsIconImg.SetActive(false);
+            DetailsDimensions.transform.parent.gameObject.SetActive(false);
+            UnityEngine.ImageConversion.LoadImage(texture, File.ReadAllBytes(Application.streamingAssetsPath + "/icons/f.png"));
+        }
+        // The last preview's texture was made here for this window alone, so it is released.
+        if (Thumbnail.texture != null)
+            Destroy(Thumbnail.texture);
         Thumbnail.GetComponent<UnityEngine.UI.RawImage>().texture = texture;
         Thumbnail.GetComponent<UnityEngine.UI.RawImage>().color = Color.white;
         Dimensions = new Vector2(texture.width, texture.height);

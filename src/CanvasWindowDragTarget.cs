@@ -28,7 +28,8 @@ public class CanvasWindowDragTarget : MonoBehaviour
         if (!this.hovering)
         {
             // The hovering flag keeps repeated hover calls from starting duplicate fades; FadeOut
-            // clears it.
+            // clears it. A new hover has no drop yet, whatever an earlier drag dropped.
+            winner = false;
             StartCoroutine(CheckAlive());
             StartCoroutine(FadeIn());
             hovering = true;
@@ -75,6 +76,7 @@ public class CanvasWindowDragTarget : MonoBehaviour
             yield return null;
             screen.color = Color.Lerp(start, hover, stp);
         }
+        screen.color = hover; // the float steps pass 1 before a step at 1, so each fade ends here
         yield return null;
     }
 
@@ -86,6 +88,7 @@ public class CanvasWindowDragTarget : MonoBehaviour
             yield return null;
             screen.color = Color.Lerp(start, dropped, stp);
         }
+        screen.color = dropped;
         yield return null;
 
         //Hold the dropped color for a moment
@@ -105,6 +108,7 @@ public class CanvasWindowDragTarget : MonoBehaviour
             yield return null;
             screen.color = Color.Lerp(start, normal, stp);
         }
+        screen.color = normal;
         yield return null;
     }
 }

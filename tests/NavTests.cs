@@ -71,6 +71,13 @@ public class NavTests : SceneTest
         Open(dir + "/none");
         Assert.Equal(Color.red, Find(W + dir + "/none/Content/DetailsTray/FullName/Text").GetComponent<TMP_Text>().color);
         Assert.True(Find(W + dir + "/none/Content/DetailsTray/Icon404").activeSelf);
+        File("dir/x.webp", "RIFF\0\0\0\0WEBPVP8 ");
+        Open(dir + "/x.webp"); // LoadImage reads no webp: the file icon, no dimensions
+        Assert.Equal(64, Find(W + dir + "/x.webp/Content/Thumb/Thumbnail").GetComponent<RawImage>().texture.width);
+        Assert.False(Find(W + dir + "/x.webp/Content/DetailsTray/Dimensions").activeSelf);
+        Directory.Delete(dir + "/sub");
+        Run("click " + W + dir + "/Content/ScrollView/Viewport/List/r_1/1"); // gone since the folder was shown
+        Assert.True(Find(W + dir + "/sub/Content/DetailsTray/Icon404").activeInHierarchy);
     }
 
     [Fact]
@@ -111,6 +118,24 @@ public class NavTests : SceneTest
     }
 
     [Fact]
+    public void BackPastTheFirstPlaceStaysOnItAndEachPreviewReleasesTheLast()
+    {
+        string dir = Dir(), b = "/Controls/Back", item = "click " + W + dir + "/Content/ScrollView/Viewport/List/r_1/3";
+        Open(dir);
+        Texture icon = Find(W + dir + "/Content/ScrollView/Viewport/List/r_1").GetComponentsInChildren<CanvasWindowItemController>().Single(i => i.caption.text == "pic.png").icon.texture;
+        Run(item, "frames 2");
+        Assert.True(icon == null); // the grid was made anew
+        Texture shown = Find(W + Top.name + "/Content/Thumb/Thumbnail").GetComponent<RawImage>().texture;
+        Run("press " + W + Top.name + "/Controls/Prev");
+        Assert.True(shown == null); // the next preview released it
+        Run("press " + W + Top.name + b, "press " + W + Top.items[2] + b, "press " + W + dir + b, "frames 2"); // the third is past the first place
+        Assert.Equal(dir, Top.name);
+        Run(item, "frames 2");
+        Run("press " + W + Top.name + b); // Back works again
+        Assert.Equal(dir, Top.name);
+    }
+
+    [Fact]
     public void PressFocusesAWindowAndDimsTheOthersAndCloseHidesIt()
     {
         string dir = Dir();
@@ -139,6 +164,8 @@ public class NavTests : SceneTest
         Assert.True(target.color.b > 0.95f && target.color.r < 0.3f); // blue
         Run("frames 70");
         Assert.True(Mathf.Abs(target.color.r - normal.r) < 0.05f && Mathf.Abs(target.color.b - normal.b) < 0.05f);
+        Run("drag " + W + dir + "/Content/ScrollView/Viewport/List/r_1/2 400 0 over Canvas/DropTarget off", "frames 45");
+        Assert.True(Mathf.Abs(target.color.g - normal.g) < 0.05f); // let go beside it: back from orange
     }
 
     [Fact]
