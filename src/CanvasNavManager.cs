@@ -554,7 +554,8 @@ public class CanvasNavManager : MonoBehaviour
             
 
 
-            long slideFromTicks = long.Parse(slides[i].SelectSingleNode("when/ticks").InnerText);
+            long slideFromTicks = 0L;
+            long.TryParse(slides[i].SelectSingleNode("when/ticks").InnerText, out slideFromTicks);
 
             string slideFromTitle = "Slide " + i.ToString(); //default unless...
             if(slides[i].SelectSingleNode("what/title") != null)
@@ -644,7 +645,8 @@ public class CanvasNavManager : MonoBehaviour
             // them, so simultaneous slides are pushed apart along z by one unit per rank.
             for (int j = 0; j < slides.Count; j++)
             {
-                long slideToTicks = long.Parse(slides[j].SelectSingleNode("when/ticks").InnerText);
+                long slideToTicks = 0L;
+                long.TryParse(slides[j].SelectSingleNode("when/ticks").InnerText, out slideToTicks);
                 if(slideFromTicks == slideToTicks)
                 {
                     if(i==j)
@@ -1363,7 +1365,8 @@ public class CanvasNavManager : MonoBehaviour
                 int a=0;
                 for(int k=0; k < slides.Count; k++)
                 {
-                    long ticksHere = long.Parse(slides[k].SelectSingleNode("when/ticks").InnerText);
+                    long ticksHere = 0L;
+                    long.TryParse(slides[k].SelectSingleNode("when/ticks").InnerText, out ticksHere);
                     // This pass uses a strict lower bound while the drawing pass uses >=, so a
                     // slide exactly on a column edge counts in drawing but not in the maximum.
                     if(ticksHere > ticks && ticksHere < ticks2)
@@ -1390,7 +1393,8 @@ public class CanvasNavManager : MonoBehaviour
                 int a=0;
                 for(int k=0; k < slides.Count; k++)
                 {
-                    long ticksHere = long.Parse(slides[k].SelectSingleNode("when/ticks").InnerText);
+                    long ticksHere = 0L;
+                    long.TryParse(slides[k].SelectSingleNode("when/ticks").InnerText, out ticksHere);
                     if(ticksHere >= ticks && ticksHere < ticks2)
                     {
                         //	count slides that overlap those ticks

@@ -57,6 +57,14 @@ public class TimelineTests : SceneTest
     }
 
     [Fact]
+    public void UnreadableTicksCountAsZero()
+    {
+        Open(Xml(Fast, S("A", Y(1950)), S("B", Y(1960)).Replace(Y(1960).ToString(), "soon"), S("C", Y(1970))));
+        Assert.Equal(3, Nav.waypoints.Count);
+        Assert.True(Shown(1) && R("Hud/Grid").childCount > 0);
+    }
+
+    [Fact]
     public void TypedPathLoadsWithEnterOrGo()
     {
         Open("");
