@@ -730,10 +730,14 @@ public class CanvasNavManager : MonoBehaviour
         Debug.Log("PAGE:"+PAGE.ToString() + " of " + waypoints.Count.ToString());
 
         // Wraps an oversized PAGE back into 1..waypoints.Count, e.g. PAGE 7 with 5 waypoints
-        // becomes 2. PAGE below 1 is not corrected here.
+        // becomes 2; PAGE below 1 wraps around from the last, e.g. PAGE 0 becomes 5.
         while(PAGE > waypoints.Count)
         {
             PAGE = PAGE - waypoints.Count;
+        }
+        while(PAGE < 1)
+        {
+            PAGE = PAGE + waypoints.Count;
         }
         dolly.transform.position = waypoints[PAGE-1].transform.position + new Vector3(-10, 0, -20);
 

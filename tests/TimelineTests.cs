@@ -65,6 +65,13 @@ public class TimelineTests : SceneTest
     }
 
     [Fact]
+    public void PageZeroOpensTheLastSlide()
+    {
+        Open(Three() + "?PAGE=0");
+        Assert.True(Nav.PAGE == 3 && Shown(3));
+    }
+
+    [Fact]
     public void TypedPathLoadsWithEnterOrGo()
     {
         Open("");
