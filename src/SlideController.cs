@@ -630,26 +630,27 @@ public class SlideController : MonoBehaviour {
         isFinished = true;
     }
     /// <summary>
-    /// Loads an mp3 through UnityWebRequestMultimedia. The same Uri is built whether bg_url is a
-    /// remote URL or an existing local path. If the request fails, bg_loaded stays false, so
-    /// PlayMp3Coroutine keeps polling for as long as the object lives.
+    /// Loads an mp3 through UnityWebRequestMultimedia. An existing local path, relative ones too,
+    /// is loaded by its full path; anything else is taken as a URL. If the request fails, the slide
+    /// is no longer treated as media, so an auto tour moves on after its pause as for a still.
     /// </summary>
     IEnumerator LoadMp3Coroutine() {
         bg_loaded = false;
 
-        Uri uri = new Uri(bg_url);
+        Uri uri = new Uri(new Uri(Environment.CurrentDirectory + "/"), bg_url);
         if (File.Exists(bg_url)) {
             Debug.Log("Doesn't Work");
-            uri = new Uri(bg_url);
+            uri = new Uri(Path.GetFullPath(bg_url));
         }
 
         Debug.Log("_uri=" + uri);
         using (var uwr = UnityWebRequestMultimedia.GetAudioClip(uri, AudioType.MPEG)) {
             yield return uwr.SendWebRequest();
 
-            if (uwr.result != UnityWebRequest.Result.Success)
+            if (uwr.result != UnityWebRequest.Result.Success) {
                 Debug.Log("error=" + uwr.error);
-            else {
+                is_video = false;
+            } else {
                 aSource.clip = DownloadHandlerAudioClip.GetContent(uwr);
                 //play if clip is loaded and told to play
                 if (waiting_to_play)

@@ -116,6 +116,16 @@ public class TimelineTests : SceneTest
     }
 
     [Fact]
+    public void TourPlaysAnMp3ByRelativePathAndPassesAMissingOne()
+    {
+        string mp3 = Path.Combine(Data, "a.mp3");
+        System.IO.File.WriteAllBytes(mp3, ViewsTests.Mp3());
+        Open(Xml(Fast + "<tour>true<pause>1</pause></tour>", S("A", Y(1950), 2, "", Path.Combine(Data, "gone.mp3")), S("B", Y(1960), 2, "", Path.GetRelativePath(Environment.CurrentDirectory, mp3))));
+        Run("wait 2");
+        Assert.True(Shown(2) && Slide(2).aSource.isPlaying);
+    }
+
+    [Fact]
     public void HudCursorAndMapFollowTheDolly()
     {
         Open(Three());

@@ -27,7 +27,7 @@ public class ViewsTests : SceneTest
     string Bytes(string name, byte[] b) { string p = Path.Combine(Data, name); System.IO.File.WriteAllBytes(p, b); return p; }
 
     // A 2 s tone: MPEG-1 Layer III mono frames (32 kb/s, 44.1 kHz), each granule holding one spectral line.
-    static byte[] Mp3()
+    internal static byte[] Mp3()
     {
         string g = "000000000101" + new string('0', 9) + "11010010" + new string('0', 29) + "1";
         string bits = (new string('0', 18) + g + g + "0111001110").PadRight(800, '0');
