@@ -765,8 +765,8 @@ public class SlideController : MonoBehaviour {
                 fgRenderer.material.SetTexture("_MainTex", DownloadHandlerTexture.GetContent(uwrfg));
                 fgRenderer.material.SetTexture("_EmissionMap", DownloadHandlerTexture.GetContent(uwrfg));
             }
-            // The layer stays hidden until ShowSlide enables it, even after loading succeeds.
-            fgRenderer.enabled = false;
+            // The layer stays hidden until ShowSlide enables it, unless the slide is already open.
+            fgRenderer.enabled = isOpen;
         }
 
     }
@@ -795,7 +795,7 @@ public class SlideController : MonoBehaviour {
                 fg2Renderer.material.SetTexture("_EmissionMap", DownloadHandlerTexture.GetContent(uwrfg2));
             }
 
-            fg2Renderer.enabled = false;
+            fg2Renderer.enabled = isOpen;
         }
     }
 }

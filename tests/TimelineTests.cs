@@ -126,6 +126,17 @@ public class TimelineTests : SceneTest
     }
 
     [Fact]
+    public void ForegroundsSetOnTheOpenSlideShow()
+    {
+        string png = Path.Combine(Data, "f.png");
+        System.IO.File.WriteAllBytes(png, new Texture2D(4, 2).EncodeToPNG());
+        Open(Three(), "EditorPanelShow 1");
+        Run("click Canvas/Editor/Tabs/What", $"type Canvas/Editor/Forms/What/Fg {png}", $"type Canvas/Editor/Forms/What/Fg2 {png}", "frames 3");
+        Assert.True(Shown(1) && Slide(1).fgRenderer.enabled && Slide(1).fg2Renderer.enabled);
+        Assert.Equal(4, Slide(1).fg2Renderer.material.GetTexture("_MainTex").width);
+    }
+
+    [Fact]
     public void HudCursorAndMapFollowTheDolly()
     {
         Open(Three());
