@@ -207,7 +207,7 @@ public class FollowTerrain : MonoBehaviour
             desiredHeight = newPos.y;
 
             //progress defined in update by measuring to-date-proportion; this is not mathematically good, it's an approximation derived from observed results.
-            newPos = Vector3.Lerp(this.transform.position, destination, (Time.fixedTime - moveTimeBegin) / moveTimeDuration); // progress-as-a-2nd-per-interval-since-beginning // this stays fast mostly (seems to lose speed sometimes when others load)
+            newPos = Vector3.Lerp(this.transform.position, destination, moveTimeDuration > 0f ? (Time.fixedTime - moveTimeBegin) / moveTimeDuration : 1f); // progress-as-a-2nd-per-interval-since-beginning // this stays fast mostly (seems to lose speed sometimes when others load)
             newPos.y = desiredHeight;
             this.transform.position = newPos;
 

@@ -137,6 +137,15 @@ public class TimelineTests : SceneTest
     }
 
     [Fact]
+    public void ZeroGlideTimeJumpsToTheSlide()
+    {
+        Open(Three("<moveTimeSpeed>0</moveTimeSpeed><moveTimeConstant>true</moveTimeConstant>"));
+        Run("key Space", "frames 1");
+        Assert.Equal(Nav.waypoints[1].transform.position.z, Dolly.position.z);
+        Assert.DoesNotContain(Log, l => l.Contains("NaN"));
+    }
+
+    [Fact]
     public void HudCursorAndMapFollowTheDolly()
     {
         Open(Three());
