@@ -155,8 +155,8 @@ public class FollowTerrain : MonoBehaviour
             killme = Vector3.Distance(this.transform.position, destination_last);
             killme2 = Vector3.Distance(destination_last, destination);
             // Share of the last leg covered: 30 units from the old point on a 120-unit leg gives
-            // 0.25. Equal endpoints divide by zero.
-            progress = killme / killme2;
+            // 0.25. Equal endpoints count as a leg already covered.
+            progress = killme2 > 0f ? killme / killme2 : 1f;
 
             nav.SetHudCursor(transform.position);
             SetMap(progress);
