@@ -22,6 +22,7 @@ public class cmWindowMenu : MonoBehaviour
 		if ( myParent.Split( ":" )[1] == "New" )
 		{
 			string path = "/Users/bramevik/Downloads/NEWTIMELINE.xml";
+			Directory.CreateDirectory( Path.GetDirectoryName( path ) );
 			StreamWriter writer = new StreamWriter( path, false );
 			// The new timeline has one slide at the current UTC ticks, placed at longitude 0,
 			// latitude 0, zoom 1.

@@ -277,7 +277,6 @@ public class TimelineTests : SceneTest
         Assert.Equal(3, Nav.PAGE); // on at once, then after slide 2's pause
         Choose("Window", "Tour");
         Assert.Equal(Color.clear, Check("Waypoints/Tour"));
-        Directory.CreateDirectory("/Users/bramevik/Downloads");
         Choose("View", "Address"); // New loads through the nav manager, also with its bar hidden
         Choose("Window", "New");
         Run("wait 1");
