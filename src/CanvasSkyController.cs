@@ -197,12 +197,12 @@ public class CanvasSkyController : MonoBehaviour
         int size = texture.width / 4;
         Cubemap cube = new Cubemap(size, TextureFormat.RGB24, false);
 
-        cube.SetPixels(texture.GetPixels(2 * size, 2 * size, size, size), CubemapFace.NegativeY);
+        cube.SetPixels(texture.GetPixels(2 * size, 2 * size, size, size), CubemapFace.PositiveY);
         cube.SetPixels(texture.GetPixels(3 * size,     size, size, size), CubemapFace.PositiveX);
         cube.SetPixels(texture.GetPixels(2 * size,     size, size, size), CubemapFace.PositiveZ);
         cube.SetPixels(texture.GetPixels(size,         size, size, size), CubemapFace.NegativeX);
         cube.SetPixels(texture.GetPixels(0,            size, size, size), CubemapFace.NegativeZ);
-        cube.SetPixels(texture.GetPixels(2 * size,     0, size, size),     CubemapFace.PositiveY);
+        cube.SetPixels(texture.GetPixels(2 * size,     0, size, size),     CubemapFace.NegativeY);
 
         cube.Apply();
 
