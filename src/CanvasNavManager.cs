@@ -1418,6 +1418,8 @@ public class CanvasNavManager : MonoBehaviour
 
 
         tp.Apply();
+        Destroy(t);
+        Destroy(hudRawImage.texture);
         hudRawImage.texture = tp;
         hudRawImage.enabled = true;
     }
