@@ -155,8 +155,8 @@ public class FollowTerrain : MonoBehaviour
             killme = Vector3.Distance(this.transform.position, destination_last);
             killme2 = Vector3.Distance(destination_last, destination);
             // Share of the last leg covered: 30 units from the old point on a 120-unit leg gives
-            // 0.25. Equal endpoints divide by zero.
-            progress = killme / killme2;
+            // 0.25. Equal endpoints count as a leg already covered.
+            progress = killme2 > 0f ? killme / killme2 : 1f;
 
             nav.SetHudCursor(transform.position);
             SetMap(progress);
@@ -207,7 +207,7 @@ public class FollowTerrain : MonoBehaviour
             desiredHeight = newPos.y;
 
             //progress defined in update by measuring to-date-proportion; this is not mathematically good, it's an approximation derived from observed results.
-            newPos = Vector3.Lerp(this.transform.position, destination, (Time.fixedTime - moveTimeBegin) / moveTimeDuration); // progress-as-a-2nd-per-interval-since-beginning // this stays fast mostly (seems to lose speed sometimes when others load)
+            newPos = Vector3.Lerp(this.transform.position, destination, moveTimeDuration > 0f ? (Time.fixedTime - moveTimeBegin) / moveTimeDuration : 1f); // progress-as-a-2nd-per-interval-since-beginning // this stays fast mostly (seems to lose speed sometimes when others load)
             newPos.y = desiredHeight;
             this.transform.position = newPos;
 

@@ -57,6 +57,21 @@ public class TimelineTests : SceneTest
     }
 
     [Fact]
+    public void UnreadableTicksCountAsZero()
+    {
+        Open(Xml(Fast, S("A", Y(1950)), S("B", Y(1960)).Replace(Y(1960).ToString(), "soon"), S("C", Y(1970))));
+        Assert.Equal(3, Nav.waypoints.Count);
+        Assert.True(Shown(1) && R("Hud/Grid").childCount > 0);
+    }
+
+    [Fact]
+    public void PageZeroOpensTheLastSlide()
+    {
+        Open(Three() + "?PAGE=0");
+        Assert.True(Nav.PAGE == 3 && Shown(3));
+    }
+
+    [Fact]
     public void TypedPathLoadsWithEnterOrGo()
     {
         Open("");
@@ -98,6 +113,36 @@ public class TimelineTests : SceneTest
         Run("wait 0.8");
         Assert.False(Slide(1).isFinished);
         Assert.InRange(Slide(1).progress, 0.1f, 0.9f);
+    }
+
+    [Fact]
+    public void TourPlaysAnMp3ByRelativePathAndPassesAMissingOne()
+    {
+        string mp3 = Path.Combine(Data, "a.mp3");
+        System.IO.File.WriteAllBytes(mp3, ViewsTests.Mp3());
+        Open(Xml(Fast + "<tour>true<pause>1</pause></tour>", S("A", Y(1950), 2, "", Path.Combine(Data, "gone.mp3")), S("B", Y(1960), 2, "", Path.GetRelativePath(Environment.CurrentDirectory, mp3))));
+        Run("wait 2");
+        Assert.True(Shown(2) && Slide(2).aSource.isPlaying);
+    }
+
+    [Fact]
+    public void ForegroundsSetOnTheOpenSlideShow()
+    {
+        string png = Path.Combine(Data, "f.png");
+        System.IO.File.WriteAllBytes(png, new Texture2D(4, 2).EncodeToPNG());
+        Open(Three(), "EditorPanelShow 1");
+        Run("click Canvas/Editor/Tabs/What", $"type Canvas/Editor/Forms/What/Fg {png}", $"type Canvas/Editor/Forms/What/Fg2 {png}", "frames 3");
+        Assert.True(Shown(1) && Slide(1).fgRenderer.enabled && Slide(1).fg2Renderer.enabled);
+        Assert.Equal(4, Slide(1).fg2Renderer.material.GetTexture("_MainTex").width);
+    }
+
+    [Fact]
+    public void ZeroGlideTimeJumpsToTheSlide()
+    {
+        Open(Three("<moveTimeSpeed>0</moveTimeSpeed><moveTimeConstant>true</moveTimeConstant>"));
+        Run("key Space", "frames 1");
+        Assert.Equal(Nav.waypoints[1].transform.position.z, Dolly.position.z);
+        Assert.DoesNotContain(Log, l => l.Contains("NaN"));
     }
 
     [Fact]
@@ -232,7 +277,6 @@ public class TimelineTests : SceneTest
         Assert.Equal(3, Nav.PAGE); // on at once, then after slide 2's pause
         Choose("Window", "Tour");
         Assert.Equal(Color.clear, Check("Waypoints/Tour"));
-        Directory.CreateDirectory("/Users/bramevik/Downloads");
         Choose("View", "Address"); // New loads through the nav manager, also with its bar hidden
         Choose("Window", "New");
         Run("wait 1");
