@@ -161,14 +161,12 @@ public class CanvasEditorManager : MonoBehaviour
 
     /// <summary>
     /// Ticks are stored signed: a negative value means BC, and its absolute value is the DateTime
-    /// ticks. For example, "-630822816000000000" is shown as year 2000 with BC set. An empty ticks
-    /// field (a slide with no date) leaves the calendar as it is; Int64.Parse throws on other
-    /// non-numeric text.
+    /// ticks. For example, "-630822816000000000" is shown as year 2000 with BC set. An empty or
+    /// unreadable ticks field (a slide with no date) leaves the calendar as it is.
     /// </summary>
     public void WhenUseTicks()
     {
-        if (WhenTicksInput.text == "") return;
-        long clockTime = Int64.Parse(WhenTicksInput.text);
+        if (!Int64.TryParse(WhenTicksInput.text, out long clockTime)) return;
         bool bc = false;
         if (clockTime < 0) {
             bc = true;

@@ -87,6 +87,8 @@ public class EditorTests : SceneTest
         Open();
         Run($"type {F}Xml/Slide \"<slide><what><title>Undated</title></what><where><zoom>4</zoom></where></slide>\"");
         Assert.Equal("Undated,4", Txt("What/Title") + "," + Txt("Where/Zoom"));
+        Run($"type {F}Xml/Slide \"<slide><what><title>S</title></what><when><ticks>soon</ticks></when><where><zoom>3</zoom></where></slide>\"");
+        Assert.Equal("3", Txt("Where/Zoom"));
         Tab("Where");
         Run($"type {F}Where/Zoom 7.4");
         Assert.True(Ed.WhereZoomSlider.value == 7 && Txt("Where/Zoom") == "7" && Pane.Contains("<zoom>7</zoom>"));
