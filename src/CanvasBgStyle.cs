@@ -103,7 +103,7 @@ public class CanvasBgStyle : MonoBehaviour {
             // Common.StringToVector2.
             valScale.text = scale.ToString();
            
-            nav.editor.FormInputAttributeEndEdit(xmlAddress, "scale", scale.ToString());
+            nav.editor.FormInputAttributeEndEdit(xmlAddress, "scale", scale.ToString("R"));
 
             // Only the "what/bg" node updates the live slide; other addresses change only the XML.
             if (xmlAddress == "what/bg")
@@ -120,7 +120,7 @@ public class CanvasBgStyle : MonoBehaviour {
             position = new Vector2(sliderPositionX.value, sliderPositionY.value);
             valPosition.text = position.ToString();
 
-            nav.editor.FormInputAttributeEndEdit(xmlAddress, "position", position.ToString());
+            nav.editor.FormInputAttributeEndEdit(xmlAddress, "position", position.ToString("R"));
 
             if (xmlAddress == "what/bg")
             {

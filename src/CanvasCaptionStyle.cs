@@ -114,7 +114,7 @@ public class CanvasCaptionStyle : MonoBehaviour
 			valScale.text = scale.ToString();
 			// The value is written as Vector2.ToString, so the parser used when opening must
 			// accept that form.
-			nav.editor.FormInputAttributeEndEdit("what/body", "scale", scale.ToString());
+			nav.editor.FormInputAttributeEndEdit("what/body", "scale", scale.ToString("R"));
 		}
 
 		// sets the position of the mesh baased on the two sliders
@@ -122,7 +122,7 @@ public class CanvasCaptionStyle : MonoBehaviour
 		{
 			position = new Vector2(sliderPositionX.value, sliderPositionY.value);
 			valPosition.text = position.ToString();
-			nav.editor.FormInputAttributeEndEdit("what/body", "position", position.ToString());
+			nav.editor.FormInputAttributeEndEdit("what/body", "position", position.ToString("R"));
 		}
 
 		// sets the font max of the mesh based on a single slider

@@ -114,7 +114,7 @@ public class CanvasFgStyle : MonoBehaviour
 			scale = new Vector2(sliderScaleX.value, sliderScaleY.value);
 			valScale.text = scale.ToString();
 
-			nav.editor.FormInputAttributeEndEdit(xmlAddress, "scale", scale.ToString());
+			nav.editor.FormInputAttributeEndEdit(xmlAddress, "scale", scale.ToString("R"));
 
 			// Only "what/fg" and "what/fg2" reach the live slide; any other address is saved to
 			// the XML only.
@@ -134,7 +134,7 @@ public class CanvasFgStyle : MonoBehaviour
 			position = new Vector2(sliderPositionX.value, sliderPositionY.value);
 			valPosition.text = position.ToString();
 
-			nav.editor.FormInputAttributeEndEdit(xmlAddress, "position", position.ToString());
+			nav.editor.FormInputAttributeEndEdit(xmlAddress, "position", position.ToString("R"));
 
 			if (xmlAddress == "what/fg")
 			{

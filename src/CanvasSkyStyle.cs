@@ -143,7 +143,7 @@ public class CanvasSkyStyle : MonoBehaviour
         {
             scale = new Vector2(sliderScaleX.value, sliderScaleY.value);
             valScale.text = scale.ToString();
-            nav.editor.FormInputAttributeEndEdit(xmlAddress, "scale", scale.ToString());
+            nav.editor.FormInputAttributeEndEdit(xmlAddress, "scale", scale.ToString("R"));
             if (xmlAddress == "how/sky")
             {
                 nav.sky.SetScale(scale);
@@ -153,7 +153,7 @@ public class CanvasSkyStyle : MonoBehaviour
         {
             position = new Vector2(sliderPositionX.value, sliderPositionY.value);
             valPosition.text = position.ToString();
-            nav.editor.FormInputAttributeEndEdit(xmlAddress, "position", position.ToString());
+            nav.editor.FormInputAttributeEndEdit(xmlAddress, "position", position.ToString("R"));
             if (xmlAddress == "how/sky")
             {
                 nav.sky.SetPosition(position);

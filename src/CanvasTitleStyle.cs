@@ -79,7 +79,7 @@ public class CanvasTitleStyle : MonoBehaviour
         {
             scale = new Vector2(sliderScaleX.value, sliderScaleY.value);
             valScale.text = scale.ToString();
-            nav.editor.FormInputAttributeEndEdit(xmlAddress, "scale", scale.ToString());
+            nav.editor.FormInputAttributeEndEdit(xmlAddress, "scale", scale.ToString("R"));
             // Only the page title also updates the live waypoint; PAGE is 1-based, so PAGE 1 uses
             // waypoints[0].
             if (xmlAddress == "what/title")
@@ -90,7 +90,7 @@ public class CanvasTitleStyle : MonoBehaviour
         {
             position = new Vector2(sliderPositionX.value, sliderPositionY.value);
             valPosition.text = position.ToString();
-            nav.editor.FormInputAttributeEndEdit(xmlAddress, "position", position.ToString());
+            nav.editor.FormInputAttributeEndEdit(xmlAddress, "position", position.ToString("R"));
             if (xmlAddress == "what/title")
                 nav.waypoints[PAGE - 1].GetComponent<Obelisk>().Slider.GetComponent<SlideController>().SetTitlePosition(position);
         }

@@ -133,11 +133,11 @@ public class EditorTests : SceneTest
         Run($"press {F}What/titleStyle");
         Assert.True(On(T + "sliderScaleX") && Txt(T + "valScale") == "(2.00, 3.00)");
         Run($"type {T}valScale \"(4, 5)\"", $"type {T}valColor \"(0, 1, 0, 1)\"");
-        Assert.Contains("scale=\"(4.00, 5.00)\"", Pane); // both typed values
+        Assert.Contains("scale=\"(4, 5)\"", Pane); // both typed values
         Assert.True(Vector2.Distance(new Vector2(76.8f, 54f), Slide(1).textObject.GetComponent<RectTransform>().sizeDelta) < 0.01f);
         Assert.Equal(Color.green, Slide(1).textObject.GetComponent<TMP_Text>().color);
         Run($"press {T}Reset", $"press {T}Save");
-        Assert.True(Pane.Contains("scale=\"(1.00, 1.00)\"") && !On(T + "Save"));
+        Assert.True(Pane.Contains("scale=\"(1, 1)\"") && !On(T + "Save"));
         Run($"press {F}What/bgStyle", "slide Canvas/BgStyle/Box/Style/sliderPositionY 2");
         Assert.Equal(2, Slide(1).bgRenderer.transform.localPosition.y);
         Run($"press {F}What/fg2Style", "slide Canvas/FgStyle/Box/Style/sliderColor2G 1");
