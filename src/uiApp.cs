@@ -40,9 +40,10 @@ public class uiApp : MonoBehaviour
 
             if (uwr.result != UnityWebRequest.Result.Success)
             {
-                // On failure the error message is passed to SetSource as if it were XML, so
-                // LoadXml will throw on it.
+                // On failure the error is logged and no entries are built.
                 txt = uwr.error;
+                Debug.Log("uiApp " + url + ": " + txt);
+                yield break;
             }
             else
             {

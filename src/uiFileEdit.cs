@@ -75,9 +75,10 @@ public class uiFileEdit : MonoBehaviour
             }
             else
             {
-                // A missing file fills the field with a message, which a later commit would write
-                // out as a new file at that path.
-                bodyEdit.text = data.url + " not found";
+                // A missing file opens an empty field, so a commit writes only what was typed as a
+                // new file at that path.
+                Debug.Log(data.url + " not found");
+                bodyEdit.text = "";
             }
             bodyEdit.ActivateInputField();
             bodyEdit.Select();

@@ -287,6 +287,7 @@ public class uiFileInterior : MonoBehaviour, IBeginDragHandler, IDragHandler, IE
                 SetTexture(DownloadHandlerTexture.GetContent(uwr));
             }
         }
+        Destroy(tex);
     }
     /// <summary>
     /// Resize sets the size of bg's RectTransform, while the drag code reads back the root

@@ -15,6 +15,11 @@ public class uiMenus : MonoBehaviour
         if (main == null) { main = GameObject.FindGameObjectWithTag("MAIN").GetComponent<uiMain>(); }
         // Set in Awake so other scripts can reach main.menus by their Start.
         main.menus = gameObject.GetComponent<uiMenus>();
+    }
+
+    // The saved background is loaded by uiStyle's Awake, so it is read here in Start.
+    void Start()
+    {
         GetComponent<Image>().color = main.style.bg;
     }
 }

@@ -18,7 +18,11 @@ public class uiPanelBottom : MonoBehaviour
         }
 
         main.bottom = GetComponent<uiPanelBottom>();
-        // Reads main.style, so style has to be set by the time this Awake runs.
+    }
+
+    // Reads main.style in Start, after uiStyle's Awake has loaded the saved prefs.
+    void Start()
+    {
         GetComponent<Image>().color = main.style.bg;
     }
 }

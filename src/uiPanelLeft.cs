@@ -18,13 +18,12 @@ public class uiPanelLeft : MonoBehaviour
 
         // Menus and resizers treat a null main.left as no left panel.
         main.left = GetComponent<uiPanelLeft>();
-        GetComponent<Image>().color = main.style.bg;
     }
 
     // Start is called before the first frame update
     void Start()
     {
- 
+        GetComponent<Image>().color = main.style.bg;
     }
 
     // Update is called once per frame

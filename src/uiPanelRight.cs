@@ -18,13 +18,12 @@ public class uiPanelRight : MonoBehaviour
 
         // Menus and resizers treat a null main.right as no right panel.
         main.right = GetComponent<uiPanelRight>();
-        GetComponent<Image>().color = main.style.bg;
     }
 
     // Start is called before the first frame update
     void Start()
     {
-
+        GetComponent<Image>().color = main.style.bg;
     }
 
     // Update is called once per frame

@@ -24,7 +24,8 @@ public class uiStyle : MonoBehaviour
     public bool record = false;
     public bool read = false;
 
-    void Start()
+    // Loaded in Awake, so the bar, the panels and the resizers take the saved values in their Start.
+    void Awake()
     {
         LoadPrefs();
     }

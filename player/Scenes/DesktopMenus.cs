@@ -11,8 +11,8 @@ namespace Player
     {
         static partial void DesktopMenus(uiMain main, GameObject canvas)
         {
-            // uiStyle's inspector values, the same as its shipped prefs file: the bar and the panels
-            // take bg in their Awake, before uiStyle.Start reads the file.
+            // uiStyle's inspector value, the same as its shipped prefs file, which uiStyle's Awake reads
+            // over it before the bar and the panels take bg in their Start.
             main.style.bg = new Color(0.2f, 0.2f, 0.2f, 1);
 
             GameObject bar = UI("Menus", canvas.transform, 0, 34, typeof(Image), typeof(uiMenus));
