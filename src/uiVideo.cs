@@ -54,6 +54,7 @@ public class uiVideo : MonoBehaviour
 
     public int durationWidth = 100;
     public float aspect = 1.0f;
+    RenderTexture ownTexture; // the copy made below, released with the window
 
     void Awake()
     {
@@ -93,6 +94,7 @@ public class uiVideo : MonoBehaviour
         RenderTexture r = Instantiate(vPlayer.targetTexture);
         vPlayer.targetTexture = r;
         rawImage.texture = r;
+        ownTexture = r;
 
         yield return null;
         vPlayer.Play();
@@ -232,6 +234,11 @@ public class uiVideo : MonoBehaviour
         rawImage.GetComponent<RectTransform>().sizeDelta = new Vector2(
             (float)vPlayer.targetTexture.width * (_file.GetComponent<RectTransform>().sizeDelta.y - 51) / (float)vPlayer.targetTexture.height,
             _file.GetComponent<RectTransform>().sizeDelta.y - 51);
+    }
+
+    void OnDestroy()
+    {
+        Destroy(ownTexture);
     }
 
     public void FitTexture()
