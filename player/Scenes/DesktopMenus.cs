@@ -11,10 +11,6 @@ namespace Player
     {
         static partial void DesktopMenus(uiMain main, GameObject canvas)
         {
-            // uiStyle's inspector value, the same as its shipped prefs file, which uiStyle's Awake reads
-            // over it before the bar and the panels take bg in their Start.
-            main.style.bg = new Color(0.2f, 0.2f, 0.2f, 1);
-
             GameObject bar = UI("Menus", canvas.transform, 0, 34, typeof(Image), typeof(uiMenus));
             Anchor(bar, 0, 1, 1, 1, 0.5f, 1);
             GameObject view = DropDown("View", bar, 0, typeof(uiMenuView));
