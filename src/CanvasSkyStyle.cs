@@ -125,7 +125,7 @@ public class CanvasSkyStyle : MonoBehaviour
     public void OnResetClick()
     {
         Debug.Log("OnResetClick");
-        SetStyle(new Vector2(1.0f, 1.0f), new Vector2(0.0f, 0.0f), new Color(0.5f, 0.5f, 0.5f, 0.5f), 1.0f, 0);
+        SetStyle(Vector2.one, Vector2.zero, new Color(0.5f, 0.5f, 0.5f, 0.5f), 1.0f, 0);
         OnSlide(sliderScaleX.gameObject);
         OnSlide(sliderPositionX.gameObject);
         OnSlide(sliderColorR.gameObject);
