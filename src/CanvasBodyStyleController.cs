@@ -229,35 +229,35 @@ public class CanvasBodyStyleController : MonoBehaviour
   	/// Sets all sliders first and then all fields, so the fields show the values as the sliders
   	/// hold them after any range clamping; position of each argument matches slider order 1 to 17.
   	/// </summary>
-  	public void SetStyle(Vector2 vs, Vector2 vp, float f5, Color f6, Color f7, Vector3 v8, float f9)
+  	public void SetStyle(Vector2 iScale, Vector2 iPosition, float iFontSize, Color iFontColor, Color iBackgroundColor, Vector3 iTranslate, float iTranslateTime)
   	{
-  		Debug.Log("Set f1 to " + vs.x.ToString());
-  		slider1.value = vs.x;
-  		slider2.value = vs.y;
-  		slider3.value = vp.x;
-  		slider4.value = vp.y;
-  		slider5.value = f5;
-  		slider6.value = f6.r;
-  		slider7.value = f6.g;
-  		slider8.value = f6.b;
-  		slider9.value = f6.a;
-  		slider10.value = f7.r;
-  		slider11.value = f7.g;
-  		slider12.value = f7.b;
-  		slider13.value = f7.a;
-  		slider14.value = v8.x ;
-  		slider15.value = v8.y;
-  		slider16.value = v8.z ;
-  		slider17.value = f9 ;
+  		Debug.Log("Set f1 to " + iScale.x.ToString());
+  		slider1.value = iScale.x;
+  		slider2.value = iScale.y;
+  		slider3.value = iPosition.x;
+  		slider4.value = iPosition.y;
+  		slider5.value = iFontSize;
+  		slider6.value = iFontColor.r;
+  		slider7.value = iFontColor.g;
+  		slider8.value = iFontColor.b;
+  		slider9.value = iFontColor.a;
+  		slider10.value = iBackgroundColor.r;
+  		slider11.value = iBackgroundColor.g;
+  		slider12.value = iBackgroundColor.b;
+  		slider13.value = iBackgroundColor.a;
+  		slider14.value = iTranslate.x ;
+  		slider15.value = iTranslate.y;
+  		slider16.value = iTranslate.z ;
+  		slider17.value = iTranslateTime ;
 
 
   		val1.text = FormatFloat(slider1.value) + "," + FormatFloat(slider2.value);
   		val3.text = FormatFloat(slider3.value) + "," + FormatFloat(slider4.value);
   		val5.text = FormatFloat(slider5.value);
-  		val6.text = f6.ToString();
-  		val7.text = f7.ToString();
-  		val8.text = v8.ToString();
-  		val9.text = FormatFloat(f9);
+  		val6.text = iFontColor.ToString();
+  		val7.text = iBackgroundColor.ToString();
+  		val8.text = iTranslate.ToString();
+  		val9.text = FormatFloat(iTranslateTime);
 
   		// From here on, slider moves push the style.
   		ready = true;

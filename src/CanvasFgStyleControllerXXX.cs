@@ -174,21 +174,21 @@ public class CanvasFgStyleControllerXXX : MonoBehaviour
 			StyleEndEdit();
 	}
 
-	public void SetStyle(Vector3 v1, Vector3 v2, Vector3 v3, float f4)
+	public void SetStyle(Vector3 iScale, Vector3 iPosition, Vector3 iTranslate, float iTranslateTime)
 	{
-		slider1.value = v1.x;
-		slider2.value = v1.y;
-		slider3.value = v1.z;
+		slider1.value = iScale.x;
+		slider2.value = iScale.y;
+		slider3.value = iScale.z;
 
-		slider4.value = v2.x;
-		slider5.value = v2.y;
-		slider6.value = v2.z;
+		slider4.value = iPosition.x;
+		slider5.value = iPosition.y;
+		slider6.value = iPosition.z;
 
-		slider7.value = v3.x;
-		slider8.value = v3.y;
-		slider9.value = v3.z;
+		slider7.value = iTranslate.x;
+		slider8.value = iTranslate.y;
+		slider9.value = iTranslate.z;
 
-		slider10.value = f4;
+		slider10.value = iTranslateTime;
 
 		val1.text = FormatFloat(slider1.value) + "," + FormatFloat(slider2.value) + "," + FormatFloat(slider3.value);
 		val2.text = FormatFloat(slider4.value) + "," + FormatFloat(slider5.value) + "," + FormatFloat(slider6.value);

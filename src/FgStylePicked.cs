@@ -44,12 +44,12 @@ public class FgStylePicked : MonoBehaviour
     }
     
 
-    public void SetStyle(Vector3 v1, Vector3 v2, Vector3 v3, float f4)
+    public void SetStyle(Vector3 inScale, Vector3 inPosition, Vector3 inTranslate, float inTranslateTime)
     {
-        scale = v1;
-        position = v2;
-        translate = v3;
-        translateTime = f4;
+        scale = inScale;
+        position = inPosition;
+        translate = inTranslate;
+        translateTime = inTranslateTime;
 
         // Vector3.ToString rounds to one decimal place, so finer values are lost in the stored
         // text.
