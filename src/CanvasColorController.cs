@@ -88,13 +88,13 @@ public class CanvasColorController : MonoBehaviour, IPointerDownHandler, IPointe
         int x = (int)Input.mousePosition.x - (int)transform.parent.parent.GetComponent<RectTransform>().anchoredPosition.x;
         int y = Screen.height-(int)Input.mousePosition.y+(int)transform.parent.parent.GetComponent<RectTransform>().anchoredPosition.y;
 
-        float _xPerc = x / transform.parent.parent.GetComponent<RectTransform>().sizeDelta.x;
-        float _yPerc = y / transform.parent.parent.GetComponent<RectTransform>().sizeDelta.y;
+        float xFraction = x / transform.parent.parent.GetComponent<RectTransform>().sizeDelta.x;
+        float yFraction = y / transform.parent.parent.GetComponent<RectTransform>().sizeDelta.y;
 
         // The fractions are scaled to a 275 by 260 pixel palette, and y is flipped back because
         // texture rows start at the bottom. For example, a pointer halfway across and a quarter
         // down reads pixel 137, 195.
-        Color activeColor = rgbPickerTexture.GetPixel((int)(_xPerc * 275), -(int)(_yPerc * 260)+260);
+        Color activeColor = rgbPickerTexture.GetPixel((int)(xFraction * 275), -(int)(yFraction * 260)+260);
 
         UpdateColor (activeColor);
 
