@@ -253,7 +253,7 @@ public class uiAudio : MonoBehaviour
 		if (tex == null) { tex = new Texture2D(w, h); } else { tex.Reinitialize(w, h); }
 
 		for (int x = 0; x < w; x++) {
-			float f = (float)((float)x / (float)w);
+			float f = (float)x / w;
 			// Each column samples loudness at its fraction of the clip; column 300 of 600 reads
 			// the middle.
 			float ld = GetLoudnessFromAudioClip((int)(f * source.clip.samples), source.clip);

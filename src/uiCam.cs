@@ -86,7 +86,7 @@ public class uiCam : MonoBehaviour
     {
         // The real size is only known after frames arrive; before that WebCamTexture may report a
         // small placeholder size.
-        aspect = (float)((float) tex.width / (float) tex.height);
+        aspect = (float)tex.width / tex.height;
         Debug.Log("FitTexture="+tex.width.ToString()+","+tex.height.ToString()+"="+aspect.ToString());
         rawImage.GetComponent<RectTransform>().sizeDelta = Common.FitRectInRect(_file.GetComponent<RectTransform>(), rawImage.GetComponent<RectTransform>(), aspect, fit);
     }

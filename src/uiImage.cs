@@ -47,7 +47,7 @@ public class uiImage : MonoBehaviour
     public void SetTexture(Texture2D tex)
     {
         texture = tex;
-        aspect = (float)tex.width / (float)tex.height;
+        aspect = (float)tex.width / tex.height;
         rawImage.texture = tex;
         FitTexture();
     }

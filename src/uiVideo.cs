@@ -109,7 +109,7 @@ public class uiVideo : MonoBehaviour
     {
         vPrepareCompletedTrue = true;
 
-        _file.GetComponent<RectTransform>().sizeDelta = new Vector2((float)vPlayer.width, (float)vPlayer.height);
+        _file.GetComponent<RectTransform>().sizeDelta = new Vector2(vPlayer.width, vPlayer.height);
 
         if (_file.main.desktop.xml.SelectSingleNode("carpet/desktop/" + _file.gameObject.name + "/sizeDelta")!=null)
         {
@@ -117,10 +117,10 @@ public class uiVideo : MonoBehaviour
         }
 
         // Taken from the target texture before it is replaced, e.g. 1920x1080 gives 1.777.
-        aspect = (float)vPlayer.targetTexture.width / (float)vPlayer.targetTexture.height;
+        aspect = (float)vPlayer.targetTexture.width / vPlayer.targetTexture.height;
 
         Debug.Log("VIDEO aspect=" + aspect);
-        float aspect2 = (float)vPlayer.width / (float)vPlayer.height;
+        float aspect2 = (float)vPlayer.width / vPlayer.height;
         Debug.Log("VIDEO aspect2=" + aspect2);
 
         FitTexture();
@@ -232,7 +232,7 @@ public class uiVideo : MonoBehaviour
         durationWidth = (int)_file.GetComponent<RectTransform>().sizeDelta.x;
 
         rawImage.GetComponent<RectTransform>().sizeDelta = new Vector2(
-            (float)vPlayer.targetTexture.width * (_file.GetComponent<RectTransform>().sizeDelta.y - 51) / (float)vPlayer.targetTexture.height,
+            vPlayer.targetTexture.width * (_file.GetComponent<RectTransform>().sizeDelta.y - 51) / vPlayer.targetTexture.height,
             _file.GetComponent<RectTransform>().sizeDelta.y - 51);
     }
 
