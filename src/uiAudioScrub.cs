@@ -68,8 +68,8 @@ public class uiAudioScrub : MonoBehaviour, IDragHandler, IPointerClickHandler, I
 
             // Local x is measured from positionRect's pivot, so this assumes a left pivot on that
             // rect.
-            float mod = dragPosition.x / durationRect.sizeDelta.x;
-            _audio.source.time = mod * _audio.source.clip.length;
+            float per = dragPosition.x / durationRect.sizeDelta.x;
+            _audio.source.time = per * _audio.source.clip.length;
         }
     }
 }

@@ -86,10 +86,10 @@ public class uiAudioVisualizer : MonoBehaviour
         GetSpectrumAudioSource();
         MakeFrequencyBand();
         BandBuffer();
-        NomralizeBufferBand();
+        NormalizeBufferBand();
     }
 
-    void NomralizeBufferBand()
+    void NormalizeBufferBand()
     {
         for (int i = 0; i < 16; i++)
         {

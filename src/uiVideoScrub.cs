@@ -59,8 +59,8 @@ public class uiVideoScrub : MonoBehaviour, IBeginDragHandler, IDragHandler, IEnd
             Vector2 valX;
             RectTransformUtility.ScreenPointToLocalPointInRectangle(positionRect, Input.mousePosition, null, out valX);
             // Local x in the bar over the bar's full width gives the fraction of the length.
-            float timeTarget = valX.x / _video.durationWidth;
-            _video.vPlayer.time = timeTarget * _video.vPlayer.length;
+            float per = valX.x / _video.durationWidth;
+            _video.vPlayer.time = per * _video.vPlayer.length;
         }
     }
 }
