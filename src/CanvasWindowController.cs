@@ -290,7 +290,7 @@ public class CanvasWindowController : MonoBehaviour
             float height = 0;
             // Fits the image to the panel keeping aspect ratio: a 800x400 texture in a 300x430
             // panel first gets 860x430, which is too wide, so it becomes 300x150.
-            float ratio = (float)rimg.texture.width / (float)rimg.texture.height;
+            float ratio = (float)rimg.texture.width / rimg.texture.height;
             Rect rect = new Rect(0, 0, panel.rect.width, panel.rect.height);
             height = rect.height; // The width of the scrollrect container (defaults to 430 on creation), remember this can become bigger
             width = height * ratio;
@@ -409,7 +409,7 @@ public class CanvasWindowController : MonoBehaviour
             return;
         int total_rows = list.Count / total_cols;
 
-        if (((float)list.Count / (float)total_cols) > total_rows)
+        if (((float)list.Count / total_cols) > total_rows)
             ++total_rows;
 
         // Rebuilding is skipped when the column count has not changed, so plain resizes that keep
@@ -489,7 +489,7 @@ public class CanvasWindowController : MonoBehaviour
         int total_rows = list.Count / total_cols;
 
         //If the remainder of the above series should have a row then add that row here
-        if (((float)list.Count / (float)total_cols) > total_rows)
+        if (((float)list.Count / total_cols) > total_rows)
             ++total_rows;
 
         //Calculate verticalNormalizedPosition
