@@ -449,8 +449,7 @@ public class CanvasWindowController : MonoBehaviour
                 scrollViewCol.GetComponent<RectTransform>().sizeDelta = iconSize;
 
                 //Keep track of currently processed file in list
-                string fname = items[doing];
-                scrollViewCol.GetComponent<CanvasWindowItemController>().path = fname;
+                scrollViewCol.GetComponent<CanvasWindowItemController>().path = items[doing];
                 scrollViewCol.GetComponent<CanvasWindowItemController>().window = this.gameObject;
 
                 //Determine the type of file and init accordingly based on type
