@@ -286,7 +286,7 @@ public class SheetRow : MonoBehaviour
         // always gets allow-delete set to true.
         currentNode.SetAttribute("allow-delete", "true");
 
-        currentNode.InnerXml = xmlDoc.SelectSingleNode("timeline/slides/slide[" + (row + 1).ToString() + "]").InnerXml;
+        currentNode.InnerXml = xmlDoc.SelectSingleNode(node).InnerXml;
         slides.AppendChild(currentNode);
         StreamWriter writer = new StreamWriter(path, false);
         writer.WriteLine(xmlDoc.OuterXml);
