@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// The window views (issue 4): each test opens a saved window _1 (320x240) on a file it makes.
+// The window views: each test opens a saved window _1 (320x240) on a file it makes.
 public class ViewsTests : SceneTest
 {
     const string W = "Canvas/Desktop/_1";

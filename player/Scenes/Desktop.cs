@@ -46,7 +46,7 @@ namespace Player
             // scene disabled: one press makes one window.
             new GameObject("Clipboard").AddComponent<uiClipboard>().enabled = false;
 
-            // The parts of the scene each issue's jobs add (one partial file each).
+            // The other parts of the scene, one partial file each.
             DesktopNet(main, canvas);
             DesktopWorld(main, canvas);
             DesktopCarpet(main, canvas);

@@ -1,4 +1,4 @@
-// Scene "Desktop": the carpet's folder and file panels, their entry prefabs, the drop cube and the drag prototypes (issue 7).
+// Scene "Desktop": the carpet's folder and file panels, their entry prefabs, the drop cube and the drag prototypes.
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

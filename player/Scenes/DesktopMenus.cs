@@ -1,4 +1,4 @@
-// Scene "Desktop": the menu bar with its drop-downs, the window list, the side and bottom panels and their resize handles (issue 8).
+// Scene "Desktop": the menu bar with its drop-downs, the window list, the side and bottom panels and their resize handles.
 using System;
 using TMPro;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Scene "Desktop": the go bar, the address field, the file-browser windows and the slide spawner (issue 9).
+// Scene "Desktop": the go bar, the address field, the file-browser windows and the slide spawner.
 using System.IO;
 using TMPro;
 using UnityEngine;

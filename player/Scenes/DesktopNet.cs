@@ -1,4 +1,4 @@
-// Scene "Desktop", the network part (issue 5): the NetworkManager with its bootstrap and pulse, the
+// Scene "Desktop", the network part: the NetworkManager with its bootstrap and pulse, the
 // networked player with its fireball, and the NetworkUI panel.
 using TMPro;
 using Unity.Netcode;

@@ -268,7 +268,7 @@ namespace Player
 {
     public static partial class Scenes
     {
-        /// <summary>The editor panel with the fields it fills when a slide is shown (its own jobs: the editor issue).</summary>
+        /// <summary>The editor panel with the fields it fills when a slide is shown.</summary>
         static void TimelineEditor(CanvasEditorManager editor, CanvasNavManager nav, CanvasMenuManager menu, CanvasStyleManager style,
             RectTransform menuBar, RectTransform navBar, RectTransform hud, CanvasMapManager map, RectTransform resizeBg, FollowTerrain follow)
         {
