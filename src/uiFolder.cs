@@ -71,14 +71,14 @@ public class uiFolder : MonoBehaviour
             {
                 // Child paths are joined with "/" regardless of platform separator.
                 string childUrl = url + "/" + subdirectory.Name;
-                GameObject hold = (GameObject)Instantiate(uiFileIconPrefab, grid.transform);
+                GameObject hold = Instantiate(uiFileIconPrefab, grid.transform);
                 hold.name = subdirectory.Name;
                 hold.GetComponent<uiFileIcon>().SetUrl(childUrl,textureFolder,_file);
             }
             foreach (FileInfo file in info.GetFiles())
             {
                 string childUrl = url + "/" + file.Name;
-                GameObject hold = (GameObject)Instantiate(uiFileIconPrefab, grid.transform);
+                GameObject hold = Instantiate(uiFileIconPrefab, grid.transform);
                 hold.name = file.Name;
                 hold.GetComponent<uiFileIcon>().SetUrl(childUrl, textureFile, _file);
             }
