@@ -83,8 +83,7 @@ public class uiFileDragDropI : MonoBehaviour, IBeginDragHandler, IDragHandler, I
 
             startAt = Input.mousePosition;
 
-            PointerEventData pointerEventData = eventData;
-            var _ = pointerEventData.pointerCurrentRaycast;
+            var _ = eventData.pointerCurrentRaycast;
 
             // Tracks the uiDragDropO under the pointer so only the current target is lit; the
             // raycast reaches it because this panel stopped being a raycast target at drag start.

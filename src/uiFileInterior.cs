@@ -195,9 +195,8 @@ public class uiFileInterior : MonoBehaviour, IBeginDragHandler, IDragHandler, IE
     /// Metadata is filled only when the path is an existing file. Content loading below still runs
     /// for any path, so a missing Text or Xml file throws when the StreamReader opens it.
     /// </summary>
-    public void SetUrl(string s1, Common.Kind kind)
+    public void SetUrl(string url, Common.Kind kind)
     {
-        string url = s1;
         gameObject.name = url;
           if (File.Exists(url))
           {
@@ -249,9 +248,8 @@ public class uiFileInterior : MonoBehaviour, IBeginDragHandler, IDragHandler, IE
                     {
                         GameObject.Destroy(app.GetChild(i));
                     }
-                    string name = "uiAudioVisualizer";
                     GameObject child = Instantiate(uiAudioVisualizer, app);
-                    child.name = name;
+                    child.name = "uiAudioVisualizer";
                     child.transform.SetParent(app);
                 }
                

@@ -25,8 +25,7 @@ public class uiTreeRow : MonoBehaviour, IPointerClickHandler
 
     public void OnPointerClick(PointerEventData eventData)
     {
-        int clicks = eventData.clickCount;
-        Debug.Log("uiTreeRow=" + clicks.ToString());
+        Debug.Log("uiTreeRow=" + eventData.clickCount.ToString());
     }
 
     public void SetName(string t)
