@@ -174,12 +174,12 @@ public class uiDragDropI : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndD
 		ghost.transform.position=Input.mousePosition;
 
 		
-        RaycastResult o= eventData.pointerCurrentRaycast;
+        RaycastResult raycastResult= eventData.pointerCurrentRaycast;
         
        
-        if(o.gameObject && o.gameObject.GetComponent<uiDragDropO>())
+        if(raycastResult.gameObject && raycastResult.gameObject.GetComponent<uiDragDropO>())
         {
-        	dragTargetO=o.gameObject.GetComponent<uiDragDropO>();
+        	dragTargetO=raycastResult.gameObject.GetComponent<uiDragDropO>();
 
         	dragTargetO.SetMatch(true);
         	ghost.GetComponent<uiDragDropI>().SetMatch(true);

@@ -24,9 +24,9 @@ public class uiDragDropO : MonoBehaviour, IDropHandler
 
 	Color bgOrig=Color.white;
 
-	public void SetMatch(bool wha)
+	public void SetMatch(bool inMatch)
 	{
-		match=wha;
+		match=inMatch;
 		if(match)
 		{
 			if(bg)

@@ -83,18 +83,18 @@ public class uiFileDragDropI : MonoBehaviour, IBeginDragHandler, IDragHandler, I
 
             startAt = Input.mousePosition;
 
-            var _ = eventData.pointerCurrentRaycast;
+            var raycastResult = eventData.pointerCurrentRaycast;
 
             // Tracks the uiDragDropO under the pointer so only the current target is lit; the
             // raycast reaches it because this panel stopped being a raycast target at drag start.
-            if (_.gameObject && _.gameObject.GetComponent<uiDragDropO>())
+            if (raycastResult.gameObject && raycastResult.gameObject.GetComponent<uiDragDropO>())
             { 
 																// if a dragTargetO wasthere previously, toggle the match, and reset the pointer
                 if (dragTargetO)
                 {
                     dragTargetO.SetMatch(false);
                 }
-                dragTargetO = _.gameObject.GetComponent<uiDragDropO>();
+                dragTargetO = raycastResult.gameObject.GetComponent<uiDragDropO>();
                 dragTargetO.SetMatch(true);
                 GetComponent<uiFileDragDropI>().SetMatch(true);
             }

@@ -116,15 +116,15 @@ public class uiFolder : MonoBehaviour
         // Outline component or this throws.
         for(int i=0;i<transform.parent.childCount;i++)
         {
-            Color makeMe = new Color(0, 0, 0, 0);
-            Vector2 distanceMe = new Vector2(1,-1);
+            Color outlineColor = new Color(0, 0, 0, 0);
+            Vector2 outlineDistance = new Vector2(1,-1);
             if(i==transform.parent.childCount-1)
             {
-               makeMe = new Color(0, 0, 0, 1);
-                 distanceMe = new Vector2(3, -3);
+               outlineColor = new Color(0, 0, 0, 1);
+                 outlineDistance = new Vector2(3, -3);
             }
-            transform.parent.GetChild(i).GetComponent<Outline>().effectColor = makeMe;
-            transform.parent.GetChild(i).GetComponent<Outline>().effectDistance = distanceMe;
+            transform.parent.GetChild(i).GetComponent<Outline>().effectColor = outlineColor;
+            transform.parent.GetChild(i).GetComponent<Outline>().effectDistance = outlineDistance;
         }
        
         startAt = Input.mousePosition;

@@ -60,10 +60,10 @@ public class uiFolder2 : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDra
         else
         {
             UnityEngine.Debug.Log(gameObject.name + "/uiFolder2/OnDrop/file:" + go.name);
-            uiFile2 folder = go.GetComponent<uiFile2>();
-            folder.parentAfterDrag = transform;
-            Destroy(folder.clone);
-            Destroy(folder.gameObject);
+            uiFile2 file = go.GetComponent<uiFile2>();
+            file.parentAfterDrag = transform;
+            Destroy(file.clone);
+            Destroy(file.gameObject);
         }
     }
 }
