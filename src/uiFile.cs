@@ -96,72 +96,72 @@ public class uiFile : MonoBehaviour
         // instantiate the necessary kind
         if (kind == Common.Kind.Folder)
         {
-            var gameObject = Instantiate(uiFolderPrefab, this.transform);
-            gameObject.name = "_folder";
-            _folder = gameObject.GetComponent<uiFolder>();
+            var view = Instantiate(uiFolderPrefab, this.transform);
+            view.name = "_folder";
+            _folder = view.GetComponent<uiFolder>();
         }
         if (kind == Common.Kind.Image)
         {
-            var gameObject = Instantiate(uiImagePrefab, this.transform);
-            gameObject.name = "_image";
-            _image = gameObject.GetComponent<uiImage>();
+            var view = Instantiate(uiImagePrefab, this.transform);
+            view.name = "_image";
+            _image = view.GetComponent<uiImage>();
         }
         if (kind == Common.Kind.Text)
         {
-            var gameObject = Instantiate(uiTextPrefab, this.transform);
-            gameObject.name = "_text";
-            _text = gameObject.GetComponent<uiText>();
+            var view = Instantiate(uiTextPrefab, this.transform);
+            view.name = "_text";
+            _text = view.GetComponent<uiText>();
         }
         if (kind == Common.Kind.Audio)
         {
             if (_audio != null) {
                 Destroy(_audio.gameObject);
             }
-            var gameObject = Instantiate(uiAudioPrefab, this.transform);
-            gameObject.name = "_audio";
-            _audio = gameObject.GetComponent<uiAudio>();
+            var view = Instantiate(uiAudioPrefab, this.transform);
+            view.name = "_audio";
+            _audio = view.GetComponent<uiAudio>();
         }
         if (kind == Common.Kind.Video)
         {
-            var gameObject = Instantiate(uiVideoPrefab, this.transform);
-            gameObject.name = "_video";
-            _video = gameObject.GetComponent<uiVideo>();
+            var view = Instantiate(uiVideoPrefab, this.transform);
+            view.name = "_video";
+            _video = view.GetComponent<uiVideo>();
         }
         if (kind == Common.Kind.Xml)
         {
-            var gameObject = Instantiate(uiXmlPrefab, this.transform);
-            gameObject.name = "_xml";
-            _xml = gameObject.GetComponent<uiXml>();
+            var view = Instantiate(uiXmlPrefab, this.transform);
+            view.name = "_xml";
+            _xml = view.GetComponent<uiXml>();
         }
         if (kind == Common.Kind.App)
         {
-            var gameObject = Instantiate(uiAppPrefab, this.transform);
-            gameObject.name = "_app";
-            _app = gameObject.GetComponent<uiApp>();
+            var view = Instantiate(uiAppPrefab, this.transform);
+            view.name = "_app";
+            _app = view.GetComponent<uiApp>();
         }
         if (kind == Common.Kind.Unknown)
         {
-            var gameObject = Instantiate(uiUnknownPrefab, this.transform);
-            gameObject.name = "_unknown";
-            _unknown = gameObject.GetComponent<uiUnknown>();
+            var view = Instantiate(uiUnknownPrefab, this.transform);
+            view.name = "_unknown";
+            _unknown = view.GetComponent<uiUnknown>();
         }
         if (kind == Common.Kind.Cam)
         {
-            var gameObject = Instantiate(uiCamPrefab, this.transform);
-            gameObject.name = "_cam";
-            _cam = gameObject.GetComponent<uiCam>();
+            var view = Instantiate(uiCamPrefab, this.transform);
+            view.name = "_cam";
+            _cam = view.GetComponent<uiCam>();
         }
         if (kind == Common.Kind.Vivox)
         {
-            var gameObject = Instantiate(uiVivoxPrefab, this.transform);
-            gameObject.name = "_vivox";
-            _vivox = gameObject.GetComponent<uiVivox>();
+            var view = Instantiate(uiVivoxPrefab, this.transform);
+            view.name = "_vivox";
+            _vivox = view.GetComponent<uiVivox>();
         }
         if (kind == Common.Kind.Login)
         {
-            var gameObject = Instantiate(uiLoginPrefab, this.transform);
-            gameObject.name = "_login";
-            _login = gameObject.GetComponent<uiLogin>();
+            var view = Instantiate(uiLoginPrefab, this.transform);
+            view.name = "_login";
+            _login = view.GetComponent<uiLogin>();
         }
 
         // move caption to last sibling to draw it above others
