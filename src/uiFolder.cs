@@ -71,14 +71,14 @@ public class uiFolder : MonoBehaviour
             {
                 // Child paths are joined with "/" regardless of platform separator.
                 string childUrl = url + "/" + subdirectory.Name;
-                GameObject hold = (GameObject)Instantiate(uiFileIconPrefab, grid.transform);
+                GameObject hold = Instantiate(uiFileIconPrefab, grid.transform);
                 hold.name = subdirectory.Name;
                 hold.GetComponent<uiFileIcon>().SetUrl(childUrl,textureFolder,_file);
             }
             foreach (FileInfo file in info.GetFiles())
             {
                 string childUrl = url + "/" + file.Name;
-                GameObject hold = (GameObject)Instantiate(uiFileIconPrefab, grid.transform);
+                GameObject hold = Instantiate(uiFileIconPrefab, grid.transform);
                 hold.name = file.Name;
                 hold.GetComponent<uiFileIcon>().SetUrl(childUrl, textureFile, _file);
             }
@@ -116,15 +116,15 @@ public class uiFolder : MonoBehaviour
         // Outline component or this throws.
         for(int i=0;i<transform.parent.childCount;i++)
         {
-            Color makeMe = new Color(0, 0, 0, 0);
-            Vector2 distanceMe = new Vector2(1,-1);
+            Color outlineColor = new Color(0, 0, 0, 0);
+            Vector2 outlineDistance = new Vector2(1,-1);
             if(i==transform.parent.childCount-1)
             {
-               makeMe = new Color(0, 0, 0, 1);
-                 distanceMe = new Vector2(3, -3);
+               outlineColor = new Color(0, 0, 0, 1);
+                 outlineDistance = new Vector2(3, -3);
             }
-            transform.parent.GetChild(i).GetComponent<Outline>().effectColor = makeMe;
-            transform.parent.GetChild(i).GetComponent<Outline>().effectDistance = distanceMe;
+            transform.parent.GetChild(i).GetComponent<Outline>().effectColor = outlineColor;
+            transform.parent.GetChild(i).GetComponent<Outline>().effectDistance = outlineDistance;
         }
        
         startAt = Input.mousePosition;
