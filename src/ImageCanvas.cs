@@ -48,13 +48,13 @@ public class ImageCanvas : MonoBehaviour
         if(tool_zoom == true)
         {
             
-            float tmp = Input.mousePosition.x - startAt.x;
-            if (tmp > 0 || tmp < 0)
+            float distX = Input.mousePosition.x - startAt.x;
+            if (distX > 0 || distX < 0)
             {
                 // Horizontal mouse motion sets the zoom step: 100 pixels on a 1000-pixel texture
                 // gives 1.002 for that frame.
-                float killme = ((float)(tmp) / background.texture.width);
-                zoom = 1f + (killme * 0.02f);
+                float percentOfImage = distX / background.texture.width;
+                zoom = 1f + (percentOfImage * 0.02f);
                 Debug.Log("ZOOM:" + zoom);
             }
             else zoom = 1f;
