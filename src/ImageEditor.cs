@@ -50,17 +50,17 @@ public class ImageEditor : MonoBehaviour
     public Texture2D CropTexture(Texture2D inTexture, int height, int width, int posX, int posY)
     {
 
-        int x = inTexture.width;
-        int y = inTexture.height;
+        int textureWidth = inTexture.width;
+        int textureHeight = inTexture.height;
         Color[] c = new Color[width * height];
 
-        for (int d = 0; d < y; d++)
+        for (int h = 0; h < textureHeight; h++)
         {
-            for (int e = 0; e < x; e++)
+            for (int w = 0; w < textureWidth; w++)
             {
-                if (e >= posX && e < posX + width && d >= posY && d < posY + height)
+                if (w >= posX && w < posX + width && h >= posY && h < posY + height)
                 {
-                    c[(d - posY) * width + e - posX] = inTexture.GetPixel(e, d);
+                    c[(h - posY) * width + w - posX] = inTexture.GetPixel(w, h);
                 }
             }
 
