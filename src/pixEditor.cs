@@ -616,9 +616,9 @@ public class pixEditor : MonoBehaviour
         Debug.Log("HERE WE END");
         
     }
-    public void SetPathString(string wha)
+    public void SetPathString(string newPath)
     {
-        path = wha;
+        path = newPath;
         
         GameObject newLayer = Instantiate(imageLayerPrefab, layers);
         StartCoroutine(GetUrlImage(path,newLayer.GetComponent<pixImageLayer>()));

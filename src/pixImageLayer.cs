@@ -74,11 +74,11 @@ public class pixImageLayer : MonoBehaviour,IPointerDownHandler,IPointerUpHandler
         if (tool_resize)
         {
             float w = layerImage.GetComponent<RectTransform>().sizeDelta.x + (Input.mousePosition.x - startAt.x);
-            float d1 = w/startAtSize.x;
+            float scale = w/startAtSize.x;
             float h = layerImage.GetComponent<RectTransform>().sizeDelta.y + (Input.mousePosition.y - startAt.y);
             
-            w = startAtSize.x * d1;
-            h = startAtSize.y * d1;
+            w = startAtSize.x * scale;
+            h = startAtSize.y * scale;
 
             layerImage.GetComponent<RectTransform>().sizeDelta = new Vector2(w,h);
             
