@@ -336,7 +336,7 @@ public class CanvasEditorManager : MonoBehaviour
             // counts the day buttons placed so far.
             if (i <= OFFSET || c >= DAYSINMONTH)
             {
-                GameObject s = (GameObject)Instantiate(CalGridSpace, CalGrid.transform.GetChild(e));
+                GameObject s = Instantiate(CalGridSpace, CalGrid.transform.GetChild(e));
                 s.name = "s";
                 continue;
             }

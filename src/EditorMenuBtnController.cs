@@ -18,7 +18,7 @@ public class EditorMenuBtnController : MonoBehaviour, IPointerDownHandler, IPoin
     void OnEnable()
     {
         // Fetched in OnEnable so the references exist before Start and before any pointer event.
-        myImage = GetComponent<Image>() as Image;
+        myImage = GetComponent<Image>();
         // The label is expected as the first child.
         myText = transform.GetChild(0).GetComponent<TMP_Text>();
 
