@@ -145,8 +145,7 @@ public class CanvasEditorManager : MonoBehaviour
     /* WHEN UTILITIES */
     public void WhenUseNowSubmit() {
        // This uses local time, not UTC, so the stored ticks follow the machine's clock zone.
-       DateTime Today = DateTime.Now;
-       StockForm(new DateTime(Today.Ticks), false);
+       StockForm(new DateTime(DateTime.Now.Ticks), false);
     }
 
     public void WhenUseLocalSubmit()
@@ -672,9 +671,8 @@ public class CanvasEditorManager : MonoBehaviour
         WhereLatitudeInput.text = map.GetComponent<OnlineMaps>().position.y.ToString();
         WhereLongitudeInput.text = map.GetComponent<OnlineMaps>().position.x.ToString();
         WhereZoomInput.text = map.GetComponent<OnlineMaps>().zoom.ToString();
-        string zoomString = WhereZoomInput.text;
         // The map zoom is an integer, so its text always parses here.
-        WhereZoomSlider.value = Int32.Parse(zoomString);
+        WhereZoomSlider.value = Int32.Parse(WhereZoomInput.text);
 
         FormInputFieldEndEdit("where/latitude", WhereLatitudeInput.text, false);
         FormInputFieldEndEdit("where/longitude", WhereLongitudeInput.text, false);
