@@ -775,7 +775,7 @@ public class CanvasEditorManager : MonoBehaviour
     {
         uid = uid_new;
 		page = page_new;
-        XmlSlideInput.text = xml.InnerXml.ToString();
+        XmlSlideInput.text = xml.InnerXml;
         XmlDocument xmlDoc = new XmlDocument();
         // The nodes are added to a copy; the caller's node is stored unchanged in slideXml at the
         // end.
@@ -810,7 +810,7 @@ public class CanvasEditorManager : MonoBehaviour
         if (xmlDoc.SelectSingleNode("slide/how/custom") == null) xmlDoc.SelectSingleNode("slide/how").AppendChild(xmlDoc.CreateElement("custom"));
 
         // The pane keeps the filled-in copy; saving writes back the elements added here, but for the empty place and date.
-        XmlSlideInput.text = xmlDoc.InnerXml.ToString();
+        XmlSlideInput.text = xmlDoc.InnerXml;
 
 
         WhoTitleInput.text = xmlDoc.SelectSingleNode("slide/who/title").InnerText;
@@ -858,7 +858,7 @@ public class CanvasEditorManager : MonoBehaviour
         }
         slideXml = xml;
 
-        SaveButton.GetComponent<Image>().color = Color.white; ;
+        SaveButton.GetComponent<Image>().color = Color.white;
     }
 	
     /// <summary>
