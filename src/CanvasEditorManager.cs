@@ -137,9 +137,9 @@ public class CanvasEditorManager : MonoBehaviour
         }
     }
 
-    private void displayException(string v, XmlException xex)
+    private void displayException(string message, XmlException xex)
     {
-        Debug.Log("displayException!" + v);
+        Debug.Log("displayException!" + message);
     }
 
     /* WHEN UTILITIES */
@@ -440,7 +440,7 @@ public class CanvasEditorManager : MonoBehaviour
     /// the minus sign, the " BC" suffix and the button colours; the DateTime itself is always
     /// positive.
     /// </summary>
-    public void StockForm(DateTime p2Date, bool bc  )
+    public void StockForm(DateTime date, bool bc  )
     {
         string atTail = "";
         
@@ -448,19 +448,19 @@ public class CanvasEditorManager : MonoBehaviour
         if (bc) {
             CalBCInput.GetComponent<TMP_InputField>().text = "true";
         }
-        WhenLocalInput.text = p2Date.ToShortDateString() + " " + p2Date.ToShortTimeString();
-        CalYYYYInput.GetComponent<TMP_InputField>().text = p2Date.Year.ToString();
-        CalMMInput.GetComponent<TMP_InputField>().text = p2Date.Month.ToString();
-        CalDDInput.GetComponent<TMP_InputField>().text = p2Date.Day.ToString();
+        WhenLocalInput.text = date.ToShortDateString() + " " + date.ToShortTimeString();
+        CalYYYYInput.GetComponent<TMP_InputField>().text = date.Year.ToString();
+        CalMMInput.GetComponent<TMP_InputField>().text = date.Month.ToString();
+        CalDDInput.GetComponent<TMP_InputField>().text = date.Day.ToString();
         // SetValueWithoutNotify keeps these writes from firing WhenCalHour, WhenCalMinute and
         // WhenCalSecond, which would call StockForm again.
-        CalHourSelect.GetComponent<TMP_Dropdown>().SetValueWithoutNotify(p2Date.Hour);
-        CalMinuteSelect.GetComponent<TMP_Dropdown>().SetValueWithoutNotify(p2Date.Minute);
-        CalSecondSelect.GetComponent<TMP_Dropdown>().SetValueWithoutNotify(p2Date.Second);
+        CalHourSelect.GetComponent<TMP_Dropdown>().SetValueWithoutNotify(date.Hour);
+        CalMinuteSelect.GetComponent<TMP_Dropdown>().SetValueWithoutNotify(date.Minute);
+        CalSecondSelect.GetComponent<TMP_Dropdown>().SetValueWithoutNotify(date.Second);
 
         if (bc == false)
         {
-            WhenTicksInput.text = p2Date.Ticks.ToString();
+            WhenTicksInput.text = date.Ticks.ToString();
 
             CalBCButtonOn.GetComponent<Image>().color = Color.gray;
             CalBCButtonOff.GetComponent<Image>().color = Color.white;
@@ -473,7 +473,7 @@ public class CanvasEditorManager : MonoBehaviour
             atTail = " BC";
             // The BC sign goes on the text only; a BC slide's ticks are stored as "-" followed by
             // the positive tick count.
-            WhenTicksInput.text = "-" + p2Date.Ticks.ToString();
+            WhenTicksInput.text = "-" + date.Ticks.ToString();
 
             CalBCButtonOn.GetComponent<Image>().color = Color.white;
             CalBCButtonOff.GetComponent<Image>().color = Color.gray;
@@ -487,7 +487,7 @@ public class CanvasEditorManager : MonoBehaviour
 
         // Month and day buttons are all greyed and then the selected one is whitened, so exactly
         // one of each is highlighted.
-        CalMMButtons[p2Date.Month - 1].GetComponent<Image>().color = Color.white;
+        CalMMButtons[date.Month - 1].GetComponent<Image>().color = Color.white;
 
 
 
@@ -496,14 +496,14 @@ public class CanvasEditorManager : MonoBehaviour
             CalDDButtons[i - 1].GetComponent<Image>().color = Color.gray;
         }
 
-        CalDDButtons[p2Date.Day - 1].GetComponent<Image>().color = Color.white;
+        CalDDButtons[date.Day - 1].GetComponent<Image>().color = Color.white;
 
   
         /* extra stuff after */
-        WhenLocalInput.text = p2Date.ToShortDateString() + atTail + " " + p2Date.ToShortTimeString();
+        WhenLocalInput.text = date.ToShortDateString() + atTail + " " + date.ToShortTimeString();
 
         // The grid is rebuilt last, after the day buttons have been recoloured.
-        UpdateCalGrid(p2Date.Year, p2Date.Month);
+        UpdateCalGrid(date.Year, date.Month);
     }
 
     /// <summary>
@@ -1245,9 +1245,9 @@ public class CanvasEditorManager : MonoBehaviour
         xmlDoc.SelectSingleNode("timeline/slides").AppendChild(sk);
 
         // false overwrites the whole file with the edited document.
-        StreamWriter xmlFile2 = new StreamWriter(xmlFile, false);
-        xmlFile2.WriteLine(xmlDoc.OuterXml);
-        xmlFile2.Close();
+        StreamWriter writer = new StreamWriter(xmlFile, false);
+        writer.WriteLine(xmlDoc.OuterXml);
+        writer.Close();
 
         nav.GoBtn();
         Debug.Log("New XML");
@@ -1272,9 +1272,9 @@ public class CanvasEditorManager : MonoBehaviour
 
         xmlSlidesNode.AppendChild(slideElement);
 
-        StreamWriter xmlFile2 = new StreamWriter(xmlFile, false);
-        xmlFile2.WriteLine(xmlDoc.OuterXml);
-        xmlFile2.Close();
+        StreamWriter writer = new StreamWriter(xmlFile, false);
+        writer.WriteLine(xmlDoc.OuterXml);
+        writer.Close();
 
         Debug.Log("DUPLICATE " + id.ToString());
     }
@@ -1290,9 +1290,9 @@ public class CanvasEditorManager : MonoBehaviour
         // children of that node.
         xmlDoc.SelectSingleNode("timeline/slides").RemoveChild(xmlDoc.SelectSingleNode(xmlAddr));
 
-        StreamWriter xmlFile2 = new StreamWriter(xmlFile, false);
-        xmlFile2.WriteLine(xmlDoc.OuterXml);
-        xmlFile2.Close();
+        StreamWriter writer = new StreamWriter(xmlFile, false);
+        writer.WriteLine(xmlDoc.OuterXml);
+        writer.Close();
         Debug.Log("DELETE " + xmlAddr);
         nav.GoBtn();
     }
