@@ -638,7 +638,7 @@ public class CanvasEditorManager : MonoBehaviour
                 FormInputFieldEndEdit("where/zoom", WhereZoomInput.text , false);
             }
 
-            /* FIFTH - Update Lat Long in Input fields */
+            /* Update Lat Long in Input fields */
             WhereLatitudeInput.text = point.y.ToString();
             WhereLongitudeInput.text = point.x.ToString();
 
