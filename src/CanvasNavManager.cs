@@ -1053,15 +1053,15 @@ public class CanvasNavManager : MonoBehaviour
                 }
 
                     ////////////GRID WORLD IN TERRAIN
-                    long tz111 = timeline_from_range + shim;
-                    float Z1 = (float)(tz111) * myTerra.terrainData.size.y*.5f/ timeline_range;
+                    long gridTicks1 = timeline_from_range + shim;
+                    float Z1 = (float)(gridTicks1) * myTerra.terrainData.size.y*.5f/ timeline_range;
                     Z1 +=  ( myTerra.transform.position.z )*.5f;
                     float T1 = (float)myTerra.SampleHeight(new Vector3(0, 0, Z1));
 
                     GameObject g1 =  Instantiate(WorldGridPrefab, new Vector3(0, T1, Z1), Quaternion.identity, WorldGridTray);
                     g1.name = caption;
                     g1.GetComponent<ObeliskDistanceMarker>().dolly = dolly;
-                    g1.GetComponent<ObeliskDistanceMarker>().SetName(caption, tz111);
+                    g1.GetComponent<ObeliskDistanceMarker>().SetName(caption, gridTicks1);
 
 
 
@@ -1195,10 +1195,10 @@ public class CanvasNavManager : MonoBehaviour
 
 
             int j1 = 0;
-            long timeline_from_range222 = 0L ;
+            long timeline_bc_range = 0L ;
             // Second pass draws lines for times before zero, stepping the magnitude up from 0 and
             // placing each line leftward from error_nA.
-            while(timeline_from_range222 <= -timeline_from)
+            while(timeline_bc_range <= -timeline_from)
             {
             
                 j1++;
@@ -1208,8 +1208,8 @@ public class CanvasNavManager : MonoBehaviour
                 }
             
                 //seconds increase at gridLineSecondTicks, then decades, millennia, & eons by so many ticks
-                int gridLineXposition = (int)( ((float)((float)timeline_from_range222/((float)-timeline_from))) * (int)(error_nA));
-                string caption = SuperTicksToDateString(-timeline_from_range222, units); 
+                int gridLineXposition = (int)( ((float)((float)timeline_bc_range/((float)-timeline_from))) * (int)(error_nA));
+                string caption = SuperTicksToDateString(-timeline_bc_range, units); 
                 GameObject g = Instantiate(hud.GridLine, hud.gridTray);
                 g.GetComponent<RectTransform>().anchoredPosition = new Vector2(error_nA-gridLineXposition,0f);
 
@@ -1222,139 +1222,139 @@ public class CanvasNavManager : MonoBehaviour
 
 
                     ////////////GRID WORLD IN TERRAIN
-                    long tz222 = shim - timeline_from_range222;
-                    float Z2 = (float)(tz222) * myTerra.terrainData.size.y*.5f/ timeline_range;
+                    long gridTicks2 = shim - timeline_bc_range;
+                    float Z2 = (float)(gridTicks2) * myTerra.terrainData.size.y*.5f/ timeline_range;
                     Z2 +=  ( myTerra.transform.position.z )*.5f;
                     float T2 = (float)myTerra.SampleHeight(new Vector3(0, 0, Z2));
 
                     GameObject g2 =  Instantiate(WorldGridPrefab, new Vector3(0, T2, Z2), Quaternion.identity, WorldGridTray);
                     g2.name = caption;
                     g2.GetComponent<ObeliskDistanceMarker>().dolly = dolly;
-                    g2.GetComponent<ObeliskDistanceMarker>().SetName(caption, tz222);
+                    g2.GetComponent<ObeliskDistanceMarker>().SetName(caption, gridTicks2);
 
 
                 //go forward one unit 
                 if(units=="eon")
                 {
                     //if too close to bottom to add eon, move to start unit
-                    if((new DateTime(timeline_from_range222)).Year + 10000 <= 9999 )
+                    if((new DateTime(timeline_bc_range)).Year + 10000 <= 9999 )
                     {
 
                         int z=10000;
-                        if((new DateTime(timeline_from_range222)).Year == 1 )
+                        if((new DateTime(timeline_bc_range)).Year == 1 )
                         {
                             z=9999;
                         }
-                        DateTime t1 = new DateTime(timeline_from_range222);
+                        DateTime t1 = new DateTime(timeline_bc_range);
                         t1=t1.AddYears(z);
-                        timeline_from_range222 = t1.Ticks;
+                        timeline_bc_range = t1.Ticks;
 
                     }
                     else
                     {
-                        timeline_from_range222 += 3153600009333637120L;
+                        timeline_bc_range += 3153600009333637120L;
                     }
                 }
                 if(units=="mil")
                 {
-                    if((new DateTime(timeline_from_range222)).Year + 1000 <= 9999 )
+                    if((new DateTime(timeline_bc_range)).Year + 1000 <= 9999 )
                     {
 
                         int z=1000;
-                        if((new DateTime(timeline_from_range222)).Year == 1 )
+                        if((new DateTime(timeline_bc_range)).Year == 1 )
                         {z=999;}
-                        DateTime t1 = new DateTime(timeline_from_range222);
+                        DateTime t1 = new DateTime(timeline_bc_range);
                         t1=t1.AddYears(z);
-                        timeline_from_range222 = t1.Ticks;
+                        timeline_bc_range = t1.Ticks;
 
                     }
                     else
                     {
-                        timeline_from_range222 += 315360000933363712L;
+                        timeline_bc_range += 315360000933363712L;
                     }
                 }
                 if(units=="cen")
                 {
 
-                    if((new DateTime(timeline_from_range222)).Year + 100 <= 9999 )
+                    if((new DateTime(timeline_bc_range)).Year + 100 <= 9999 )
                     {
 
                         int z=100;
-                        if((new DateTime(timeline_from_range222)).Year == 1 )
+                        if((new DateTime(timeline_bc_range)).Year == 1 )
                         {
                             z=99;
                         }
-                        DateTime t1 = new DateTime(timeline_from_range222);
+                        DateTime t1 = new DateTime(timeline_bc_range);
                         t1=t1.AddYears(z);
-                        timeline_from_range222 = t1.Ticks;
+                        timeline_bc_range = t1.Ticks;
 
                     }
                     else
                     {
-                        timeline_from_range222 += 31536001381826560L;
+                        timeline_bc_range += 31536001381826560L;
                     }
                 }
                 if(units=="dec")
                 {
-                    if((new DateTime(timeline_from_range222)).Year + 10 <= 9999 )
+                    if((new DateTime(timeline_bc_range)).Year + 10 <= 9999 )
                     {
 
                         int z=10;
-                        if((new DateTime(timeline_from_range222)).Year == 1 )
+                        if((new DateTime(timeline_bc_range)).Year == 1 )
                         {
                             z=9;
                         }
-                        DateTime t1 = new DateTime(timeline_from_range222);
+                        DateTime t1 = new DateTime(timeline_bc_range);
                         t1=t1.AddYears(z);
-                        timeline_from_range222 = t1.Ticks;
+                        timeline_bc_range = t1.Ticks;
 
                     }
                     else
                     {
-                        timeline_from_range222 += 3153600138182656L;
+                        timeline_bc_range += 3153600138182656L;
                     }
                 }
                 if(units=="yea")
                 {
-                    DateTime t1 = new DateTime(timeline_from_range222);
+                    DateTime t1 = new DateTime(timeline_bc_range);
                     t1=t1.AddYears(1);
-                    timeline_from_range222 = t1.Ticks;
+                    timeline_bc_range = t1.Ticks;
                 }
                 if(units=="mon")
                 {
-                    DateTime t1 = new DateTime(timeline_from_range222);
+                    DateTime t1 = new DateTime(timeline_bc_range);
                     t1=t1.AddMonths(1);
-                    timeline_from_range222 = t1.Ticks;
+                    timeline_bc_range = t1.Ticks;
                 }
                 if(units=="day")
                 {
-                    DateTime t1 = new DateTime(timeline_from_range222);
+                    DateTime t1 = new DateTime(timeline_bc_range);
                     t1=t1.AddDays(1);
-                    timeline_from_range222 = t1.Ticks;
+                    timeline_bc_range = t1.Ticks;
                 }
                 if(units=="hou")
                 {
-                    DateTime t1 = new DateTime(timeline_from_range222);
+                    DateTime t1 = new DateTime(timeline_bc_range);
                     t1=t1.AddHours(1);
-                    timeline_from_range222 = t1.Ticks;
+                    timeline_bc_range = t1.Ticks;
                 }
                 if(units=="min")
                 {
-                    DateTime t1 = new DateTime(timeline_from_range222);
+                    DateTime t1 = new DateTime(timeline_bc_range);
                     t1=t1.AddMinutes(1);
-                    timeline_from_range222 = t1.Ticks;
+                    timeline_bc_range = t1.Ticks;
                 }
                 if(units=="sec")
                 {
-                    DateTime t1 = new DateTime(timeline_from_range222);
+                    DateTime t1 = new DateTime(timeline_bc_range);
                     t1=t1.AddSeconds(1);
-                    timeline_from_range222 = t1.Ticks;
+                    timeline_bc_range = t1.Ticks;
                 }
                 if(units=="tic")
                 {
-                    DateTime t1 = new DateTime(timeline_from_range222);
+                    DateTime t1 = new DateTime(timeline_bc_range);
                     t1=t1.AddTicks(1);
-                    timeline_from_range222 = t1.Ticks;
+                    timeline_bc_range = t1.Ticks;
                 }
 
 
