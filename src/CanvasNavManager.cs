@@ -1008,7 +1008,7 @@ public class CanvasNavManager : MonoBehaviour
         }
         // error_nA is the pixel width given to the span before zero, as a share of the range
         // across the texture width.
-        int error_nA = (int)( (float)(shim) / (float)timeline_range * (float)t.width );
+        int error_nA = (int)( (float)(shim) / timeline_range * t.width );
         for(int j=0; j < Mathf.Min(error_nA, t.width); j++)
         {
             for(int k=0; k<t.height; k++)
@@ -1039,7 +1039,7 @@ public class CanvasNavManager : MonoBehaviour
                 }
             
                 //seconds increase at gridLineSecondTicks, then decades, millennia, & eons by so many ticks
-                int gridLineXposition = (int)( ((float)((float)timeline_from_range/((float)timeline_till))) * (t.width - error_nA));
+                int gridLineXposition = (int)( ((float)timeline_from_range/timeline_till) * (t.width - error_nA));
                 string caption = SuperTicksToDateString(timeline_from_range, units); 
 
                 GameObject g =  Instantiate(hud.GridLine, hud.gridTray);
@@ -1056,7 +1056,7 @@ public class CanvasNavManager : MonoBehaviour
                     long gridTicks1 = timeline_from_range + shim;
                     float Z1 = (float)(gridTicks1) * myTerra.terrainData.size.y*.5f/ timeline_range;
                     Z1 +=  ( myTerra.transform.position.z )*.5f;
-                    float T1 = (float)myTerra.SampleHeight(new Vector3(0, 0, Z1));
+                    float T1 = myTerra.SampleHeight(new Vector3(0, 0, Z1));
 
                     GameObject g1 =  Instantiate(WorldGridPrefab, new Vector3(0, T1, Z1), Quaternion.identity, WorldGridTray);
                     g1.name = caption;
@@ -1208,7 +1208,7 @@ public class CanvasNavManager : MonoBehaviour
                 }
             
                 //seconds increase at gridLineSecondTicks, then decades, millennia, & eons by so many ticks
-                int gridLineXposition = (int)( ((float)((float)timeline_bc_range/((float)-timeline_from))) * (int)(error_nA));
+                int gridLineXposition = (int)( ((float)timeline_bc_range/-timeline_from) * error_nA);
                 string caption = SuperTicksToDateString(-timeline_bc_range, units); 
                 GameObject g = Instantiate(hud.GridLine, hud.gridTray);
                 g.GetComponent<RectTransform>().anchoredPosition = new Vector2(error_nA-gridLineXposition,0f);
@@ -1225,7 +1225,7 @@ public class CanvasNavManager : MonoBehaviour
                     long gridTicks2 = shim - timeline_bc_range;
                     float Z2 = (float)(gridTicks2) * myTerra.terrainData.size.y*.5f/ timeline_range;
                     Z2 +=  ( myTerra.transform.position.z )*.5f;
-                    float T2 = (float)myTerra.SampleHeight(new Vector3(0, 0, Z2));
+                    float T2 = myTerra.SampleHeight(new Vector3(0, 0, Z2));
 
                     GameObject g2 =  Instantiate(WorldGridPrefab, new Vector3(0, T2, Z2), Quaternion.identity, WorldGridTray);
                     g2.name = caption;
@@ -1387,7 +1387,7 @@ public class CanvasNavManager : MonoBehaviour
 
             // Each slide in a column is given this many pixels, e.g. a 60 px texture with at most
             // 3 slides per column gives 20 px each.
-            float height = ((float)(t.height) / ((float)tallest));
+            float height = ((float)(t.height) / tallest);
             //repeat and set it correspondingly to find actual ticks
             for(int j=0; j < t.width; j++)
             {

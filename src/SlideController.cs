@@ -677,7 +677,7 @@ public class SlideController : MonoBehaviour {
         if (aSource.clip != null) {
             while (aSource.isPlaying) {
                 yield return null;
-                progress = (float)aSource.time / (float)aSource.clip.length;
+                progress = aSource.time / aSource.clip.length;
                 UpdateProgress(progress);
             }
         }else

@@ -69,7 +69,7 @@ public class cmMarkerMenu : MonoBehaviour
     public void AddMarker (int e, string title, double epoch) {
 
       Debug.Log("Add Marker e:"+e.ToString()+" title:"+title);
-      GameObject canvasMenuItem = (GameObject)Instantiate(this.canvasMenuItemPrefab, this.markerTray);
+      GameObject canvasMenuItem = Instantiate(this.canvasMenuItemPrefab, this.markerTray);
       canvasMenuItem.GetComponent<CanvasMenuBtnController>().canvasMenuController = this.GetComponent<CanvasMenuController>();
       canvasMenuItem.name = "M_"+e.ToString();
 
