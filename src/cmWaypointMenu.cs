@@ -16,9 +16,9 @@ public class cmWaypointMenu : MonoBehaviour
 
 	public void CanvasMenuSelected( GameObject who )
 	{
-		string myParent = who.transform.parent.gameObject.name + ":" + who.name;
+		string route = who.transform.parent.gameObject.name + ":" + who.name;
 		// Index 1 is the item's own name; this assumes the parent's name contains no colon.
-		if ( myParent.Split( ":" )[1] =="Tour")
+		if ( route.Split( ":" )[1] =="Tour")
 		{
 			if ( nav.autoTour )
 			{
@@ -31,7 +31,7 @@ public class cmWaypointMenu : MonoBehaviour
 			}
 			nav.WaypointsMenuTourCheck.color = nav.autoTour ? Color.white : Color.clear;
 		}
-		if ( myParent.Split( ":" )[1] == "Arial" )
+		if ( route.Split( ":" )[1] == "Arial" )
 		{
 			SceneManager.LoadScene( "Arial" );
 		}
