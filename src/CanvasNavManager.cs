@@ -345,7 +345,6 @@ public class CanvasNavManager : MonoBehaviour
         // and must contain when/ticks.
         slides = timelineData.GetElementsByTagName("slides").Item(0).ChildNodes;
         List<long> ticksSorted = new List<long>();
-        int max = slides.Count;
         for(int i=0; i<slides.Count;i++)
         {
             
