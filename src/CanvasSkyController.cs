@@ -102,9 +102,9 @@ public class CanvasSkyController : MonoBehaviour
 	/// </summary>
 	private Color Project(Vector3 direction)
 	{
-		float xzLengt = Mathf.Atan2(direction.z, direction.x) + Mathf.PI/180.0f;
+		float longitude = Mathf.Atan2(direction.z, direction.x) + Mathf.PI/180.0f;
 		float angle = Mathf.Acos(direction.y);
-		int x = (int)((xzLengt / Mathf.PI * 0.5f + 0.5f) * source.width);
+		int x = (int)((longitude / Mathf.PI * 0.5f + 0.5f) * source.width);
 		// Clamp so directions at the seam or poles never index outside the source.
 		if (x < 0)
 		{
@@ -141,10 +141,9 @@ public class CanvasSkyController : MonoBehaviour
 		}
 		cubemap.Apply();
 		DestroyImmediate(source);
-		Texture2D[] acomos = FindObjectsOfType<Texture2D>();
-		foreach (Texture2D HF in acomos)
+		foreach (Texture2D texture in FindObjectsOfType<Texture2D>())
 		{
-			DestroyImmediate(HF);
+			DestroyImmediate(texture);
 		}
 		skyMaterial.SetTexture("_Tex", cubemap);
 	}
@@ -210,14 +209,14 @@ public class CanvasSkyController : MonoBehaviour
     }
 
 	IEnumerator LoadSkyUrlCoroutine(string path) {
-		using(UnityWebRequest uwrfg2 = UnityWebRequestTexture.GetTexture(path))
+		using(UnityWebRequest uwr = UnityWebRequestTexture.GetTexture(path))
         {
 
 
-			yield return uwrfg2.SendWebRequest();
+			yield return uwr.SendWebRequest();
 			// When the request fails, the same path is retried as a local file; if neither works
 			// the material keeps its current texture.
-			if (uwrfg2.result != UnityWebRequest.Result.Success)
+			if (uwr.result != UnityWebRequest.Result.Success)
 			{
 				if (File.Exists(path))
 				{
@@ -234,7 +233,7 @@ public class CanvasSkyController : MonoBehaviour
 			}
 			else
 			{
-				Cubemap cube = CubemapFromTexture2D(DownloadHandlerTexture.GetContent(uwrfg2));
+				Cubemap cube = CubemapFromTexture2D(DownloadHandlerTexture.GetContent(uwr));
 				if (cube.dimension != UnityEngine.Rendering.TextureDimension.Cube) cube.dimension = UnityEngine.Rendering.TextureDimension.Cube;
 				skyMaterial.SetTexture("_Tex", cube);
 			}
