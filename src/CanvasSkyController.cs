@@ -102,7 +102,7 @@ public class CanvasSkyController : MonoBehaviour
 	/// </summary>
 	private Color Project(Vector3 direction)
 	{
-		float longitude = Mathf.Atan2(direction.z, direction.x) + Mathf.PI/180.0f;
+		float longitude = Mathf.Atan2(direction.z, direction.x) + Mathf.Deg2Rad;
 		float angle = Mathf.Acos(direction.y);
 		int x = (int)((longitude / Mathf.PI * 0.5f + 0.5f) * source.width);
 		// Clamp so directions at the seam or poles never index outside the source.
@@ -136,8 +136,7 @@ public class CanvasSkyController : MonoBehaviour
 		var cubemap = new Cubemap(CubemapResolution, TextureFormat.RGBA32, false);
 		for (int i = 0; i < 6; i++)
 		{
-			Color[] outputPixels = CreateCubemapTexture(CubemapResolution, (CubemapFace)i);
-			cubemap.SetPixels(outputPixels, (CubemapFace)i);	
+			cubemap.SetPixels(CreateCubemapTexture(CubemapResolution, (CubemapFace)i), (CubemapFace)i);	
 		}
 		cubemap.Apply();
 		DestroyImmediate(source);
