@@ -77,14 +77,14 @@ public class CanvasMenuController : MonoBehaviour, IPointerDownHandler, IEventSy
 	{
 		ISOVER = false;
 		HideMenu();
-		StartCoroutine(DoIt());
+		StartCoroutine(ClearFocusOnPressOutside());
 	}
 	
 	/// <summary>
 	/// Runs until focus clears; a mouse press outside any menu ends it. Each pointer exit starts
 	/// another copy.
 	/// </summary>
-	IEnumerator DoIt()
+	IEnumerator ClearFocusOnPressOutside()
 	{
 		while(manager.menu_focus)
 		{
