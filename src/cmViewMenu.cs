@@ -194,7 +194,7 @@ public class cmViewMenu : MonoBehaviour
 	public void CanvasMenuSelected( GameObject who )
 	{
 		// Requires who to have a parent, or this throws before any branch runs.
-		string myParent = who.transform.parent.gameObject.name + ":" + who.name;
+		string route = who.transform.parent.gameObject.name + ":" + who.name;
 
 		if ( who.name == "Address" )
 		{
@@ -286,7 +286,7 @@ public class cmViewMenu : MonoBehaviour
 			}
 		}
 
-		Debug.Log( "->cmViewMenu.CanvasMenuSelected:" + myParent );
+		Debug.Log( "->cmViewMenu.CanvasMenuSelected:" + route );
 
 	}
 

@@ -18,8 +18,8 @@ public class cmWindowMenu : MonoBehaviour
 
 	public void CanvasMenuSelected( GameObject who )
 	{
-		string myParent = who.transform.parent.gameObject.name + ":" + who.name;
-		if ( myParent.Split( ":" )[1] == "New" )
+		string route = who.transform.parent.gameObject.name + ":" + who.name;
+		if ( route.Split( ":" )[1] == "New" )
 		{
 			string path = "/Users/bramevik/Downloads/NEWTIMELINE.xml";
 			Directory.CreateDirectory( Path.GetDirectoryName( path ) );
@@ -32,31 +32,31 @@ public class cmWindowMenu : MonoBehaviour
 			nav.path.text = path;
 			nav.GoBtn();
 		}
-		if ( myParent.Split( ":" )[1] == "Desktop" )
+		if ( route.Split( ":" )[1] == "Desktop" )
 		{
 			// The current path is stored so the next scene can read it from PlayerPrefs.
 			PlayerPrefs.SetString( "path", Common.UrlToUri( nav.path.text ) );
 			SceneManager.LoadScene( "Desktop" );
 		}
-		if ( myParent.Split( ":" )[1] == "Sheets" )
+		if ( route.Split( ":" )[1] == "Sheets" )
 		{
 			PlayerPrefs.SetString( "path", Common.UrlToUri( nav.path.text ) );
 			SceneManager.LoadScene( "Sheets" );
 		}
-		if ( myParent.Split( ":" )[1] == "Exit" )
+		if ( route.Split( ":" )[1] == "Exit" )
 		{
 			Application.Quit();
 		}
-		if ( myParent.Split( ":" )[1] == "Resize" )
+		if ( route.Split( ":" )[1] == "Resize" )
 		{
 			GetComponent<CanvasMenuController>().manager.Resize();
 		}
-		if ( myParent.Split( ":" )[1] == "Reload" )
+		if ( route.Split( ":" )[1] == "Reload" )
 		{
 			SceneManager.LoadScene( SceneManager.GetActiveScene().name );
 		}
 
-		if ( myParent.Split( ":" )[1] == "Tour" )
+		if ( route.Split( ":" )[1] == "Tour" )
 		{
 			if ( nav.autoTour )
 			{
