@@ -145,7 +145,7 @@ public class uiCarpet : MonoBehaviour, IPointerDownHandler
         // The counter only names menu items in this overload and is never decremented, so names
         // stay unique after deletes.
         newWindowCnt++;
-        GameObject go = Instantiate(uiFilePrefab, main.carpet.transform) as GameObject;
+        GameObject go = Instantiate(uiFilePrefab, main.carpet.transform);
         go.GetComponent<uiFile>().SetUrl(addr);
         if (main.DesktopMenu != null)
         {
@@ -157,7 +157,7 @@ public class uiCarpet : MonoBehaviour, IPointerDownHandler
     public void NewWindow(string addr, string nm)
     {
         newWindowCnt++;
-        GameObject go = Instantiate(uiFilePrefab, main.carpet.transform) as GameObject;
+        GameObject go = Instantiate(uiFilePrefab, main.carpet.transform);
         go.name = nm;
         go.GetComponent<uiFile>().SetUrl(addr);
         if (main.DesktopMenu != null)
@@ -170,7 +170,7 @@ public class uiCarpet : MonoBehaviour, IPointerDownHandler
     public void NewWindow(string addr, string nm, Vector2 sd, Vector2 xy)
     {
         newWindowCnt++;
-        GameObject go = Instantiate(uiFilePrefab, main.carpet.transform) as GameObject;
+        GameObject go = Instantiate(uiFilePrefab, main.carpet.transform);
         go.name = nm;
         go.GetComponent<uiFile>().SetUrl(addr);
         // Size is set before position; position is in world space, not anchored coordinates.
@@ -286,7 +286,7 @@ public class uiCarpet : MonoBehaviour, IPointerDownHandler
                 if (Input.GetKey(KeyCode.LeftCommand) || Input.GetKey(KeyCode.RightCommand))
                 {
                     cnt++;
-                    GameObject go = Instantiate(uiFilePrefab, main.carpet.transform) as GameObject;
+                    GameObject go = Instantiate(uiFilePrefab, main.carpet.transform);
                     go.name = "Clipboard_" + cnt;
                     if (main.DesktopMenu != null)
                     {

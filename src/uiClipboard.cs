@@ -49,7 +49,7 @@ public class uiClipboard : MonoBehaviour
             {
                 if (Input.GetKey(KeyCode.LeftCommand) || Input.GetKey(KeyCode.RightCommand))
                 {
-                    GameObject go = Instantiate(main.desktop.uiFilePrefab, main.desktop.transform) as GameObject;
+                    GameObject go = Instantiate(main.desktop.uiFilePrefab, main.desktop.transform);
                     // Both Ticks reads happen in sequence, so the name and UID can differ by a few
                     // ticks.
                     go.name = "_" + DateTime.Now.Ticks;

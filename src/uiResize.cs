@@ -61,17 +61,17 @@ public class uiResize : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, I
 
         if (panelYB != null)
         {
-            panelYB.sizeDelta = new Vector2(panelYB.sizeDelta.x, (float)(PlayerPrefs.GetInt("uiYBHeight")));
+            panelYB.sizeDelta = new Vector2(panelYB.sizeDelta.x, PlayerPrefs.GetInt("uiYBHeight"));
         }
 
         if (panelXL != null)
         {
-            panelXL.sizeDelta = new Vector2((float)(PlayerPrefs.GetInt("uiXLWidth")), panelXL.sizeDelta.y);
+            panelXL.sizeDelta = new Vector2(PlayerPrefs.GetInt("uiXLWidth"), panelXL.sizeDelta.y);
         }
 
         if (panelXR != null)
         {
-            panelXR.sizeDelta = new Vector2((float)(PlayerPrefs.GetInt("uiXRWidth")), panelXR.sizeDelta.y);
+            panelXR.sizeDelta = new Vector2(PlayerPrefs.GetInt("uiXRWidth"), panelXR.sizeDelta.y);
         }
 
         Refresh();
