@@ -28,18 +28,18 @@ public class uiMenuScene : MonoBehaviour
         for (int i = 0; i<SceneManager.sceneCountInBuildSettings; i++)
         {
             string n = Path.GetFileNameWithoutExtension(SceneUtility.GetScenePathByBuildIndex(i));
-            string n2 = Path.GetFileNameWithoutExtension(SceneUtility.GetScenePathByBuildIndex(i));
+            string label = Path.GetFileNameWithoutExtension(SceneUtility.GetScenePathByBuildIndex(i));
 
             // The label keeps only the part before the first underscore: "Demo_Chat" shows as
             // "Demo", while value keeps the full name for loading.
-            if (n2.Contains("_")) 
+            if (label.Contains("_")) 
             {
-                n2 = n2.Split("_")[0];
+                label = label.Split("_")[0];
             }
 
             GameObject btn = Instantiate(sceneMenuPrefab, transform);
-            btn.name = n2;
-            btn.transform.GetChild(1).GetComponent<TMP_Text>().text = n2;
+            btn.name = label;
+            btn.transform.GetChild(1).GetComponent<TMP_Text>().text = label;
             btn.GetComponent<uiMenuItem>().menu = this.GetComponent<uiMenu>();
             btn.GetComponent<uiMenuItem>().action = "LoadScene";
             btn.GetComponent<uiMenuItem>().value = n;

@@ -184,13 +184,13 @@ public class uiMenuView : MonoBehaviour
     public void uiMenuSelected(GameObject who)
     {
         // The clicked object must carry a uiMenuItem, or this throws.
-        string s1 = who.GetComponent<uiMenuItem>().action;
-        string s2 = who.GetComponent<uiMenuItem>().value;
-        Debug.Log("uiMenuView " + s1 + "=" + s2);
+        string action = who.GetComponent<uiMenuItem>().action;
+        string value = who.GetComponent<uiMenuItem>().value;
+        Debug.Log("uiMenuView " + action + "=" + value);
 
-        if (s1 == "Toggle")
+        if (action == "Toggle")
         {
-            if (s2 == "Menus")
+            if (value == "Menus")
             {
                 if (main.menus != null)
                 {
@@ -214,7 +214,7 @@ public class uiMenuView : MonoBehaviour
                 // next check.
                 return;
             }
-            if (s2 == "Go")
+            if (value == "Go")
             {
                 if (main.go != null)
                 {
@@ -231,7 +231,7 @@ public class uiMenuView : MonoBehaviour
                 }
                 return;            
             }
-            if (s2 == "Left")
+            if (value == "Left")
             {
                 if (main.left != null)
                 {
@@ -248,7 +248,7 @@ public class uiMenuView : MonoBehaviour
                 }
                 return;
             }
-            if (s2 == "Right")
+            if (value == "Right")
             {
                 if (main.right != null)
                 {
@@ -265,7 +265,7 @@ public class uiMenuView : MonoBehaviour
                 }
                 return;
             }
-            if (s2 == "Bottom")
+            if (value == "Bottom")
             {
                 if (main.bottom != null)
                 {
