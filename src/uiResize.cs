@@ -118,31 +118,31 @@ public class uiResize : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, I
 
             if (panelYB != null)
             {
-                // Dragging down increases f1, so the bottom panel shrinks. A start height of 100
+                // Dragging down increases delta, so the bottom panel shrinks. A start height of 100
                 // and a 30 pixel drag down give 70, never below sizeMin.
-                float f1 = startY - Input.mousePosition.y;
-                float f2 = startHeight - f1;
-                f2 = Mathf.Max(f2, sizeMin);
-                panelYB.sizeDelta = new Vector2(panelYB.sizeDelta.x, f2);
-                PlayerPrefs.SetInt("uiYBHeight", (int)(f2));
+                float delta = startY - Input.mousePosition.y;
+                float size = startHeight - delta;
+                size = Mathf.Max(size, sizeMin);
+                panelYB.sizeDelta = new Vector2(panelYB.sizeDelta.x, size);
+                PlayerPrefs.SetInt("uiYBHeight", (int)(size));
             }
             if (panelXL != null)
             {
-                float f1 = (startX - Input.mousePosition.x);
-                float f2 = startWidth - f1;
-                f2 = Mathf.Max(f2, sizeMin);
-                panelXL.sizeDelta = new Vector2(f2, panelXL.sizeDelta.y);
-                PlayerPrefs.SetInt("uiXLWidth", (int)(f2));
+                float delta = (startX - Input.mousePosition.x);
+                float size = startWidth - delta;
+                size = Mathf.Max(size, sizeMin);
+                panelXL.sizeDelta = new Vector2(size, panelXL.sizeDelta.y);
+                PlayerPrefs.SetInt("uiXLWidth", (int)(size));
             }
             if (panelXR != null)
             {
                 // The sign is flipped for the right panel. Start width 100 with the pointer moved
                 // 20 right gives 80.
-                float f1 = (Input.mousePosition.x - startX);
-                float f2 = startWidth - f1;
-                f2 = Mathf.Max(f2, sizeMin);
-                panelXR.sizeDelta = new Vector2(f2, panelXR.sizeDelta.y);
-                PlayerPrefs.SetInt("uiXRWidth", (int)(f2));
+                float delta = (Input.mousePosition.x - startX);
+                float size = startWidth - delta;
+                size = Mathf.Max(size, sizeMin);
+                panelXR.sizeDelta = new Vector2(size, panelXR.sizeDelta.y);
+                PlayerPrefs.SetInt("uiXRWidth", (int)(size));
             }
 
             Refresh();
