@@ -60,15 +60,15 @@ public class uiCarpet : MonoBehaviour, IPointerDownHandler
 
         if (xml.DocumentElement == null)
         {
-            XmlElement parentc = xml.CreateElement("carpet");
+            XmlElement carpet = xml.CreateElement("carpet");
             XmlElement birth = xml.CreateElement("birth");
             XmlElement desktop = xml.CreateElement("desktop");
             XmlElement world = xml.CreateElement("world");
 
-            xml.AppendChild(parentc);
-            parentc.AppendChild(birth);
-            parentc.AppendChild(desktop);
-            parentc.AppendChild(world);
+            xml.AppendChild(carpet);
+            carpet.AppendChild(birth);
+            carpet.AppendChild(desktop);
+            carpet.AppendChild(world);
 
             // Birth is stored as DateTime ticks, 100-nanosecond units since year 1.
             birth.InnerText = DateTime.Now.Ticks.ToString();

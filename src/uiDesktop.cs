@@ -67,16 +67,16 @@ public class uiDesktop : MonoBehaviour, IPointerDownHandler
 		// and world is built here.
 		if (xml.DocumentElement == null)
 		{
-			XmlElement Colony = xml.CreateElement("carpet");
+			XmlElement Carpet = xml.CreateElement("carpet");
 			XmlElement BirthTime = xml.CreateElement("birth");
 			XmlElement XP = xml.CreateElement("xp");
 			XmlElement Desktop = xml.CreateElement("desktop");
 			XmlElement World = xml.CreateElement("world");
-			Colony.AppendChild(BirthTime);
-			Colony.AppendChild(XP);
-			Colony.AppendChild(Desktop);
-			Colony.AppendChild(World);
-			xml.AppendChild(Colony);
+			Carpet.AppendChild(BirthTime);
+			Carpet.AppendChild(XP);
+			Carpet.AppendChild(Desktop);
+			Carpet.AppendChild(World);
+			xml.AppendChild(Carpet);
 			xml.SelectSingleNode("carpet/birth").InnerText=DateTime.Now.Ticks.ToString();
 			xml.SelectSingleNode("carpet/xp").InnerText="0";
 			BirthTime.InnerText=DateTime.Now.Ticks.ToString();
