@@ -49,11 +49,11 @@ public class uiConsole : MonoBehaviour, IPointerEnterHandler, IPointerExitHandle
 		{
 			main.console.AppendLog(dropped.GetComponent<uiFolderExterior>().data.url);
 
-			uiFolderExterior dd_I = dropped.GetComponent<uiFolderExterior>();
-			dd_I.parentAfterDrag = transform;
+			uiFolderExterior folder = dropped.GetComponent<uiFolderExterior>();
+			folder.parentAfterDrag = transform;
 
 
-			Destroy(dd_I.clone);
+			Destroy(folder.clone);
 
 		}
 
@@ -69,10 +69,10 @@ public class uiConsole : MonoBehaviour, IPointerEnterHandler, IPointerExitHandle
 		{
 			main.console.AppendLog(dropped.GetComponent<uiFileInterior>().data.url);
 
-			uiFileInterior dd_I = dropped.GetComponent<uiFileInterior>();
-			dd_I.DropReceipt(true);
+			uiFileInterior file = dropped.GetComponent<uiFileInterior>();
+			file.DropReceipt(true);
 
-			Destroy(dd_I.clone);
+			Destroy(file.clone);
 		}
 
 		// Clears the yellow tint, because OnPointerExit may not run once the drop has finished.
