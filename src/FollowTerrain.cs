@@ -150,13 +150,13 @@ public class FollowTerrain : MonoBehaviour
         {
             // Without waypoints nothing follows, and the return also skips the rest of Update.
             if (nav.waypoints.Count < 1) return;
-            float killme;
-            float killme2;
-            killme = Vector3.Distance(this.transform.position, destination_last);
-            killme2 = Vector3.Distance(destination_last, destination);
+            float covered;
+            float leg;
+            covered = Vector3.Distance(this.transform.position, destination_last);
+            leg = Vector3.Distance(destination_last, destination);
             // Share of the last leg covered: 30 units from the old point on a 120-unit leg gives
             // 0.25. Equal endpoints count as a leg already covered.
-            progress = killme2 > 0f ? killme / killme2 : 1f;
+            progress = leg > 0f ? covered / leg : 1f;
 
             nav.SetHudCursor(transform.position);
             SetMap(progress);
@@ -228,9 +228,9 @@ public class FollowTerrain : MonoBehaviour
 
         nav.progress = per;
         hud.YouAreHereRectTransform.anchoredPosition = new Vector2(per * Screen.width, 0f);
-        int killme3 = (int)(per * Screen.width);
-        int killme4 = (int)((killme3 * nav.timeline_range) / Screen.width);
-        int killme5 = (int)(nav.timeline_from + killme4);
+        int cursorX = (int)(per * Screen.width);
+        int cursorOffsetTicks = (int)((cursorX * nav.timeline_range) / Screen.width);
+        int cursorTicks = (int)(nav.timeline_from + cursorOffsetTicks);
 
     }
 
