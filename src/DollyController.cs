@@ -91,10 +91,10 @@ public class DollyController : MonoBehaviour, IPointerDownHandler
                     transform.localEulerAngles += new Vector3(Input.GetAxis("Vertical"), Input.GetAxis("Horizontal"), 0) * speedKeyboard * Time.deltaTime;
                     // Pitch is held between 340 and 80 degrees (above 180 means a negative angle);
                     // exactly 180 is left at 180.
-                    float min = 180;
-                    if (transform.localEulerAngles.x > 180) min = Mathf.Max(340, transform.localEulerAngles.x);
-                    else if (transform.localEulerAngles.x < 180) min = Mathf.Min(80, transform.localEulerAngles.x);
-                    transform.localEulerAngles = new Vector3(min, transform.localEulerAngles.y, transform.localEulerAngles.z);
+                    float pitch = 180;
+                    if (transform.localEulerAngles.x > 180) pitch = Mathf.Max(340, transform.localEulerAngles.x);
+                    else if (transform.localEulerAngles.x < 180) pitch = Mathf.Min(80, transform.localEulerAngles.x);
+                    transform.localEulerAngles = new Vector3(pitch, transform.localEulerAngles.y, transform.localEulerAngles.z);
                 }
                 else
                 {

@@ -134,10 +134,10 @@ public class FollowTerrain : MonoBehaviour
                 transform.localEulerAngles += new Vector3(Input.GetAxis("Vertical"), Input.GetAxis("Horizontal"), 0) * speed * Time.deltaTime;
 
                 // Pitch stays between 340 and 80 degrees, the same rule the dolly uses.
-                float min = 180;
-                if (transform.localEulerAngles.x > 180) min = System.Math.Max(340, transform.localEulerAngles.x);
-                else if (transform.localEulerAngles.x < 180) min = System.Math.Min(80, transform.localEulerAngles.x);
-                transform.localEulerAngles = new Vector3(min, transform.localEulerAngles.y, transform.localEulerAngles.z);
+                float pitch = 180;
+                if (transform.localEulerAngles.x > 180) pitch = System.Math.Max(340, transform.localEulerAngles.x);
+                else if (transform.localEulerAngles.x < 180) pitch = System.Math.Min(80, transform.localEulerAngles.x);
+                transform.localEulerAngles = new Vector3(pitch, transform.localEulerAngles.y, transform.localEulerAngles.z);
             }
             else
             {
