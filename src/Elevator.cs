@@ -18,7 +18,7 @@ public class Elevator : MonoBehaviour
             
             if (go2 == true){
                 go2 = false;
-                rb = GetComponent<Rigidbody >() as Rigidbody;
+                rb = GetComponent<Rigidbody>();
                 rb.AddForceAtPosition(force, forcePosition);   
             }
             
