@@ -3,7 +3,7 @@ using UnityEngine;
 
 public class ObeliskDistanceMarker : MonoBehaviour
 {
-    string name = "";
+    string caption = "";
 
     long ticks;
 
@@ -30,10 +30,10 @@ public class ObeliskDistanceMarker : MonoBehaviour
     public void SetName(string wha, long ticks)
     {
 
-        name = wha;
+        caption = wha;
         this.ticks = ticks;
 
-        label.text = name;
+        label.text = caption;
 
     }
 }
