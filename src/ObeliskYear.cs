@@ -40,7 +40,7 @@ public class ObeliskYear : MonoBehaviour
 
             // Uppercasing makes letters case-insensitive. Characters outside the table are skipped
             // and add no width.
-            string l = s[i].ToString().ToUpper(); ;
+            string l = s[i].ToString().ToUpper();
 
             int j = -1;
 
@@ -125,7 +125,7 @@ public class ObeliskYear : MonoBehaviour
         for (i = 0; i < s.Length; i++)
         {
 
-            string l = s[i].ToString().ToUpper(); ;
+            string l = s[i].ToString().ToUpper();
 
             int j = -1;
 
