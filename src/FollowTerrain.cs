@@ -134,10 +134,10 @@ public class FollowTerrain : MonoBehaviour
                 transform.localEulerAngles += new Vector3(Input.GetAxis("Vertical"), Input.GetAxis("Horizontal"), 0) * speed * Time.deltaTime;
 
                 // Pitch stays between 340 and 80 degrees, the same rule the dolly uses.
-                float min = 180;
-                if (transform.localEulerAngles.x > 180) min = System.Math.Max(340, transform.localEulerAngles.x);
-                else if (transform.localEulerAngles.x < 180) min = System.Math.Min(80, transform.localEulerAngles.x);
-                transform.localEulerAngles = new Vector3(min, transform.localEulerAngles.y, transform.localEulerAngles.z);
+                float pitch = 180;
+                if (transform.localEulerAngles.x > 180) pitch = System.Math.Max(340, transform.localEulerAngles.x);
+                else if (transform.localEulerAngles.x < 180) pitch = System.Math.Min(80, transform.localEulerAngles.x);
+                transform.localEulerAngles = new Vector3(pitch, transform.localEulerAngles.y, transform.localEulerAngles.z);
             }
             else
             {
@@ -150,13 +150,13 @@ public class FollowTerrain : MonoBehaviour
         {
             // Without waypoints nothing follows, and the return also skips the rest of Update.
             if (nav.waypoints.Count < 1) return;
-            float killme;
-            float killme2;
-            killme = Vector3.Distance(this.transform.position, destination_last);
-            killme2 = Vector3.Distance(destination_last, destination);
+            float covered;
+            float leg;
+            covered = Vector3.Distance(this.transform.position, destination_last);
+            leg = Vector3.Distance(destination_last, destination);
             // Share of the last leg covered: 30 units from the old point on a 120-unit leg gives
             // 0.25. Equal endpoints count as a leg already covered.
-            progress = killme2 > 0f ? killme / killme2 : 1f;
+            progress = leg > 0f ? covered / leg : 1f;
 
             nav.SetHudCursor(transform.position);
             SetMap(progress);
@@ -228,9 +228,9 @@ public class FollowTerrain : MonoBehaviour
 
         nav.progress = per;
         hud.YouAreHereRectTransform.anchoredPosition = new Vector2(per * Screen.width, 0f);
-        int killme3 = (int)(per * Screen.width);
-        int killme4 = (int)((killme3 * nav.timeline_range) / Screen.width);
-        int killme5 = (int)(nav.timeline_from + killme4);
+        int cursorX = (int)(per * Screen.width);
+        int cursorOffsetTicks = (int)((cursorX * nav.timeline_range) / Screen.width);
+        int cursorTicks = (int)(nav.timeline_from + cursorOffsetTicks);
 
     }
 
