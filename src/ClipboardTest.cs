@@ -152,11 +152,11 @@ public class ClipboardTest : MonoBehaviour
 
 		// A local path given as a Uri becomes a file URI; on failure the file is read directly if
 		// it exists.
-		using ( UnityWebRequest uwrfg = UnityWebRequestTexture.GetTexture( uri ) )
+		using ( UnityWebRequest uwr = UnityWebRequestTexture.GetTexture( uri ) )
 		{
 			yield return null;
-			yield return uwrfg.SendWebRequest();
-			if ( uwrfg.result != UnityWebRequest.Result.Success )
+			yield return uwr.SendWebRequest();
+			if ( uwr.result != UnityWebRequest.Result.Success )
 			{
 				if ( File.Exists( url ) )
 				{
@@ -170,7 +170,7 @@ public class ClipboardTest : MonoBehaviour
 			else
 			{
 				Debug.Log( "BB" );
-				clipboardTextureImage.texture = DownloadHandlerTexture.GetContent( uwrfg );
+				clipboardTextureImage.texture = DownloadHandlerTexture.GetContent( uwr );
 				clipboardTextureImage.transform.GetComponent<RectTransform>().sizeDelta = new Vector2( clipboardTextureImage.texture.width, clipboardTextureImage.texture.height );
 			}
 		}
@@ -213,11 +213,11 @@ public class ClipboardTest : MonoBehaviour
 		yield return null;
 		var uri = new Uri( url );
 
-		using ( UnityWebRequest uwrfg = UnityWebRequestTexture.GetTexture( uri ) )
+		using ( UnityWebRequest uwr = UnityWebRequestTexture.GetTexture( uri ) )
 		{
 			yield return null;
-			yield return uwrfg.SendWebRequest();
-			if ( uwrfg.result != UnityWebRequest.Result.Success )
+			yield return uwr.SendWebRequest();
+			if ( uwr.result != UnityWebRequest.Result.Success )
 			{
 				if ( File.Exists( url ) )
 				{
@@ -230,7 +230,7 @@ public class ClipboardTest : MonoBehaviour
 			else
 			{
 				Debug.Log( "BB" );
-				clipboardTextureImage.texture = DownloadHandlerTexture.GetContent( uwrfg );
+				clipboardTextureImage.texture = DownloadHandlerTexture.GetContent( uwr );
 				clipboardTextureImage.transform.GetComponent<RectTransform>().sizeDelta = new Vector2( clipboardTextureImage.texture.width, clipboardTextureImage.texture.height );
 			}
 		}
@@ -261,10 +261,10 @@ public class ClipboardTest : MonoBehaviour
 		string url = "/Users/bramevik/AI/clipboard/clipboard.png";
 		var fileTexture = new Texture2D( width, height );
 		MakeCanvas( 500, 800, Color.green );
-		using ( UnityWebRequest uwrfg = UnityWebRequestTexture.GetTexture( url ) )
+		using ( UnityWebRequest uwr = UnityWebRequestTexture.GetTexture( url ) )
 		{
-			yield return uwrfg.SendWebRequest();
-			if ( uwrfg.result != UnityWebRequest.Result.Success )
+			yield return uwr.SendWebRequest();
+			if ( uwr.result != UnityWebRequest.Result.Success )
 			{
 				if ( File.Exists( url ) )
 				{
@@ -273,7 +273,7 @@ public class ClipboardTest : MonoBehaviour
 			}
 			else
 			{
-				fileTexture = DownloadHandlerTexture.GetContent( uwrfg );
+				fileTexture = DownloadHandlerTexture.GetContent( uwr );
 			}
 			testTextureImage.texture = fileTexture;
 			testTextureImage.transform.GetComponent<RectTransform>().sizeDelta = new Vector2( fileTexture.width, fileTexture.height );

@@ -123,15 +123,15 @@ public class ImageLayer : MonoBehaviour
     IEnumerator GetLastClipboardImage()
     {
         Uri uri = new Uri("/Users/bramevik/AI/clipboard/clipboard.png");
-        using (UnityWebRequest uwrfg = UnityWebRequestTexture.GetTexture(uri))
+        using (UnityWebRequest uwr = UnityWebRequestTexture.GetTexture(uri))
         {
             yield return null;
-            yield return uwrfg.SendWebRequest();
+            yield return uwr.SendWebRequest();
 
-            if (uwrfg.result == UnityWebRequest.Result.Success)
+            if (uwr.result == UnityWebRequest.Result.Success)
             {
                 Debug.Log("BB");
-                layerImage.texture = DownloadHandlerTexture.GetContent(uwrfg);
+                layerImage.texture = DownloadHandlerTexture.GetContent(uwr);
 
                 layerImage.transform.GetComponent<RectTransform>().sizeDelta = new Vector2(layerImage.texture.width,
                 layerImage.texture.height);
@@ -181,15 +181,15 @@ public class ImageLayer : MonoBehaviour
 
         yield return null;
         Uri uri = new Uri(url);
-        using (UnityWebRequest uwrfg = UnityWebRequestTexture.GetTexture(uri))
+        using (UnityWebRequest uwr = UnityWebRequestTexture.GetTexture(uri))
         {
             yield return null;
-            yield return uwrfg.SendWebRequest();
+            yield return uwr.SendWebRequest();
 
-            if (uwrfg.result == UnityWebRequest.Result.Success)
+            if (uwr.result == UnityWebRequest.Result.Success)
             {
                 // Layer is reset to the image's pixel size, so scaling starts from native size.
-                layerImage.texture = DownloadHandlerTexture.GetContent(uwrfg);
+                layerImage.texture = DownloadHandlerTexture.GetContent(uwr);
 
                 layerImage.transform.GetComponent<RectTransform>().sizeDelta = new Vector2(layerImage.texture.width,
                 layerImage.texture.height);
