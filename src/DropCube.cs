@@ -90,16 +90,16 @@ public class DropCube : MonoBehaviour, IDropHandler, IPointerEnterHandler, IPoin
         // A malformed url throws here and ends the coroutine, leaving the preview in place.
         Uri uri = new Uri(url);
 
-        using (UnityWebRequest uwrfg = UnityWebRequestTexture.GetTexture(uri))
+        using (UnityWebRequest uwr = UnityWebRequestTexture.GetTexture(uri))
         {
             yield return null;
-            yield return uwrfg.SendWebRequest();
+            yield return uwr.SendWebRequest();
 
-            if (uwrfg.result == UnityWebRequest.Result.Success && url == lastUrl)
+            if (uwr.result == UnityWebRequest.Result.Success && url == lastUrl)
             {
                 // Reading material creates an instance on this renderer; the shared material is
                 // then copied and switched to an unlit shader.
-                GetComponent<MeshRenderer>().material.mainTexture = DownloadHandlerTexture.GetContent(uwrfg);
+                GetComponent<MeshRenderer>().material.mainTexture = DownloadHandlerTexture.GetContent(uwr);
                 Material newMaterial = new Material(this.GetComponent<Renderer>().sharedMaterial);
                 newMaterial.shader = Shader.Find("Unlit/Texture");
                 this.GetComponent<Renderer>().sharedMaterial = newMaterial;
